@@ -1,0 +1,118 @@
+using LitJson;
+using System.Collections;
+using UnityEngine;
+
+public class EnemyGen03MN : MonoBehaviour
+{
+    public static EnemyGen03MN instance = null;
+    private Coroutine _LoopEnemyGen = null;
+    private GameObject _GroupEnemy = null;
+    void Awake()
+    {
+        instance = this;
+        _GroupEnemy = GameObject.Find("GROUP_ENEMY");
+        EventManager.StartListening(EventManager.KEY_ENEMY_GENERATE, StartLoopEnemyGen);
+    }
+    void Destroy()
+    {
+        try { EventManager.StopListening(EventManager.KEY_ENEMY_GENERATE, StartLoopEnemyGen); } catch { }
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    private void StartLoopEnemyGen()
+    {
+        StopLoopEnemyGen();
+        _LoopEnemyGen = StartCoroutine(LoopEnemyGen());
+    }
+    private void StopLoopEnemyGen()
+    {
+        if (_LoopEnemyGen != null) StopCoroutine(_LoopEnemyGen);
+        _LoopEnemyGen = null;
+    }
+    private IEnumerator LoopEnemyGen()
+    {
+        Vector3 cameraPos = Camera.main.transform.position;
+        int act = SceneStageBattleMN.instance._Stage.NowAct;
+        int chapter = SceneStageBattleMN.instance._Stage.NowChapter;
+        int stage = SceneStageBattleMN.instance._Stage.NowLevel;
+        int waveLevel = (act - 1) * SceneStageBattleMN.instance._Stage.MaxChapter * SceneStageBattleMN.instance._Stage.MaxLevel
+                       + (chapter - 1) * SceneStageBattleMN.instance._Stage.MaxLevel + stage;
+        DtoStageEnemy stageEnemy = SceneStageBattleMN.instance._LibEnemy.GetStageEnemyInfo(waveLevel);
+
+        int rndCnt = UnityEngine.Random.Range(2, 10);
+        float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
+        for (int i = 0; i < rndCnt; i++)
+        {
+            int enemyNo = UnityEngine.Random.Range(stageEnemy.MinEnemyNo, stageEnemy.MaxEnemyNo + 1);
+            GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectEnemyNo(SceneStageBattleMN.instance._Stage.Difficult, enemyNo);
+            string enemyName = go.name;
+            GameObject item = Instantiate(go);
+            item.GetComponent<EnemyBase>()._EnemyName = enemyName;
+            item.transform.SetParent(_GroupEnemy.transform);
+            int rndPos = UnityEngine.Random.Range(0, posZ.Length);
+            var random_X = UnityEngine.Random.Range(0.5f, 2f);
+            item.transform.localPosition = new Vector3(cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+            item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
+        }
+
+        yield return new WaitForSeconds(3f);
+    }
+
+    /// <summary>
+    /// - 보스 소환사 보스 소환 시 -
+    /// </summary>
+    /// --------------------------------------------
+    public void OnBossCalllByStage()
+    {
+        float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
+        var _cameraPos = Camera.main.transform.position;
+
+        GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectBossStage(SceneStageBattleMN.instance._Stage.Difficult, 0);
+        string enemyName = go.name;
+        GameObject item = Instantiate(go);
+        item.GetComponent<EnemyBase>()._EnemyName = enemyName;
+        item.transform.SetParent(_GroupEnemy.transform);
+        int rndPos = UnityEngine.Random.Range(0, posZ.Length);
+        var random_X = UnityEngine.Random.Range(0.5f, 2f);
+        item.transform.localPosition = new Vector3(_cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+        item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
+
+    }
+    public void OnBossCallByChapter()
+    {
+        float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
+        var _cameraPos = Camera.main.transform.position;
+
+        GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectBossStage(SceneStageBattleMN.instance._Stage.Difficult, 5);
+        string enemyName = go.name;
+        GameObject item = Instantiate(go);
+        item.GetComponent<EnemyBase>()._EnemyName = enemyName;
+        item.transform.SetParent(_GroupEnemy.transform);
+        int rndPos = UnityEngine.Random.Range(0, posZ.Length);
+        var random_X = UnityEngine.Random.Range(0.5f, 2f);
+        item.transform.localPosition = new Vector3(_cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+        item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
+
+    }
+    public void OnBossCallByAct()
+    {
+        float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
+        var _cameraPos = Camera.main.transform.position;
+
+        GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectBossStage(SceneStageBattleMN.instance._Stage.Difficult, 11);
+        string enemyName = go.name;
+        GameObject item = Instantiate(go);
+        item.GetComponent<EnemyBase>()._EnemyName = enemyName;
+        item.transform.SetParent(_GroupEnemy.transform);
+        int rndPos = UnityEngine.Random.Range(0, posZ.Length);
+        var random_X = UnityEngine.Random.Range(0.5f, 2f);
+        item.transform.localPosition = new Vector3(_cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+        item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
+
+    }
+
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class LibStage : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+
+    void Update()
+    {
+        
+    }
+}
