@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Michsky.UI.Shift;
-using Data;
-using SWS;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

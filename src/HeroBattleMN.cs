@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using BE;
 using UnityEngine.SceneManagement;
 using UnityEngine.AI;
 

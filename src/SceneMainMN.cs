@@ -304,7 +304,7 @@ public class SceneMainMN : MonoBehaviour {
         ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[1]);
     }
 
-    public int CallItemGet(int heroTopLevel, bool isRuby) {
+    public int CallItemGet(int heroTopLevel, bool isRuby = false) {
         int result = 0;
         int charLevel = 0;
         int diffLevel = ManagerGame.instance.GetMaxPlayDiffLevel();

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using VacuumShaders.TerrainToMesh;
 
 public class ScenePvpLoungeMN : MonoBehaviour
 {

@@ -583,7 +583,7 @@ public class SceneStageBattleMN : MonoBehaviour {
                                 // 죽었는지 체크
                                 if (hero._PS == HeroBattleMN.STATUS.DIE || hero._HeroInfo._HP <= 0 || hero._HeroInfo._MP < _ArrPlayerSkillGroup[useSkillHeroNo]._TagSkills[skillNo]._SkillInfo.Mana) {
                                     useSkillHeroNo = -1;
-                                } else if (hero._PS == HeroBattleMN.STATUS.READY || hero._PS == HeroBattleMN.STATUS.ATTACK) {
+                                } else if (hero._PS == HeroBattleMN.STATUS.MOVE || hero._PS == HeroBattleMN.STATUS.ATTACK) {
                                     if ( useSkillHeroNo == _HeroType1StartMemberNo && (hero._HeroInfo._MP - _ArrPlayerSkillGroup[useSkillHeroNo]._TagSkills[0]._SkillInfo.Mana) < _ArrPlayerSkillGroup[useSkillHeroNo]._TagSkills[skillNo]._SkillInfo.Mana) {
                                         useSkillHeroNo = -1;
                                     } else {

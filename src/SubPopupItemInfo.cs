@@ -104,17 +104,17 @@ public class SubPopupItemInfo : MonoBehaviour
 		} else if(_InvenSlot.RareLv == 6){
 			_ArrGroupStar [1].SetActive (true);
 
-			string[] _ArrList = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
+			string[] _ArrIdParts = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
 
-			if (_ArrList[0].Equals("D")) {
+			if (_ArrIdParts[0].Equals("D")) {
 				_BtnAttrChange.gameObject.SetActive (true);
 			}
 		} else if(_InvenSlot.RareLv == 7){
 			_ArrGroupStar [2].SetActive (true);
 
-			string[] _ArrList = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
+			string[] _ArrIdParts = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
 
-			if (_ArrList[0].Equals("D")) {
+			if (_ArrIdParts[0].Equals("D")) {
 				_BtnAttrChange.gameObject.SetActive (true);
 			}
 		}

@@ -1,0 +1,28 @@
+/*
+ * Floating damage number: Init places it, shows the damage (critical hits in the critical
+ * colour) and removes it after _LifeTime seconds.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+//===============================================================
+// EffDamage
+//===============================================================
+public class EffDamage : MonoBehaviour {
+    [Header("- UI -")]
+    public Text _TxtDamage;
+
+    [Header("- CONFIG -")]
+    public float _LifeTime = 1.0f;
+    public Color _ColorNormal = Color.white;
+    public Color _ColorCritical = Color.red;
+
+    //===============================================================
+    public void Init(Vector3 pos, long damage, bool isCritical) {
+        transform.position = pos;
+        _TxtDamage.text = damage.ToString();
+        _TxtDamage.color = isCritical ? _ColorCritical : _ColorNormal;
+
+        Destroy(gameObject, _LifeTime);
+    }
+}

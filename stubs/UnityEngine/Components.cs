@@ -1,0 +1,123 @@
+// Stand-in for Unity's engine components and assets, holding values only: Animator (keeps its
+// parameters; Play sets the state that GetCurrentAnimatorStateInfo reports; no transitions and
+// no clip events), audio (no sound), Camera, colliders and Physics (a raycast finds nothing,
+// there are no contacts), and the blank assets Sprite, AudioClip and Texture2D.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Sprite : Object { }
+    public class AudioClip : Object { }
+    public class Texture2D : Object { }
+
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public int intParameter { get; set; }
+        public string stringParameter { get; set; }
+    }
+
+    public class AnimationClip : Object
+    {
+        readonly List<AnimationEvent> _Events = new List<AnimationEvent>();
+        public AnimationEvent[] events { get => _Events.ToArray(); set { _Events.Clear(); _Events.AddRange(value); } }
+        public void AddEvent(AnimationEvent evt) => _Events.Add(evt);
+    }
+
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+        public AnimatorControllerParameterType type { get; set; }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] clips = new AnimationClip[0];
+        public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
+        public AnimationClip[] animationClips => clips;
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int _Hash;
+        public int fullPathHash => _Hash;
+    }
+
+    public class Animator : Behaviour
+    {
+        Dictionary<string, object> _Params = new Dictionary<string, object>();
+        int _StateHash;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimatorControllerParameter[] parameters => runtimeAnimatorController?.parameters ?? new AnimatorControllerParameter[0];
+        public float speed { get; set; } = 1f;
+
+        public void SetTrigger(string name) => _Params[name] = true;
+        public void ResetTrigger(string name) => _Params[name] = false;
+        public void SetInteger(string name, int value) => _Params[name] = value;
+        public void SetFloat(string name, float value) => _Params[name] = value;
+        public void SetBool(string name, bool value) => _Params[name] = value;
+        public int GetInteger(string name) => _Params.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public bool GetBool(string name) => _Params.TryGetValue(name, out var v) && v is bool b && b;
+
+        /// Sets the current state; "Attack" is taken as "Base Layer.Attack".
+        public void Play(string stateName) => _StateHash = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { _Hash = _StateHash };
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int h = (int)2166136261;
+                foreach (char c in name) h = (h ^ c) * 16777619;
+                return h;
+            }
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool isPlaying { get; private set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1f;
+        public void Play() => isPlaying = true;
+        public void Pause() => isPlaying = false;
+        public void Stop() => isPlaying = false;
+        public void PlayOneShot(AudioClip c) { }
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public float fieldOfView { get; set; } = 60f;
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+    }
+    public class BoxCollider : Collider { }
+    public class CapsuleCollider : Collider { }
+    public class SphereCollider : Collider { }
+
+    public struct RaycastHit
+    {
+        public Transform transform => null;
+        public Vector3 point => Vector3.zero;
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            return false;
+        }
+    }
+}
