@@ -1,8 +1,8 @@
 /*
  * Common part of every enemy prefab: its state, its DtoEnemy, its HP bar and its name. Init takes
  * the DtoEnemy and HUDInfo of the same object and attaches an HP bar; EnemyDestroy announces the
- * kill (KEY_ENEMY_DIE_CHECK with the DtoEnemy, the only source of the kill rewards) and removes
- * the enemy after its death animation.
+ * kill (KEY_ENEMY_DIE_CHECK with the DtoEnemy, the only source of the kill rewards); the caller
+ * removes the enemy after its death animation.
  */
 using UnityEngine;
 
@@ -49,8 +49,5 @@ public class EnemyBase : MonoBehaviour {
     // 처치 알림 (골드/경험치/아이템/미션 보상은 리스너가 준다)
     public void EnemyDestroy() {
         EventManager.TriggerEventPm1(EventManager.KEY_ENEMY_DIE_CHECK, _EnemyInfo);
-
-        // ActionDie 의 ActionLast 처럼 사망 애니메이션 1초 뒤 제거
-        Destroy(gameObject, 1.0f);
     }
 }

@@ -13,7 +13,7 @@ public class EnemyGen03MN : MonoBehaviour
         _GroupEnemy = GameObject.Find("GROUP_ENEMY");
         EventManager.StartListening(EventManager.KEY_ENEMY_GENERATE, StartLoopEnemyGen);
     }
-    void Destroy()
+    void OnDestroy()
     {
         try { EventManager.StopListening(EventManager.KEY_ENEMY_GENERATE, StartLoopEnemyGen); } catch { }
     }

@@ -15,7 +15,7 @@ public class PlayerSkillGroup : MonoBehaviour
     {
         EventManager.StartListeningPm1(EventManager.KEY_HERO_DIE, CheckGameOver);
     }
-    void Destroy()
+    void OnDestroy()
     {
         try { EventManager.StopListeningPm1(EventManager.KEY_HERO_DIE, CheckGameOver); } catch { }
     }

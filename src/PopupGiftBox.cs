@@ -41,7 +41,7 @@ public class PopupGiftBox : MonoBehaviour
         EventManager.StartListeningPm1(EventManager.KEY_GIFTBOX_USE_API_RESULT, OnApiGiftboxUseResult);
     }
 
-    void Destroy() {
+    void OnDestroy() {
         try {
             EventManager.StopListeningPm1(EventManager.KEY_GIFTBOX_LIST_API_RESULT, OnApiGiftBoxListResult);
             EventManager.StopListeningPm1(EventManager.KEY_GIFTBOX_USE_API_RESULT, OnApiGiftboxUseResult);

@@ -64,7 +64,7 @@ public class PopupPvpLounge : MonoBehaviour
         EventManager.StartListeningPm1(EventManager.KEY_PVP_MATCHING_API_RESULT, OnApiPvpMatchInfoResult);
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         EventManager.StopListeningPm1(EventManager.KEY_PVP_MATCHING_API_RESULT, OnApiPvpMatchInfoResult);
     }

@@ -21,7 +21,7 @@ public class PvePlayerSkillGroup : MonoBehaviour
         EventManager.StartListeningPm1(EventManager.KEY_HERO_DIE, CheckGameOver);
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         try
         {

@@ -69,7 +69,7 @@ public class SceneStageBattleUI : MonoBehaviour
         InitVideoView();
         StartLoopCheckUnityAdTime();
     }
-    void Destory()
+    void OnDestroy()
     {
         try
         {

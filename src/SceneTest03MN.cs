@@ -33,7 +33,7 @@ public class SceneTest03MN : MonoBehaviour {
         _GroupEnemy = GameObject.Find("GROUP_ENEMY");
         EventManager.StartListeningPm1(EventManager.KEY_ENEMY_DIE_CHECK, OnEventCheckEnemyKill);
     }
-    void Destroy()
+    void OnDestroy()
     {
         try { EventManager.StopListeningPm1(EventManager.KEY_ENEMY_DIE_CHECK, OnEventCheckEnemyKill); } catch { }
     }

@@ -56,7 +56,7 @@ public class SceneTest03UI : MonoBehaviour
         EventManager.StartListeningPm1(EventManager.KEY_HERO_PROFILE_UPDATE, this.UiUpdateHeroProfile);
     }
 
-    private void Destory()
+    private void OnDestroy()
     {
         try
         {

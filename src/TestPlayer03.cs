@@ -95,7 +95,7 @@ public class TestPlayer03 : MonoBehaviour
         EventManager.StartListeningPm1(EventManager.KEY_PLAYER_1_SKILL_01, this.AttackSkill);
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         try
         {

@@ -107,11 +107,7 @@ namespace UnityEngine
         }
         static readonly LocalUser s_User = new LocalUser();
         public static SocialPlatforms.ILocalUser localUser => s_User;
-        public static void ReportScore(long score, string board, Action<bool> callback)
-        {
-            StandIn.Output("[Social.ReportScore] " + board + " = " + score);
-            callback?.Invoke(true);
-        }
+        public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(true);
     }
 }
 
