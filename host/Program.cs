@@ -34,6 +34,7 @@ public static class Program
             Console.WriteLine("> " + line);
             if (!Command(line)) break;
         }
+        StandIn.Reset();    // the app closes: its objects are destroyed, as on a device
         server?.Stop();
     }
 

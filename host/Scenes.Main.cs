@@ -131,6 +131,8 @@ public static partial class Scenes
             foreach (var sku in new[] { ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_500, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_1000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_2000,
                 ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_3000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_5000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_8000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_PACKAGE_1 })
                 Child<TagShop>(p.gameObject, sku, t => t._ShopItemId = sku);
+            p._BtnAdRuby = Child<Button>(p.gameObject, "_BtnAdRuby", b => b.onClick.AddListener(() => p.OnBtnVideoShow(1)));
+            p._BtnAdMetal = Child<Button>(p.gameObject, "_BtnAdMetal", b => b.onClick.AddListener(() => p.OnBtnVideoShow(2)));
         });
 
         // ----- village: missions, buildings, gift box, boss call, warehouse -----

@@ -274,6 +274,7 @@ public class PopupSetting : MonoBehaviour
 
         Button.ButtonClickedEvent _event = new Button.ButtonClickedEvent();
         _event.AddListener(() => { ReviewDialogConfirmOk(); });
+        ManageDialog.instance.DialogYesNo(termMsg, _event);
     }
      
     public void ReviewDialogConfirmOk()
