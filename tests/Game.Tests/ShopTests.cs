@@ -33,7 +33,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void APaidProductGrantsWhatItsHandlersSayOnceTheReceiptPasses()
+    public void APaidResultStopsAtTheReceiptCheckAndItsHandlersGrantTheProduct()
     {
         using var play = Village();
         var mg = ManagerGame.instance;
