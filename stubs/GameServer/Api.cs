@@ -40,7 +40,6 @@ namespace GameServer
         private readonly Dictionary<string, Player> _ByAid = new Dictionary<string, Player>();
         private readonly Dictionary<string, Player> _ByGid = new Dictionary<string, Player>();
         private Dictionary<string, string> _Coupons;
-        private readonly HashSet<string> _UsedPurchaseTokens = new HashSet<string>();
         private int _GiftSeq;
         private int _EvtCouponSeq;
 
@@ -58,7 +57,7 @@ namespace GameServer
             _Routes["login/update"] = LoginInfoUpdate;
             _Routes["backup/save"] = BackupSave;
             _Routes["backup/load"] = BackupLoad;
-            _Routes["inapp/check"] = InappCheck;
+            _Routes["inapp/check"] = f => "FAIL"; // ManagerInApp.InAppCheak: the billing stand-in never pays, so no receipt passes
         }
 
         private static Dictionary<string, string> LoadCoupons(string file)
@@ -221,35 +220,6 @@ namespace GameServer
         {
             Player p = Find(f);
             return p == null || p.Backup.Length == 0 ? "NO_DATA" : p.Backup;
-        }
-
-        // ---------------- IN-APP RECEIPT CHECK (ManagerInApp.InAppCheak) ----------------
-        /// <summary>
-        /// "OK" only for a purchase whose signature verifies (SHA1withRSA) against the store's public key
-        /// (GAME_SERVER_BILLING_KEY, base64 X.509), in the purchased state, and not checked before.
-        /// This stand-in holds no key of its own, so without that setting nothing is confirmed.
-        /// </summary>
-        private string InappCheck(Dictionary<string, string> f)
-        {
-            string key = Environment.GetEnvironmentVariable("GAME_SERVER_BILLING_KEY");
-            if (string.IsNullOrEmpty(key)) return "FAIL_NO_KEY";
-            byte[] json, signature;
-            try
-            {
-                json = Convert.FromBase64String(Field(f, "purchaseJson"));
-                signature = Convert.FromBase64String(Encoding.UTF8.GetString(Convert.FromBase64String(Field(f, "signature"))));
-            }
-            catch (FormatException) { return "FAIL_DATA"; }
-            using (RSA rsa = RSA.Create())
-            {
-                rsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(key), out _);
-                if (!rsa.VerifyData(json, signature, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)) return "FAIL_SIGNATURE";
-            }
-            JsonElement purchase = JsonDocument.Parse(json).RootElement;
-            JsonElement state, token;
-            if (purchase.TryGetProperty("purchaseState", out state) && state.GetInt32() != 0) return "FAIL_STATE";
-            if (!purchase.TryGetProperty("purchaseToken", out token) || !_UsedPurchaseTokens.Add(token.GetString())) return "FAIL_USED";
-            return "OK";
         }
     }
 }
