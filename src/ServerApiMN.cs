@@ -137,7 +137,7 @@ public class ServerApiMN : MonoBehaviour
 
     public void OnApiLoginInfoUpdate()
     {
-        Post("/login/update", NewForm(), null);
+        Post("/login/update", NewForm(), null, result => Debug.Log("LoginInfoUpdate : " + result));
     }
 
     // 쿠폰 보상은 선물함으로 들어온다: 성공하면 선물함 알림을 갱신, 실패하면 서버 메시지 표시.
