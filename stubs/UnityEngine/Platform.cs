@@ -105,19 +105,22 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, JsonElement> s_Values;
+        static string s_Dir;
+        // The folder is read once a launch (StandIn.Reset), so a launch keeps writing where it began.
         internal static string SaveDir
         {
             get
             {
+                if (s_Dir != null) return s_Dir;
                 string dir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
                 if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Path.GetTempPath(), "game-save");
                 Directory.CreateDirectory(dir);
-                return dir;
+                return s_Dir = dir;
             }
         }
         static string FilePath => Path.Combine(SaveDir, "prefs.json");
 
-        internal static void Reload() => s_Values = null;
+        internal static void Reload() { s_Values = null; s_Dir = null; }
         static Dictionary<string, JsonElement> Values
         {
             get

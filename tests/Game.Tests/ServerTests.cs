@@ -139,7 +139,6 @@ public class ServerTests
         Assert.Equal("Alice", ManagerGame.instance.GetPlayerNickname());
         Assert.Contains("SaveBaseInfo : 1", play.Log);
 
-        UnityEngine.StandIn.Reset();    // the first device saves its game before the second one starts
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Path.Combine(play.SaveDir, "device2"));
         play.Restart();
         setting = OpenSetting(play);
