@@ -153,11 +153,11 @@ public class ManagerGame : MonoBehaviour {
             SetHeroStartWar(2, 2);
             SetHeroStartWar(3, 3);
 
-        }
+            SetHeroStartWar(1, 2);
+            SetHeroStartWar(2, 1);
+            SetHeroStartWar(3, 3);
 
-        SetHeroStartWar(1, 2);
-        SetHeroStartWar(2, 1);
-        SetHeroStartWar(3, 3);
+        }
 
 
         // Litjson에 float export, import 사용하기 위해 초기화
