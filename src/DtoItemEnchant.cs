@@ -1,6 +1,7 @@
 /*
  * Row of CSV/ITEM_ENCHANT for one item grade: the enchant level cap and, per currency, the cost at +0
- * (Base) and the cost added by each level already reached (Add).
+ * (Base) and the cost added by each level already reached (Add). LibItemDB hands out copies made with
+ * the copy constructor.
  */
 public class DtoItemEnchant
 {
@@ -14,6 +15,17 @@ public class DtoItemEnchant
 
     public DtoItemEnchant()
     {
+    }
+
+    public DtoItemEnchant(DtoItemEnchant src)
+    {
+        this.MaxLv = src.MaxLv;
+        this.BaseGold = src.BaseGold;
+        this.BaseMetal = src.BaseMetal;
+        this.BaseRuby = src.BaseRuby;
+        this.AddGold = src.AddGold;
+        this.AddMetal = src.AddMetal;
+        this.AddRuby = src.AddRuby;
     }
 
     // 강화 비용 - type 1:골드, 2:메탈, 3:루비 / enchantLv: 현재 강화 레벨

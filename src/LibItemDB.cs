@@ -136,6 +136,7 @@ public class LibItemDB : MonoBehaviour
     {
         DtoItem itemAttr    = GetItemAttrInfo(itemId);
         DtoInvenSlot slot   = new DtoInvenSlot();
+        slot.RareLv         = GetItemIdRareLevel(itemId);
         slot.ItemInfo.SetItem(itemAttr);
         int slotNo          = ManagerGame.instance.AddInvenSlot(slot);
 
@@ -535,7 +536,7 @@ public class LibItemDB : MonoBehaviour
 
     public DtoItemEnchant GetItemEnchantRes(int rareLv)
     {
-        return _DataItemEnchant[rareLv];
+        return new DtoItemEnchant(_DataItemEnchant[rareLv]);
     }
 
 
