@@ -347,7 +347,6 @@ public class SubPopupItemInfo : MonoBehaviour
 			ManageDialog.instance.DialogOk (chkTxt);
 		} else {
 			int makeAddMetalCnt = SceneMainMN.instance._LibItem.GetDismantleMetalCnt (_InvenSlot.RareLv, _InvenSlot.RareLv);
-			ManagerGame.instance.AddMetalCnt (makeAddMetalCnt);
 
 			string chkTxt = string.Format (I2.Loc.LocalizationManager.GetTermTranslation ("DIALOG/DLG_MSG_ITEM_DISMANTLE_COMPLETE_1"), makeAddMetalCnt);
 			ManageDialog.instance.DialogOk (chkTxt);
