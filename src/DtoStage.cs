@@ -40,9 +40,10 @@ public class DtoStage
         this.NowLevel = level;
     }
 
-    // "DD_AA_CC_LL" (난이도 포함), "AA_CC_LL" 이면 난이도는 그대로
+    // "DD_AA_CC_LL" (난이도 포함), "AA_CC_LL" 이면 난이도는 그대로, 빈 값(전투 후 지운 스테이지)이면 그대로
     public void SetStageFull(string stageFull)
     {
+        if (string.IsNullOrEmpty(stageFull)) return;
         string[] parts = stageFull.Split('_');
         int start = 0;
         if (parts.Length >= 4)

@@ -85,12 +85,12 @@ public class PopupItemCall : MonoBehaviour {
                 return;
             }
 
-            ManagerGame.instance.SetTodayFreeItem(1, dateMMDD);
-            
             if (cnt + 1 > invenCnt) {
                 ManageDialog.instance.DialogOk(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_INVEN_FULL"));
                 return;
             }
+
+            ManagerGame.instance.SetTodayFreeItem(1, dateMMDD);
             
             slotNo = SceneMainMN.instance.CallItemGet(_TopHeroLevel);
             
