@@ -212,8 +212,6 @@ public static partial class Scenes
         Child<LibArtifact>(root, "LibArtifact", l => l._ArrIcon = ArtifactIds.Select(id => Art<Sprite>(id)).ToArray());
     }
 
-    static GameObject HeroWar(int type) => Prefab("HeroWar" + type);
-
     // ----- SceneMain helpers -----
     static T Popup<T>(GameObject parent, Action<T> set = null) where T : Component => Child(parent, typeof(T).Name, set, false);
 
