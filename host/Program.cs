@@ -55,7 +55,8 @@ public static class Program
         return !StandIn.QuitRequested;
     }
 
-    // call <Type>[#n].<Method> [args…]: a public method on the n-th live instance of a component type.
+    // call <Type>[#n].<Method> [args…]: a method on the n-th live instance of a component type (a
+    // public handler, or an engine callback such as OnTriggerEnter).
     static void Call(string[] words)
     {
         if (words.Length == 0) { Console.WriteLine("usage: call <Type>[#n].<Method> [args]"); return; }
@@ -69,9 +70,9 @@ public static class Program
         if (all.Length < n) { Console.WriteLine("no live " + typePart + " #" + n); return; }
         object target = all[n - 1];
         string[] args = words.Skip(1).ToArray();
-        var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+        var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(x => x.Name == method && x.GetParameters().Length >= args.Length)
-            .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+            .OrderBy(x => !x.IsPublic).ThenBy(x => x.GetParameters().Length).FirstOrDefault();
         if (m == null) { Console.WriteLine("no such method: " + typePart + "." + method); return; }
         var ps = m.GetParameters();
         object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType)
@@ -80,9 +81,12 @@ public static class Program
         catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
     }
 
+    // An engine object argument (a contact's collider) is the newest active object of that name.
     static object Convert(string s, Type t)
     {
         if (t == typeof(string) || t == typeof(object)) return s;
+        if (typeof(Component).IsAssignableFrom(t))
+            return UnityEngine.Object.FindObjectsOfType(t).Cast<Component>().LastOrDefault(c => c.name == s);
         if (t.IsEnum) return Enum.Parse(t, s, true);
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }

@@ -102,7 +102,7 @@ public static partial class Scenes
             h._ArrSkillId = Many(3, k => "SKILL_AT" + (char)('A' + type - 1) + "_" + (k + 1));
             // the sword's first two skills and the lightning (skill 2 of types 1, 4, 5) stay where they
             // land; every other skill flies
-            var skills = Many(3, k => Bullet("Skill" + type + "_0" + (k + 1), "T_ALLI_SKILL", 1f, type == 2 ? k < 2 : k == 1 && type != 3));
+            var skills = Many(3, k => Bullet("Skill" + type + "_0" + (k + 1), "T_ALLI_SKILL", type == 2 ? k < 2 : k == 1 && type != 3));
             h._PF_SKILL_01 = skills[0]; h._PF_SKILL_02 = skills[1]; h._PF_SKILL_03 = skills[2];
             h._POS_SKILL_FRONT = Obj("POS_SKILL_FRONT", go).transform;
             h._POS_SKILL_FRONT.localPosition = new Vector3(0, 0.5f, 0);
@@ -113,10 +113,10 @@ public static partial class Scenes
     }
 
     // A bullet or skill effect: whoever it touches reads its damage from SkillDamage.
-    static GameObject Bullet(string name, string tag, float radius = 0.5f, bool strike = false)
+    static GameObject Bullet(string name, string tag, bool strike = false)
     {
         var go = Prefab(name, typeof(SkillDamage), typeof(SelfDestroy), strike ? typeof(EffectStrike) : typeof(EffectProjectile));
-        Add<SphereCollider>(go, c => { c.isTrigger = true; c.radius = radius; });
+        Add<SphereCollider>(go, c => c.isTrigger = true);
         go.tag = tag;
         return go;
     }

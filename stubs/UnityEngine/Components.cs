@@ -1,8 +1,7 @@
 // Stand-in for Unity's engine components and assets, holding values only: Animator (keeps its
 // parameters; Play sets the state that GetCurrentAnimatorStateInfo reports; no transitions and
-// no clip events), audio (no sound), Camera, colliders and Physics (a raycast finds nothing; a
-// trigger touching another collider, both taken as spheres, gets OnTriggerEnter on both sides),
-// and the blank assets Sprite, AudioClip and Texture2D.
+// no clip events), audio (no sound), Camera, colliders and Physics (a raycast finds nothing,
+// there are no contacts), and the blank assets Sprite, AudioClip and Texture2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +104,7 @@ namespace UnityEngine
     }
     public class BoxCollider : Collider { }
     public class CapsuleCollider : Collider { }
-    public class SphereCollider : Collider { public float radius { get; set; } = 0.5f; }
+    public class SphereCollider : Collider { }
 
     public struct RaycastHit
     {
@@ -119,28 +118,6 @@ namespace UnityEngine
         {
             hitInfo = default;
             return false;
-        }
-
-        static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
-
-        // After each fixed step: a trigger that starts touching another collider.
-        internal static void StepTriggers()
-        {
-            var all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
-            var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Length; i++)
-                for (int j = i + 1; j < all.Length; j++)
-                {
-                    Collider a = all[i], b = all[j];
-                    if (!a.isTrigger && !b.isTrigger || a.gameObject == b.gameObject) continue;
-                    float reach = ((a as SphereCollider)?.radius ?? 0.5f) + ((b as SphereCollider)?.radius ?? 0.5f);
-                    if (Vector3.Distance(a.transform.position, b.transform.position) > reach) continue;
-                    now.Add((a, b));
-                    if (s_Touching.Contains((a, b))) continue;
-                    a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
-                    b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
-                }
-            s_Touching = now;
         }
     }
 }

@@ -261,7 +261,6 @@ namespace UnityEngine
                 if (n == 10) { s_FixedAccumulator = 0; break; }
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 foreach (var mb in Behaviours()) if (mb._Started && Running(mb)) Call(mb, "FixedUpdate");
-                Physics.StepTriggers();
             }
 
             foreach (var mb in Behaviours()) if (mb._Started && Running(mb)) Call(mb, "Update");

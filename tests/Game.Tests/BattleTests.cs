@@ -129,7 +129,8 @@ public class BattleTests
         Assert.Equal(mp - 20, heroes[0]._HeroInfo._MP);
         Assert.True(button._IconCooltime.gameObject.activeSelf);
         heroes[0].AnimEventAttack("SKILL_01");
-        play.Run(0.1f);
+        var skill = GameObject.Find("Skill2_01(Clone)").GetComponent<Collider>();
+        Enemies.GetChild(0).gameObject.SendMessage("OnTriggerEnter", skill);    // the contact the host types
         Assert.True(EnemyHp < hp);
 
         var healer = heroes[1]._HeroInfo;
