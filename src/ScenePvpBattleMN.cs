@@ -118,85 +118,91 @@ public class ScenePvpBattleMN : MonoBehaviour
     {
         for (int i = 1; i <= 3; i++)
         {
-            DtoHero heroInfo = new DtoHero();
-
-            // 전투에 지정된 순서대로 로드함
-            int playerNo = ManagerGame.instance.GetHeroStartWar(i);
-            heroInfo._Level = ManagerGame.instance.GetHeroLevel(playerNo);
-
-            #region 히어로 장비 스탯 합산하기
-            heroInfo = LibHero.instance.GetHeroAttr(playerNo, heroInfo._Level);
-            heroInfo._PlayerType = playerNo;
-
-            for (int i2 = 1; i2 <= 6; i2++)
-            {
-                DtoInvenSlot invenSlot = ManagerGame.instance.GetHeroItemSlot(heroInfo._PlayerType, i2);
-
-                LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId1, invenSlot.ItemInfo.AttrValue1);
-                LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId2, invenSlot.ItemInfo.AttrValue2);
-                LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId3, invenSlot.ItemInfo.AttrValue3);
-                LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId4, invenSlot.ItemInfo.AttrValue4);
-                LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId5, invenSlot.ItemInfo.AttrValue5);
-            }
-            #endregion
-
-            #region 히어로 스킬 - 스킬별 스탯 합산하여 전체 완력, 민첩 체력 수치 증가한다.
-
-            // 공용 스킬 계산
-            // 1. 이스킬을 보유한 영웅에게 해당 스킬 수치만큼 스텟 증가(10/20/30)
-            string key = "ID_SKILL_ADD_STR";
-            DtoSkill skillInfo = LibSkill.instance.GetSkillInfo(key);
-            int skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
-            skillInfo.Level = skillLevel;
-            long value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
-            heroInfo._STR += (int)value;
-
-            key = "ID_SKILL_ADD_INT";
-            skillInfo = LibSkill.instance.GetSkillInfo(key);
-            skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
-            skillInfo.Level = skillLevel;
-            value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
-            heroInfo._INT += (int)value;
-
-            key = "ID_SKILL_ADD_AGT";
-            skillInfo = LibSkill.instance.GetSkillInfo(key);
-            skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
-            skillInfo.Level = skillLevel;
-            value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
-            heroInfo._AGT += (int)value;
-            #endregion
-
-            #region 유물(Artifact)별 버프 연산 50%(힘,민첩,지능,체력), 힘&민첩&지능&체력 추가 증가
-            LibArtifact.instance.GetHeroBuff(1, ref heroInfo);
-
-            // 증가된 스탯 값
-            LibHero.instance.GetHeroAttrReSum(ref heroInfo);
-            LibArtifact.instance.GetHeroBuff(2, ref heroInfo);
-            #endregion
-
-            #region 보유한 스킬 보너스 스탯 계산(고유값 기반)
-            System.Text.StringBuilder sbSkillOption = new System.Text.StringBuilder();
-            for (int ii = 0; ii < 6; ii++)
-            {
-                string skillKeyValue = LibHero.instance._ArrHeroList[i - 1]._ArrSkillId[ii];
-
-                string skillLevelKey = ManagerGame.instance.MakeTagKey("_PLAYER_NO_" + i + "_SKILL_" + skillKeyValue, "_LEVEL__");
-                int skillLv = ManagerGame.instance.GetSkillLevel(i, skillKeyValue);
-                sbSkillOption.Append(skillLv.ToString());
-                if (ii < 5)
-                {
-                    sbSkillOption.Append("|");
-                }
-            }
-            #endregion
-            string[] skillOption = Utils.GetStringSplit(sbSkillOption.ToString());
-
-            var pvpHero = new DtoPvpHero();
-            pvpHero.HeroInfo.SetDtoHero(heroInfo);
-            pvpHero.SetSKillLevel(skillOption);
-
-            _LstPvpHero.Add(pvpHero);
+            _LstPvpHero.Add(MakeMyPvpHero(i));
         }
+    }
+
+    // 전투 순서 i 의 내 영웅 (ServerApiMN 이 같은 값을 서버에 보낸다)
+    public static DtoPvpHero MakeMyPvpHero(int i)
+    {
+        DtoHero heroInfo = new DtoHero();
+
+        // 전투에 지정된 순서대로 로드함
+        int playerNo = ManagerGame.instance.GetHeroStartWar(i);
+        heroInfo._Level = ManagerGame.instance.GetHeroLevel(playerNo);
+
+        #region 히어로 장비 스탯 합산하기
+        heroInfo = LibHero.instance.GetHeroAttr(playerNo, heroInfo._Level);
+        heroInfo._PlayerType = playerNo;
+
+        for (int i2 = 1; i2 <= 6; i2++)
+        {
+            DtoInvenSlot invenSlot = ManagerGame.instance.GetHeroItemSlot(heroInfo._PlayerType, i2);
+
+            LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId1, invenSlot.ItemInfo.AttrValue1);
+            LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId2, invenSlot.ItemInfo.AttrValue2);
+            LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId3, invenSlot.ItemInfo.AttrValue3);
+            LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId4, invenSlot.ItemInfo.AttrValue4);
+            LibHero.instance.AddHeroAttr(ref heroInfo, invenSlot.ItemInfo.AttrId5, invenSlot.ItemInfo.AttrValue5);
+        }
+        #endregion
+
+        #region 히어로 스킬 - 스킬별 스탯 합산하여 전체 완력, 민첩 체력 수치 증가한다.
+
+        // 공용 스킬 계산
+        // 1. 이스킬을 보유한 영웅에게 해당 스킬 수치만큼 스텟 증가(10/20/30)
+        string key = "ID_SKILL_ADD_STR";
+        DtoSkill skillInfo = LibSkill.instance.GetSkillInfo(key);
+        int skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
+        skillInfo.Level = skillLevel;
+        long value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
+        heroInfo._STR += (int)value;
+
+        key = "ID_SKILL_ADD_INT";
+        skillInfo = LibSkill.instance.GetSkillInfo(key);
+        skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
+        skillInfo.Level = skillLevel;
+        value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
+        heroInfo._INT += (int)value;
+
+        key = "ID_SKILL_ADD_AGT";
+        skillInfo = LibSkill.instance.GetSkillInfo(key);
+        skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
+        skillInfo.Level = skillLevel;
+        value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
+        heroInfo._AGT += (int)value;
+        #endregion
+
+        #region 유물(Artifact)별 버프 연산 50%(힘,민첩,지능,체력), 힘&민첩&지능&체력 추가 증가
+        LibArtifact.instance.GetHeroBuff(1, ref heroInfo);
+
+        // 증가된 스탯 값
+        LibHero.instance.GetHeroAttrReSum(ref heroInfo);
+        LibArtifact.instance.GetHeroBuff(2, ref heroInfo);
+        #endregion
+
+        #region 보유한 스킬 보너스 스탯 계산(고유값 기반)
+        System.Text.StringBuilder sbSkillOption = new System.Text.StringBuilder();
+        for (int ii = 0; ii < 6; ii++)
+        {
+            string skillKeyValue = LibHero.instance._ArrHeroList[i - 1]._ArrSkillId[ii];
+
+            string skillLevelKey = ManagerGame.instance.MakeTagKey("_PLAYER_NO_" + i + "_SKILL_" + skillKeyValue, "_LEVEL__");
+            int skillLv = ManagerGame.instance.GetSkillLevel(i, skillKeyValue);
+            sbSkillOption.Append(skillLv.ToString());
+            if (ii < 5)
+            {
+                sbSkillOption.Append("|");
+            }
+        }
+        #endregion
+        string[] skillOption = Utils.GetStringSplit(sbSkillOption.ToString());
+
+        var pvpHero = new DtoPvpHero();
+        pvpHero.HeroInfo.SetDtoHero(heroInfo);
+        pvpHero.SetSKillLevel(skillOption);
+
+        return pvpHero;
     }
     
     void InitEnemyHero()

@@ -166,9 +166,35 @@ public class ServerApiMN : MonoBehaviour
 
     /////////////////////// PVP / PVE ///////////////////////
 
+    // 라운지와 매칭 요청에 내 영웅 3명을 보낸다: 다른 플레이어의 매칭 상대가 된다.
+    WWWForm NewPvpForm()
+    {
+        WWWForm form = NewForm();
+        form.AddField("Hero", MyPvpHeroJson());
+        return form;
+    }
+
+    // 매칭 결과 TargetHero 의 Hero 와 같은 모양 : {"Hero1":[{"DtoHero":{...}},{"HeroSkill":"1|1|1|1|1|1"}], ...}
+    static string MyPvpHeroJson()
+    {
+        JsonData heroes = new JsonData();
+        for (int order = 1; order <= 3; order++) {
+            DtoPvpHero hero = ScenePvpBattleMN.MakeMyPvpHero(order);
+            JsonData info = new JsonData();
+            info["DtoHero"] = JsonMapper.ToObject(JsonMapper.ToJson(hero.HeroInfo));
+            JsonData skill = new JsonData();
+            skill["HeroSkill"] = string.Join("|", hero.SkillLevel);
+            JsonData one = new JsonData();
+            one.Add(info);
+            one.Add(skill);
+            heroes["Hero" + order] = one;
+        }
+        return heroes.ToJson();
+    }
+
     public void OnApiPvpLounge()
     {
-        Post("/pvp/lounge", NewForm(), EventManager.KEY_PVP_LOUNGE_API_RESULT);
+        Post("/pvp/lounge", NewPvpForm(), EventManager.KEY_PVP_LOUNGE_API_RESULT);
     }
 
     public void OnApiPvpRank()
@@ -182,7 +208,7 @@ public class ServerApiMN : MonoBehaviour
 
     public void OnApiPvpMatching()
     {
-        Post("/pvp/matching", NewForm(), EventManager.KEY_PVP_MATCHING_API_RESULT);
+        Post("/pvp/matching", NewPvpForm(), EventManager.KEY_PVP_MATCHING_API_RESULT);
     }
 
     public void OnApiPvpBattleResult(int isVictory, string enemyUserNo)
