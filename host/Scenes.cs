@@ -14,6 +14,8 @@ public static partial class Scenes
         StandIn.Scenes[ManagerGame.SCENE_INTRO] = SceneIntro;
         StandIn.Scenes[ManagerGame.SCENE_LOADING] = SceneLoading;
         StandIn.Scenes[ManagerGame.SCENE_MAIN] = SceneMain;
+        StandIn.Scenes[ManagerGame.SCENE_PVP_BATTLE] = ScenePvpBattle;
+        StandIn.Scenes["ScenePvpLounge"] = ScenePvpLounge;
     }
 
     // ----- helpers -----
