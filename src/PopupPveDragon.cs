@@ -153,6 +153,11 @@ public class PopupPveDragon : MonoBehaviour
 		_DtoPvpMyInfo.NowRank = int.Parse(nowRank);
 		_TxtMyRank.text = nowRank;
 
+		_DtoPvpMyInfo.PrevDT = jsonDragonBossPve["PveUserInfo"][0]["PrevDT"].ToString();
+		_DtoPvpMyInfo.PrevRank = int.Parse(jsonDragonBossPve["PveUserInfo"][0]["PrevRank"].ToString());
+		_DtoPvpMyInfo.PrevBonusType = jsonDragonBossPve["PveUserInfo"][0]["PrevBonusType"].ToString();
+		_DtoPvpMyInfo.PrevBonusDT = jsonDragonBossPve["PveUserInfo"][0]["PrevBonusDT"].ToString();
+
 		string ticketCnt = jsonDragonBossPve["PvPUserInfo"][0]["TicketCnt"].ToString();
 		_DtoPvpMyInfo.TicketCnt = int.Parse(ticketCnt);
 		_TxtTicketCnt.text = "(" + ManagerGame.instance.GetPveDragonTicketCnt().ToString() + ")";
@@ -206,5 +211,15 @@ public class PopupPveDragon : MonoBehaviour
 
 	public void OnBtnPvpBattle()
 	{
+		int ticket = ManagerGame.instance.GetPveDragonTicketCnt();
+		if (ticket <= 0)
+		{
+			ManageDialog.instance.DialogOk(I2.Loc.LocalizationManager.GetTermTranslation("PVP/POPUP_PVP_BATTLE_TICKET_EMPTY"));
+			return;
+		}
+		ManagerGame.instance.SetPveDragonTicketCnt(ticket - 1);
+
+		ManagerGame.instance.SetNextSceneName(ManagerGame.SCENE_PVE_DRAGON);
+		ManagerGame.instance.SceneLoad(ManagerGame.SCENE_LOADING);
 	}
 }
