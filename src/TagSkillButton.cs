@@ -41,6 +41,7 @@ public class TagSkillButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     private Coroutine _LoopCooltime;
     private Coroutine _LoopManaCheck;
     private PlayerSkillGroup _PlayerSkillGroup;
+    private PvePlayerSkillGroup _PvePlayerSkillGroup;
 
     #endregion
 
@@ -55,7 +56,8 @@ public class TagSkillButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         this._SkillInfo.SkillActionNo = oSkillActionNo;
 
         this._PlayerSkillGroup = this.GetComponentInParent<PlayerSkillGroup>();
-        int playerType = this._PlayerSkillGroup._Player._HeroInfo._PlayerType;
+        this._PvePlayerSkillGroup = this.GetComponentInParent<PvePlayerSkillGroup>();
+        int playerType = this.HeroInfo()._PlayerType;
         this._IconSkill.sprite = LibHero.instance._ArrHeroList[playerType - 1]._ArrSkillIcon[oSkillActionNo - 1];
         this._IconCooltime.gameObject.SetActive(false);
         this._IsUseSkill = true;
@@ -113,12 +115,12 @@ public class TagSkillButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     IEnumerator LoopManaCheck()
     {
-        while (this._PlayerSkillGroup._Player._PS != HeroBattleMN.STATUS.DIE && this._PlayerSkillGroup._Player._HeroInfo._HP > 0)
+        while (!this.IsHeroDie() && this.HeroInfo()._HP > 0)
         {
-            if (this._SkillInfo.Mana > this._PlayerSkillGroup._Player._HeroInfo._MP)
+            if (this._SkillInfo.Mana > this.HeroInfo()._MP)
             {
                 this._CoverMana.SetActive(true);
-                this._TxtMana.text = this._PlayerSkillGroup._Player._HeroInfo._MP + "/" + this._SkillInfo.Mana;
+                this._TxtMana.text = this.HeroInfo()._MP + "/" + this._SkillInfo.Mana;
             }
             else
             {
@@ -127,6 +129,17 @@ public class TagSkillButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
             yield return new WaitForSeconds(1.0f);
         }
+    }
+
+    // 스테이지는 PlayerSkillGroup, PVE 는 PvePlayerSkillGroup 아래에 놓인다.
+    DtoHero HeroInfo()
+    {
+        return this._PvePlayerSkillGroup != null ? this._PvePlayerSkillGroup._Player._HeroInfo : this._PlayerSkillGroup._Player._HeroInfo;
+    }
+
+    bool IsHeroDie()
+    {
+        return this._PvePlayerSkillGroup != null ? this._PvePlayerSkillGroup._Player._PS == PveHeroMN.STATUS.DIE : this._PlayerSkillGroup._Player._PS == HeroBattleMN.STATUS.DIE;
     }
 
     #endregion
