@@ -64,6 +64,7 @@ public class PlayCooltimeMN : MonoBehaviour
 				} else {
 					nTicketCnt += 1;
 					ManagerGame.instance.SetPveDragonTicketCnt (nTicketCnt);
+					ManagerGame.instance.SetPveDragonCooltime (ManagerGame.instance._MAX_PVE_DRAGON_COOLTIME);
 				}
 			}
 
