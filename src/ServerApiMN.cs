@@ -198,9 +198,12 @@ public class ServerApiMN : MonoBehaviour
         Post("/pvp/bonus", NewForm(), EventManager.KEY_PVP_BONUS_GET_API_RESULT);
     }
 
+    // 티켓은 기기에 있다: 서버가 라운지 응답 PvPUserInfo 의 TicketCnt 로 돌려준다.
     public void OnApiPveLounge()
     {
-        Post("/pve/lounge", NewForm(), EventManager.KEY_PVE_DRAGON_API_RESULT);
+        WWWForm form = NewForm();
+        form.AddField("TicketCnt", ManagerGame.instance.GetPveDragonTicketCnt().ToString());
+        Post("/pve/lounge", form, EventManager.KEY_PVE_DRAGON_API_RESULT);
     }
 
     public void OnApiPveBonusGet()

@@ -25,6 +25,7 @@ namespace GameServer
         {
             Server server = new Server();
             server.AddMainRoutes(couponFile);
+            server.AddPveRoutes();
             for (int attempt = 0; ; attempt++)
             {
                 int p = port != 0 ? port : FreePort();
