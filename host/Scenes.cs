@@ -14,6 +14,7 @@ public static partial class Scenes
         StandIn.Scenes[ManagerGame.SCENE_INTRO] = SceneIntro;
         StandIn.Scenes[ManagerGame.SCENE_LOADING] = SceneLoading;
         StandIn.Scenes[ManagerGame.SCENE_MAIN] = SceneMain;
+        StandIn.Scenes[ManagerGame.SCENE_PVE_DRAGON] = ScenePveDragon;
     }
 
     // ----- helpers -----
