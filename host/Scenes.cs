@@ -17,6 +17,7 @@ public static partial class Scenes
         StandIn.Scenes[ManagerGame.SCENE_BATTLE] = SceneStageBattle;
         StandIn.Scenes[ManagerGame.SCENE_PVP_BATTLE] = ScenePvpBattle;
         StandIn.Scenes["ScenePvpLounge"] = ScenePvpLounge;
+        StandIn.Scenes[ManagerGame.SCENE_PVE_DRAGON] = ScenePveDragon;
     }
 
     // ----- helpers -----

@@ -26,6 +26,7 @@ namespace GameServer
             Server server = new Server();
             server.AddMainRoutes(couponFile);
             server.AddPvpRoutes();
+            server.AddPveRoutes();
             for (int attempt = 0; ; attempt++)
             {
                 int p = port != 0 ? port : FreePort();
