@@ -36,19 +36,19 @@ public class EnemyGen03MN : MonoBehaviour
     private IEnumerator LoopEnemyGen()
     {
         Vector3 cameraPos = Camera.main.transform.position;
-        int act = SceneStageBattleMN.instance._Stage.NowAct;
-        int chapter = SceneStageBattleMN.instance._Stage.NowChapter;
-        int stage = SceneStageBattleMN.instance._Stage.NowLevel;
-        int waveLevel = (act - 1) * SceneStageBattleMN.instance._Stage.MaxChapter * SceneStageBattleMN.instance._Stage.MaxLevel
-                       + (chapter - 1) * SceneStageBattleMN.instance._Stage.MaxLevel + stage;
-        DtoStageEnemy stageEnemy = SceneStageBattleMN.instance._LibEnemy.GetStageEnemyInfo(waveLevel);
+        int act = SceneTest03MN.instance._Stage.NowAct;
+        int chapter = SceneTest03MN.instance._Stage.NowChapter;
+        int stage = SceneTest03MN.instance._Stage.NowLevel;
+        int waveLevel = (act - 1) * SceneTest03MN.instance._Stage.MaxChapter * SceneTest03MN.instance._Stage.MaxLevel
+                       + (chapter - 1) * SceneTest03MN.instance._Stage.MaxLevel + stage;
+        DtoStageEnemy stageEnemy = SceneTest03MN.instance._LibEnemy.GetStageEnemyInfo(waveLevel);
 
         int rndCnt = UnityEngine.Random.Range(2, 10);
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
         for (int i = 0; i < rndCnt; i++)
         {
             int enemyNo = UnityEngine.Random.Range(stageEnemy.MinEnemyNo, stageEnemy.MaxEnemyNo + 1);
-            GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectEnemyNo(SceneStageBattleMN.instance._Stage.Difficult, enemyNo);
+            GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectEnemyNo(SceneTest03MN.instance._Stage.Difficult, enemyNo);
             string enemyName = go.name;
             GameObject item = Instantiate(go);
             item.GetComponent<EnemyBase>()._EnemyName = enemyName;
@@ -71,7 +71,7 @@ public class EnemyGen03MN : MonoBehaviour
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
         var _cameraPos = Camera.main.transform.position;
 
-        GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectBossStage(SceneStageBattleMN.instance._Stage.Difficult, 0);
+        GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectBossStage(SceneTest03MN.instance._Stage.Difficult, 0);
         string enemyName = go.name;
         GameObject item = Instantiate(go);
         item.GetComponent<EnemyBase>()._EnemyName = enemyName;
@@ -87,7 +87,7 @@ public class EnemyGen03MN : MonoBehaviour
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
         var _cameraPos = Camera.main.transform.position;
 
-        GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectBossStage(SceneStageBattleMN.instance._Stage.Difficult, 5);
+        GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectBossStage(SceneTest03MN.instance._Stage.Difficult, 5);
         string enemyName = go.name;
         GameObject item = Instantiate(go);
         item.GetComponent<EnemyBase>()._EnemyName = enemyName;
@@ -103,7 +103,7 @@ public class EnemyGen03MN : MonoBehaviour
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
         var _cameraPos = Camera.main.transform.position;
 
-        GameObject go = SceneStageBattleMN.instance._LibEnemy.GetObjectBossStage(SceneStageBattleMN.instance._Stage.Difficult, 11);
+        GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectBossStage(SceneTest03MN.instance._Stage.Difficult, 11);
         string enemyName = go.name;
         GameObject item = Instantiate(go);
         item.GetComponent<EnemyBase>()._EnemyName = enemyName;

@@ -20,6 +20,9 @@ public class SceneTest03MN : MonoBehaviour {
     public TestPlayer03 _Player = null;
     [Header("- Prefab -")]
     public GameObject _FP_HUD = null;
+    [Header("- Stage -")]
+    public LibEnemy _LibEnemy = null;
+    public DtoStage _Stage = new DtoStage();
 
     [HideInInspector]
     public GAME_STATUS _GAME_STATUS;

@@ -123,7 +123,7 @@ public class TestPlayer03 : MonoBehaviour
             RaycastHit oHit;
             if (Physics.Raycast(this._RaycastPos, this.transform.forward, out oHit, 100f, this._TargetLayer))
             {
-                SceneStageBattleMN.instance._IsWar = true;
+                SceneTest03MN.instance._IsWar = true;
                 this._Target = oHit.transform.gameObject.GetComponent<EnemyChildHumanoidNormal>();
             }
         }
@@ -134,7 +134,7 @@ public class TestPlayer03 : MonoBehaviour
         if (this.transform.position.x >= 90)
         {
             this.ChangePlayerStatus(1);
-            SceneStageBattleMN.instance.SceneLoad();
+            SceneTest03MN.instance.SceneLoad();
             return;
         }
 
@@ -317,7 +317,7 @@ public class TestPlayer03 : MonoBehaviour
     /// </summary>
     private void AttachHud()
     {
-        GameObject oGoHud = SceneStageBattleMN.instance.Get_PF_HUD();
+        GameObject oGoHud = SceneTest03MN.instance.Get_PF_HUD();
         oGoHud.transform.position = new Vector3(0, 100, 0);
         oGoHud.AddComponent<HUDFollowObject>();
         oGoHud.GetComponent<HUDFollowObject>().setOffset(this._HUD._Offset);
