@@ -14,6 +14,10 @@ public static partial class Scenes
         StandIn.Scenes[ManagerGame.SCENE_INTRO] = SceneIntro;
         StandIn.Scenes[ManagerGame.SCENE_LOADING] = SceneLoading;
         StandIn.Scenes[ManagerGame.SCENE_MAIN] = SceneMain;
+        StandIn.Scenes["SceneTest01"] = SceneTest01;
+        StandIn.Scenes["SceneTest02"] = SceneTest02;
+        StandIn.Scenes["SceneTest03"] = SceneTest03;
+        StandIn.Scenes["SceneTest04"] = SceneTest04;
     }
 
     // ----- helpers -----
