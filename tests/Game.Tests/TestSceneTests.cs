@@ -1,0 +1,77 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TestSceneTests
+{
+    [Theory]
+    [InlineData("SceneTest01", "Test01MN", 15f)]
+    [InlineData("SceneTest02", "Test02MN", 25f)]
+    public void AStoppedHeroStaysAndARunningOneReloadsTheSceneAtTheFinish(string scene, string manager, float toFinish)
+    {
+        using var play = new Play();
+        play.Load(scene);
+        play.Run(0.1f);
+        foreach (var no in new[] { 1, 3, 4 }) Program.Command("call " + manager + ".OnBtnEvent " + no);
+        play.Run(toFinish);
+        Assert.Single(play.Log, "[scene] " + scene);
+        Program.Command("call " + manager + ".OnBtnEvent 2");
+        play.Run(toFinish);
+        Assert.Equal(2, play.Log.Count(l => l == "[scene] " + scene));
+        play.NoErrors();
+    }
+
+    [Fact]
+    public void Scene03SpawnsAWaveCastsTheSkillsAndPaysTheGoldOfEachKill()
+    {
+        using var play = new Play();
+        play.Load("SceneTest03");
+        play.Run(0.1f);
+        var hero = play.Get<TestPlayer03>();
+        var anim = hero.GetComponent<Animator>();
+        int wave = GameObject.Find("GROUP_ENEMY").transform.childCount;
+        Assert.InRange(wave, 2, 9);
+        for (int n = 1; n <= 3; n++)
+        {
+            play.Get<SceneTest03UI>().OnBtnSkillPlayer1(n);
+            Assert.True(anim.GetBool("tSkill0" + n));
+            Assert.Equal(TestPlayer03.STATUS.ATTACK, hero._PLAYER_STATUS);
+        }
+
+        anim.Play("IDLE");
+        play.Run(10.3f);
+        anim.Play("1HAttack");
+        for (int i = 0; i < 5; i++)
+        {
+            play.Get<SceneTest03MN>().OnBtnEvent(3);
+            hero.AnimEvent(99999);
+        }
+        play.Run(2f);
+        Assert.Equal(0, GameObject.Find("GROUP_ENEMY").transform.childCount);
+        Assert.Equal((wave * 10).ToString(), play.Text("_TxtGold"));
+        play.NoErrors();
+    }
+
+    [Fact]
+    public void Scene04PreviewsEachAnimationAndCastsTheSkillsAtTheTarget()
+    {
+        using var play = new Play();
+        play.Load("SceneTest04");
+        play.Run(0.1f);
+        var mage = play.Get<TestHeroMN04>();
+        for (int n = 1; n <= 8; n++) { mage.OnBtnClick(n); play.Get<TestHeroSword04>().OnBtnClick(n); }
+        Assert.All(new[] { "tDie", "tGetup", "tBaseAttack", "tSkillAttack01", "tSkillAttack02", "tSkillAttack03" },
+            t => Assert.True(mage.GetComponent<Animator>().GetBool(t)));
+
+        mage.OnBtnClick(6);
+        mage.AnimEventAttack("SKILL_01");
+        mage.OnBtnClick(7);
+        mage.AnimEventAttack("SKILL_02");
+        play.Get<TestHeroSword04>().AnimEventAttack("SKILL_03");
+        play.Run(0.5f);
+        var target = GameObject.Find("TestMon01").transform.position;
+        Assert.All(new[] { "SkillMeteor(Clone)", "SkillLightningStorm(Clone)" },
+            n => Assert.True(Vector3.Distance(target, GameObject.Find(n).transform.position) < 0.01f, n));
+        play.NoErrors();
+    }
+}
