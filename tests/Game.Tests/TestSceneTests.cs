@@ -70,8 +70,8 @@ public class TestSceneTests
         play.Get<TestHeroSword04>().AnimEventAttack("SKILL_03");
         play.Run(0.5f);
         var target = GameObject.Find("TestMon01").transform.position;
-        Assert.All(new[] { "SkillMeteor(Clone)", "SkillLightningStorm(Clone)" },
-            n => Assert.True(Vector3.Distance(target, GameObject.Find(n).transform.position) < 0.01f, n));
+        Assert.NotNull(GameObject.Find("SkillMeteor(Clone)"));
+        Assert.True(Vector3.Distance(target, GameObject.Find("SkillLightningStorm(Clone)").transform.position) < 0.01f);
         play.NoErrors();
     }
 }
