@@ -18,6 +18,10 @@ public static partial class Scenes
         StandIn.Scenes[ManagerGame.SCENE_PVP_BATTLE] = ScenePvpBattle;
         StandIn.Scenes["ScenePvpLounge"] = ScenePvpLounge;
         StandIn.Scenes[ManagerGame.SCENE_PVE_DRAGON] = ScenePveDragon;
+        StandIn.Scenes["SceneTest01"] = SceneTest01;
+        StandIn.Scenes["SceneTest02"] = SceneTest02;
+        StandIn.Scenes["SceneTest03"] = SceneTest03;
+        StandIn.Scenes["SceneTest04"] = SceneTest04;
     }
 
     // ----- helpers -----
