@@ -9,19 +9,14 @@ public static partial class Scenes
     // ----- SceneStageBattle -----
     static void SceneStageBattle()
     {
-        KeptManager();
-        Child<DotTweenMN>(null, "DotTweenMN");
-        Obj("GROUP_ENEMY");
-        Obj("GROUP_HUD_HP");
-        var env = Obj("_GROUP_ENV");
+        var env = BattleGround();
         var root = Obj("SceneStageBattle");
         Add<SceneStageBattleMN>(root, m =>
         {
             m._ArrFollowCamera = FollowCameras();
             m._HeroLeader = None<HeroBattleMN>();
             m._Player = Many(3, i => None<Transform>().gameObject);
-            // the three lanes the enemies spawn in (EnemyGenMN), leader in the middle one
-            m._ArrPosPlayer = new[] { new Vector3(-16.9f, 0, 0.5f), new Vector3(-18.5f, 0, 1.2f), new Vector3(-20f, 0, -0.6f) };
+            m._ArrPosPlayer = Lanes();
             m._ArrPlayerSkillGroup = Many(3, i => SkillGroup(root, i + 1));
             m._GROUP_ENV = env;
             m._BGMs = new[] { Art<AudioClip>("BgmBattle") };
@@ -49,6 +44,20 @@ public static partial class Scenes
         Popup<PopupHeroDead>(root);
         Popup<PopupBossCall>(root, p => p._ArrTagBossCall = Many(3, i => Child<TagBossCall>(p.gameObject, "TagBossCall" + (i + 1), t => t._BossNo = i + 1)));
     }
+
+    // Beside the root of each stage-battle scene: the objects found by name; returns the stage
+    // background's parent.
+    static GameObject BattleGround()
+    {
+        KeptManager();
+        Child<DotTweenMN>(null, "DotTweenMN");
+        Obj("GROUP_ENEMY");
+        Obj("GROUP_HUD_HP");
+        return Obj("_GROUP_ENV");
+    }
+
+    // The heroes' start in the three lanes the enemies spawn in (EnemyGenMN, EnemyBossGen), leader in the middle one.
+    static Vector3[] Lanes() => new[] { new Vector3(-16.9f, 0, 0.5f), new Vector3(-18.5f, 0, 1.2f), new Vector3(-20f, 0, -0.6f) };
 
     // A reference the inspector leaves empty (a runtime target): a destroyed object, which reads as
     // null and is not filled in with a blank one.

@@ -15,6 +15,7 @@ public static partial class Scenes
         StandIn.Scenes[ManagerGame.SCENE_LOADING] = SceneLoading;
         StandIn.Scenes[ManagerGame.SCENE_MAIN] = SceneMain;
         StandIn.Scenes[ManagerGame.SCENE_BATTLE] = SceneStageBattle;
+        StandIn.Scenes[ManagerGame.SCENE_STAGE_BOSS] = SceneStageBoss;
         StandIn.Scenes[ManagerGame.SCENE_PVP_BATTLE] = ScenePvpBattle;
         StandIn.Scenes["ScenePvpLounge"] = ScenePvpLounge;
         StandIn.Scenes[ManagerGame.SCENE_PVE_DRAGON] = ScenePveDragon;

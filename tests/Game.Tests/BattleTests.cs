@@ -20,7 +20,7 @@ public class BattleTests
 
     // The animator runs the leader (again after each reload), and its attack clip's event strikes
     // every 0.2 s until done.
-    static void Fight(Play play, Func<bool> done, float seconds = 150)
+    internal static void Fight(Play play, Func<bool> done, float seconds = 150)
     {
         HeroBattleMN leader = null;
         for (float t = 0; t < seconds && !done(); t += 0.2f)
