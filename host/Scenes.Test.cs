@@ -6,13 +6,13 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static void SceneTest01() => Child<Test01MN>(null, "Test01MN", m => m._FP_HUD = TestRunField<TstPlayer01>(p => p._Target = Unset<EnemyChildHumanoidNormal>()));
+    static void SceneTest01() => Child<Test01MN>(null, "Test01MN", m => m._FP_HUD = TestRunField<TstPlayer01>(p => p._Target = None<EnemyChildHumanoidNormal>()));
 
-    static void SceneTest02() => Child<Test02MN>(null, "Test02MN", m => m._FP_HUD = TestRunField<TstPlayer02>(p => p._Target = Unset<EnemyChildHumanoidNormal>()));
+    static void SceneTest02() => Child<Test02MN>(null, "Test02MN", m => m._FP_HUD = TestRunField<TstPlayer02>(p => p._Target = None<EnemyChildHumanoidNormal>()));
 
     static void SceneTest03()
     {
-        TestField<TestPlayer03>(out var hud, p => p._Target = Unset<EnemyChildHumanoidNormal>());
+        TestField<TestPlayer03>(out var hud, p => p._Target = None<EnemyChildHumanoidNormal>());
         var root = Obj("SceneTest03");
         Add<SceneTest03MN>(root, m =>
         {
@@ -95,18 +95,9 @@ public static partial class Scenes
         go.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
         Add<CapsuleCollider>(go);
         Add<HUDInfo>(go);
-        Add<EnemyChildHumanoidNormal>(go, e => e._Target = Unset<Transform>().gameObject);
+        Add<EnemyChildHumanoidNormal>(go, e => e._Target = None<Transform>().gameObject);
         Add<DtoEnemy>(go, d => { d._HP = d._MaxHP = 100; d._ATK = 10; d._EnemyGold = 10; d._EnemyExp = 5; });
         return go;
-    }
-
-    // A reference the inspector leaves empty (a runtime target): a destroyed object reads as null
-    // and is not filled in with a blank one.
-    static T Unset<T>() where T : Component
-    {
-        var c = Prefab("None", typeof(T)).GetComponent<T>();
-        UnityEngine.Object.DestroyImmediate(c.gameObject);
-        return c;
     }
 
     static void TestHero04<T>(string name, float z, Action<T, Transform> set) where T : Component

@@ -28,6 +28,11 @@ public class ScenePveDragonUI : MonoBehaviour
         EventManager.StartListeningPm1(EventManager.KEY_HERO_PROFILE_UPDATE, UiUpdateHeroProfile);
     }
 
+    void OnDestroy()
+    {
+        EventManager.StopListeningPm1(EventManager.KEY_HERO_PROFILE_UPDATE, UiUpdateHeroProfile);
+    }
+
     void Update()
     {
         UiUpdateBattleTime();
