@@ -54,14 +54,11 @@ namespace UnityEngine
         int _StateHash;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorControllerParameter[] parameters => runtimeAnimatorController?.parameters ?? new AnimatorControllerParameter[0];
-        public float speed { get; set; } = 1f;
 
         public void SetTrigger(string name) => _Params[name] = true;
         public void ResetTrigger(string name) => _Params[name] = false;
         public void SetInteger(string name, int value) => _Params[name] = value;
         public void SetFloat(string name, float value) => _Params[name] = value;
-        public void SetBool(string name, bool value) => _Params[name] = value;
-        public int GetInteger(string name) => _Params.TryGetValue(name, out var v) && v is int i ? i : 0;
         public bool GetBool(string name) => _Params.TryGetValue(name, out var v) && v is bool b && b;
 
         /// Sets the current state; "Attack" is taken as "Base Layer.Attack".
@@ -83,8 +80,6 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
-        public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
         public void Play() => isPlaying = true;
         public void Pause() => isPlaying = false;
         public void Stop() => isPlaying = false;
@@ -94,7 +89,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-        public float fieldOfView { get; set; } = 60f;
     }
 
     public class Collider : Component

@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0 }
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     public class Object
@@ -19,8 +18,6 @@ namespace UnityEngine
         string _Name = "";
 
         public virtual string name { get => _Name; set => _Name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _Id;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o._Destroyed;
         public static bool operator ==(Object a, Object b)
@@ -38,8 +35,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)StandIn.Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)StandIn.Clone(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)StandIn.Clone(original, position, rotation, parent);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)StandIn.Clone(original, null, null, parent);
         public static Object Instantiate(Object original) => StandIn.Clone(original, null, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => StandIn.Clone(original, position, rotation, null);
@@ -92,7 +87,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => _ActiveSelf;
         public bool activeInHierarchy => _ActiveSelf && (_Transform._Parent == null || _Transform._Parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene => new SceneManagement.Scene(_Slot);
 
         public void SetActive(bool value) => StandIn.SetActive(this, value);
@@ -137,17 +131,9 @@ namespace UnityEngine
             if (!StandIn.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (var go in GetComponentsInChildren<Transform>().Select(t => t.gameObject).ToArray())
-                StandIn.SendMessageTo(go, methodName, value);
-        }
 
         public static GameObject Find(string name) => StandIn.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => StandIn.LiveObjects().Where(g => g.activeInHierarchy && g._Tag == tag).ToArray();
+        public static GameObject FindWithTag(string tag) => StandIn.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g._Tag == tag);
     }
 
     public class Component : Object
@@ -167,14 +153,12 @@ namespace UnityEngine
         public void SendMessage(string methodName) => _GameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => _GameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => _GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null) => _GameObject.BroadcastMessage(methodName, value);
     }
 
     public class Behaviour : Component
     {
         internal bool _Enabled = true;
         public bool enabled { get => _Enabled; set => StandIn.SetEnabled(this, value); }
-        public bool isActiveAndEnabled => _Enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -182,23 +166,13 @@ namespace UnityEngine
         internal bool _Awoken, _Started, _OnEnableCalled;
 
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => StandIn.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName)
-            => StartCoroutine((System.Collections.IEnumerator)StandIn.FindMethod(GetType(), methodName, 0)?.Invoke(this, null));
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine._Done = true; }
-        public void StopCoroutine(System.Collections.IEnumerator routine) => StandIn.StopCoroutines(this, c => c._Root == routine);
-        public void StopAllCoroutines() => StandIn.StopCoroutines(this, c => true);
-        public void Invoke(string methodName, float time) => StandIn.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StandIn.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => StandIn.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => StandIn.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => StandIn.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
+        public void Invoke(string methodName, float time) => StandIn.AddInvoke(this, methodName, time);
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour _Owner;
-        internal System.Collections.IEnumerator _Root;
         internal readonly Stack<System.Collections.IEnumerator> _Stack = new Stack<System.Collections.IEnumerator>();
         internal object _Wait;
         internal bool _Done;
@@ -213,25 +187,12 @@ namespace UnityEngine
         public override bool keepWaiting => Time.realtimeSinceStartup < _Until;
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _Predicate;
-        public WaitUntil(Func<bool> predicate) { _Predicate = predicate; }
-        public override bool keepWaiting => !_Predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _Predicate;
-        public WaitWhile(Func<bool> predicate) { _Predicate = predicate; }
-        public override bool keepWaiting => _Predicate();
     }
 
     public class AsyncOperation : YieldInstruction
@@ -240,8 +201,6 @@ namespace UnityEngine
         internal bool _IsDone;
         public bool isDone => _IsDone;
         public float progress => _Progress;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -249,8 +208,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
     public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute(float height = 8) { this.height = height; } }
-    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

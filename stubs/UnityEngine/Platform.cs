@@ -13,28 +13,23 @@ namespace UnityEngine
     public static class Time
     {
         internal static double s_Time, s_Real;
-        static float s_Delta, s_Unscaled;
-        static int s_Frame;
+        static float s_Delta;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => (float)s_Time;
         public static float deltaTime => s_Delta;
-        public static float unscaledDeltaTime => s_Unscaled;
         public static float realtimeSinceStartup => (float)s_Real;
-        public static int frameCount => s_Frame;
 
         internal static void Advance(float step)
         {
-            s_Unscaled = step;
             s_Delta = step * timeScale;
             s_Time += s_Delta;
             s_Real += step;
-            s_Frame++;
         }
 
         internal static void ResetClock()
         {
-            s_Time = s_Real = 0; s_Delta = s_Unscaled = 0; s_Frame = 0;
+            s_Time = s_Real = 0; s_Delta = 0;
             timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }
@@ -145,8 +140,6 @@ namespace UnityEngine
             => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
         public static string GetString(string key, string defaultValue = "")
             => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's scene manager (scenes come from the builders registered in StandIn),
-// networking (UnityWebRequest, WWW and WWWForm make real HTTP requests), NavMeshAgent (values
-// only), Unity Ads (Show plays nothing and reports Finished) and the Social sign-in (the local
-// player signs in, score reports succeed).
+// networking (UnityWebRequest, WWW and WWWForm make real HTTP requests), NavMeshAgent (only its
+// name: the game imports its namespace), Unity Ads (Show plays nothing and reports Finished)
+// and the Social sign-in (the local player signs in, score reports succeed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +45,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
-        public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest { _Url = uri, _Form = formData };
@@ -55,9 +54,8 @@ namespace UnityEngine.Networking
             try
             {
                 using var response = s_Http.PostAsync(_Url, new FormUrlEncodedContent(_Form.Fields)).GetAwaiter().GetResult();
-                responseCode = (long)response.StatusCode;
                 downloadHandler.text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                if (!response.IsSuccessStatusCode) { isHttpError = true; error = "HTTP/1.1 " + responseCode; }
+                if (!response.IsSuccessStatusCode) { isHttpError = true; error = "HTTP/1.1 " + (int)response.StatusCode; }
             }
             catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is InvalidOperationException || e is UriFormatException)
             {
@@ -102,7 +100,6 @@ namespace UnityEngine
         {
             public bool authenticated { get; private set; }
             public string id => authenticated ? "P" + SystemInfo.deviceUniqueIdentifier.Substring(0, 12) : "";
-            public string userName => authenticated ? "Player" : "";
             public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
         }
         static readonly LocalUser s_User = new LocalUser();
@@ -117,20 +114,13 @@ namespace UnityEngine.SocialPlatforms
     {
         bool authenticated { get; }
         string id { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 }
 
 namespace UnityEngine.AI
 {
-    public class NavMeshAgent : Behaviour
-    {
-        public float speed { get; set; } = 3.5f;
-        public bool isStopped { get; set; }
-        public Vector3 destination { get; set; }
-        public bool SetDestination(Vector3 target) { destination = target; return true; }
-    }
+    public class NavMeshAgent : Behaviour { }
 }
 
 namespace UnityEngine.Advertisements

@@ -77,7 +77,7 @@ namespace UnityEngine
         static double s_AsyncStart, s_FixedAccumulator;
         const float AsyncLoadSeconds = 0.5f;
 
-        sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public double Due; public float Repeat; }
+        sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public double Due; }
         sealed class Timed { public double Until; }
 
         internal static SceneSlot ActiveSlot => s_Active;
@@ -267,9 +267,7 @@ namespace UnityEngine
 
             foreach (var inv in s_Invokes.ToArray())
             {
-                if (inv.Due > Time.s_Time || !s_Invokes.Contains(inv)) continue;
-                if (inv.Repeat > 0) inv.Due += inv.Repeat; else s_Invokes.Remove(inv);
-                if (inv.Owner._Destroyed) { s_Invokes.Remove(inv); continue; }
+                if (inv.Due > Time.s_Time || !s_Invokes.Remove(inv) || inv.Owner._Destroyed) continue;
                 var m = FindMethod(inv.Owner.GetType(), inv.Method, 0);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + inv.Owner.GetType().Name + "." + inv.Method + " couldn't be called.");
                 else CallMethod(inv.Owner, m, null);
@@ -282,7 +280,7 @@ namespace UnityEngine
             {
                 double elapsed = Time.s_Real - s_AsyncStart;
                 s_PendingAsync._Progress = (float)Math.Min(0.9, elapsed / AsyncLoadSeconds * 0.9);
-                if (elapsed >= AsyncLoadSeconds && s_PendingAsync.allowSceneActivation)
+                if (elapsed >= AsyncLoadSeconds)
                 {
                     var op = s_PendingAsync; s_PendingAsync = null;
                     s_PendingScene = s_PendingAsyncName;
@@ -350,11 +348,8 @@ namespace UnityEngine
         }
 
         // ----- invoke -----
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
-            => s_Invokes.Add(new InvokeEntry { Owner = mb, Method = method, Due = Time.s_Time + time, Repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-            => s_Invokes.RemoveAll(i => i.Owner == mb && (method == null || i.Method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_Invokes.Any(i => i.Owner == mb && i.Method == method);
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time)
+            => s_Invokes.Add(new InvokeEntry { Owner = mb, Method = method, Due = Time.s_Time + time });
 
         // ----- coroutines -----
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
@@ -365,7 +360,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { _Owner = mb, _Root = routine };
+            var c = new Coroutine { _Owner = mb };
             c._Stack.Push(routine);
             s_Coroutines.Add(c);
             Step(c);

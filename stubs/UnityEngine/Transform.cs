@@ -1,14 +1,11 @@
 // Stand-in for Unity's Transform and RectTransform: a parent/child hierarchy with local and
 // world position, rotation and scale. Every GameObject carries a RectTransform here, so UI code
 // that asks for one finds it.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _Parent;
         internal readonly List<Transform> _Children = new List<Transform>();
@@ -20,20 +17,6 @@ namespace UnityEngine
         public Transform root => _Parent == null ? this : _Parent.root;
         public int childCount => _Children.Count;
         public Transform GetChild(int index) => _Children[index];
-        public int GetSiblingIndex() => _Parent == null ? 0 : _Parent._Children.IndexOf(this);
-        public void SetAsLastSibling() { if (_Parent != null) { _Parent._Children.Remove(this); _Parent._Children.Add(this); } }
-        public void SetAsFirstSibling() { if (_Parent != null) { _Parent._Children.Remove(this); _Parent._Children.Insert(0, this); } }
-        public IEnumerator GetEnumerator() => _Children.ToArray().GetEnumerator();
-        public Transform Find(string n)
-        {
-            foreach (var c in _Children) if (c.name == n) return c;
-            return null;
-        }
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t._Parent) if (t == p) return true;
-            return false;
-        }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -50,8 +33,7 @@ namespace UnityEngine
         public Vector3 localPosition { get => _LocalPosition; set => _LocalPosition = value; }
         public Quaternion localRotation { get => _LocalRotation; set => _LocalRotation = value; }
         public Vector3 localScale { get => _LocalScale; set => _LocalScale = value; }
-        public Vector3 localEulerAngles { get => _LocalRotation.eulerAngles; set => _LocalRotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => _Parent == null ? _LocalScale : Vector3.Scale(_Parent.lossyScale, _LocalScale);
+        Vector3 lossyScale => _Parent == null ? _LocalScale : Vector3.Scale(_Parent.lossyScale, _LocalScale);
 
         public Vector3 position
         {
@@ -63,43 +45,24 @@ namespace UnityEngine
             get => _Parent == null ? _LocalRotation : _Parent.rotation * _LocalRotation;
             set => _LocalRotation = _Parent == null ? value : Quaternion.Inverse(_Parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
+        public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 InverseTransformPoint(Vector3 p)
+        Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo)
-            => position += relativeTo == Space.Self ? rotation * translation : translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d);
-        }
+        public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
     public sealed class RectTransform : Transform
     {
         public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition { get => new Vector2(localPosition.x, localPosition.y); set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
@@ -108,8 +71,5 @@ namespace UnityEngine
             sizeDelta = vertical ? new Vector2(sizeDelta.x, size) : new Vector2(size, sizeDelta.y);
             float p = edge == Edge.Top || edge == Edge.Right ? -inset - size / 2 : inset + size / 2;
             anchoredPosition = vertical ? new Vector2(anchoredPosition.x, p) : new Vector2(p, anchoredPosition.y);
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-            => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-    }
+        }    }
 }

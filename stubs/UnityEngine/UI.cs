@@ -15,8 +15,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> _Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => _Calls.Add(call);
-        public void RemoveListener(UnityAction call) => _Calls.Remove(call);
-        public void RemoveAllListeners() => _Calls.Clear();
         public void Invoke() { foreach (var c in _Calls.ToArray()) c(); }
     }
 
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> _Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => _Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _Calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (var c in _Calls.ToArray()) c(arg0); }
     }
 }
@@ -47,7 +44,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class Selectable : Behaviour
@@ -73,7 +69,7 @@ namespace UnityEngine.UI
             get => _Value;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Math.Clamp(value, minValue, maxValue);
                 if (v == _Value) return;
                 _Value = v;
                 onValueChanged.Invoke(v);
