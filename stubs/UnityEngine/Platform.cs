@@ -20,10 +20,10 @@ namespace UnityEngine
         public static float deltaTime => s_Delta;
         public static float realtimeSinceStartup => (float)s_Real;
 
-        internal static void Advance(float step)
+        internal static void Advance(double step)
         {
-            s_Delta = step * timeScale;
-            s_Time += s_Delta;
+            s_Delta = (float)(step * timeScale);
+            s_Time += step * timeScale;
             s_Real += step;
         }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
     public static class StandIn
     {
         // ----- the entry -----
-        public static float FrameStep = 0.02f;
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         public static Action<string> Output = Console.WriteLine;
         public static bool QuitRequested;
@@ -43,7 +42,7 @@ namespace UnityEngine
             while (!QuitRequested)
             {
                 double game = Time.s_Time - t0, real = Time.s_Real - r0;
-                if (game >= seconds - 1e-6 || (Time.timeScale <= 0f && real >= seconds - 1e-6) || real >= seconds * 100) break;
+                if (game >= seconds - Eps || (Time.timeScale <= 0f && real >= seconds - Eps) || real >= seconds * 100) break;
                 Frame();
             }
         }
@@ -76,6 +75,7 @@ namespace UnityEngine
         static string s_PendingAsyncName;
         static double s_AsyncStart, s_FixedAccumulator;
         const float AsyncLoadSeconds = 0.5f;
+        const double FrameStep = 0.02, Eps = 1e-6;   // a frame of real time; times within Eps are due
 
         sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public double Due; }
         sealed class Timed { public double Until; }
@@ -256,7 +256,7 @@ namespace UnityEngine
                 }
 
             s_FixedAccumulator += Time.deltaTime;
-            for (int n = 0; Time.fixedDeltaTime > 0 && s_FixedAccumulator >= Time.fixedDeltaTime - 1e-7; n++)
+            for (int n = 0; Time.fixedDeltaTime > 0 && s_FixedAccumulator >= Time.fixedDeltaTime - Eps; n++)
             {
                 if (n == 10) { s_FixedAccumulator = 0; break; }
                 s_FixedAccumulator -= Time.fixedDeltaTime;
@@ -267,7 +267,7 @@ namespace UnityEngine
 
             foreach (var inv in s_Invokes.ToArray())
             {
-                if (inv.Due > Time.s_Time || !s_Invokes.Remove(inv) || inv.Owner._Destroyed) continue;
+                if (inv.Due > Time.s_Time + Eps || !s_Invokes.Remove(inv) || inv.Owner._Destroyed) continue;
                 var m = FindMethod(inv.Owner.GetType(), inv.Method, 0);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + inv.Owner.GetType().Name + "." + inv.Method + " couldn't be called.");
                 else CallMethod(inv.Owner, m, null);
@@ -291,7 +291,7 @@ namespace UnityEngine
             StepCoroutines(true);
 
             foreach (var entry in s_DestroyQueue.ToArray())
-                if (entry.Value <= Time.s_Time + 1e-9)
+                if (entry.Value <= Time.s_Time + Eps)
                 {
                     s_DestroyQueue.Remove(entry);
                     DestroyNow(entry.Key);
@@ -404,7 +404,7 @@ namespace UnityEngine
                 if ((c._Wait is WaitForEndOfFrame) != endOfFrame) continue;
                 bool ready = c._Wait switch
                 {
-                    Timed t => t.Until <= Time.s_Time + 1e-9,
+                    Timed t => t.Until <= Time.s_Time + Eps,
                     CustomYieldInstruction y => !y.keepWaiting,
                     Coroutine other => other._Done,
                     AsyncOperation op => op.isDone,
