@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -339,14 +338,12 @@ public class ServerApiMN : MonoBehaviour
         }
 
         JsonData artifact = Group(d, "ArtifactLevel");
-        foreach (Dictionary<string, object> row in CSVReader.Read("CSV/ARTIFACT_DB")) {
-            string id = row["ArtifactId"].ToString();
+        foreach (string id in LibArtifact.instance._Data.Keys) {
             artifact["_ARTIFACT_ID_" + id + "_LV_"] = mg.GetArtifactLevel(id);
         }
 
         JsonData book = Group(d, "ItemBook");
-        foreach (Dictionary<string, object> row in CSVReader.Read("CSV/ITEM_DB")) {
-            string id = row["ItemId"].ToString();
+        foreach (string id in SceneMainMN.instance._LibItem._Data.Keys) {
             book[id] = JsonMapper.ToJson(mg.GetItemBook(id));
         }
 
