@@ -199,6 +199,13 @@ public class ScenePveDragonMN : MonoBehaviour
     {
         _GAME_STATUS = GAME_STATUS.END;
 
+        ServerApiMN.instance.OnApiPveBattleResult(_NowDamage);
+    }
+
+    // 이번 주 전체 데미지를 받아서 결과 팝업을 연다.
+    public void OnApiPveResult(string result)
+    {
+        _AllTotalDamage = ulong.Parse(result);
         _UI.OnOpenPopupPveResult();
     }
     #endregion
@@ -329,7 +336,7 @@ public class ScenePveDragonMN : MonoBehaviour
                             int useBattleSkillIdx = Random.Range(0, 3);
 
                             //버프스킬이 우선순위로 발동됨, 버프 캐릭터가 살아있고 체력이 절반이하인 캐릭터가 있을 경우
-                            if (_Player[_HeroType1StartMemberNo].GetComponent<PveHeroMN>()._HeroInfo._HP > 0 && isCheckHp)
+                            if (_HeroType1StartMemberNo > -1 && _Player[_HeroType1StartMemberNo].GetComponent<PveHeroMN>()._HeroInfo._HP > 0 && isCheckHp)
                             {
                                 _ArrPlayerSkillGroup[_HeroType1StartMemberNo]._TagSkills[0].OnBtnAction();
                                 nowAutoSkillCool = 0;

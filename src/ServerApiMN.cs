@@ -231,6 +231,18 @@ public class ServerApiMN : MonoBehaviour
         Post("/pve/lounge", form, EventManager.KEY_PVE_DRAGON_API_RESULT);
     }
 
+    // 이번 레이드 데미지를 보내면 서버가 이번 주 합계를 돌려준다.
+    public void OnApiPveBattleResult(long damage)
+    {
+        WWWForm form = NewForm();
+        form.AddField("Damage", damage.ToString());
+        Post("/pve/result", form, null, result => {
+            if (ScenePveDragonMN.instance != null) {
+                ScenePveDragonMN.instance.OnApiPveResult(result);
+            }
+        });
+    }
+
     public void OnApiPveBonusGet()
     {
         Post("/pve/bonus", NewForm(), EventManager.KEY_PVE_BONUS_GET_API_RESULT);

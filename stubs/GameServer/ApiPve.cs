@@ -1,8 +1,7 @@
 // Stands in for the game's server: the PvE part (dragon-raid lounge and weekly bonus).
-// Each player's raid week is kept here: whether they came to the lounge this week, the week's damage, the
-// ticket count the client last sent, and the last closed week's rank and bonus, kept until claimed.
-// No request carries the raid's damage (the client keeps it in the raid scene only), so a week's damage
-// stays 0 and the players of a week share its rank.
+// Each player's raid week is kept here: whether they came to the lounge or raided this week, the week's
+// damage (each raid's result adds to it), the ticket count the client last sent, and the last closed
+// week's rank and bonus, kept until claimed.
 // Setting: GAME_SERVER_PVE_WEEK_SECONDS, the week's length (default 7 days).
 using System;
 using System.Collections.Generic;
@@ -35,6 +34,7 @@ namespace GameServer
         {
             _Routes["pve/lounge"] = PveLounge;
             _Routes["pve/bonus"] = PveBonus;
+            _Routes["pve/result"] = PveResult;
         }
 
         /// <summary>The sender's record, made on its first PvE request, after closing the week if its time is up.</summary>
@@ -63,6 +63,15 @@ namespace GameServer
                 PveUserInfo = new[] { new { r.Player.Nickname, r.TotDamage, NowRank = PveRank(r), r.PrevDT, r.PrevRank, r.PrevBonusType, r.PrevBonusDT } },
                 PvPUserInfo = new[] { new { r.TicketCnt } },
             });
+        }
+
+        /// <summary>A raid's damage adds to the sender's week, which counts them in it; the reply is the week's total.</summary>
+        private string PveResult(Dictionary<string, string> f)
+        {
+            PveRecord r = Pve(f);
+            r.InWeek = true;
+            r.TotDamage += long.Parse(Field(f, "Damage"));
+            return r.TotDamage.ToString();
         }
 
         /// <summary>"1" marks the closed week's bonus taken; "0" when there is none or it was taken.</summary>

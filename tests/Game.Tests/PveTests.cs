@@ -98,15 +98,17 @@ public class PveTests
     }
 
     [Fact]
-    public void ARaidSpendsATicketAddsTheHeroesDamageAndRetriesOrGoesToMain()
+    public void ARaidOfAPartyWithoutHeroType1SpendsATicketAddsItsDamageToTheWeekAndRetriesOrGoesToMain()
     {
         using var play = Alice();
+        ManagerGame.instance.SetHeroAddCheck(4, 1);
+        for (int order = 1; order <= 3; order++) ManagerGame.instance.SetHeroStartWar(order, order + 1);
         OpenLounge(play).OnBtnPvpBattle();
         play.Run(1.6f);
         Assert.Equal(ManagerGame.SCENE_PVE_DRAGON, play.Scene);
         Assert.Equal(19, ManagerGame.instance.GetPveDragonTicketCnt());
 
-        play.Get<Animator>(1).Play("RUN");    // the leader (a mage) runs to the dragon
+        play.Get<Animator>(1).Play("RUN");    // the leader runs to the dragon
         play.Run(1.5f);
         play.Get<PveHeroMN>(1).AnimEventAttack("BASE_ATTACK");
         long damage = ScenePveDragonMN.instance._NowDamage;
@@ -115,6 +117,7 @@ public class PveTests
         var result = play.Get<PopupPveResult>();
         Assert.True(result.gameObject.activeSelf);
         Assert.Equal(damage.ToString(), result._TxtNowTotalDamage.text);
+        Assert.Equal(damage.ToString(), result._TxtAllTotalDamage.text);
         Assert.Equal("( 19 )", result._TxtBattleTicket.text);
 
         result.OnBtnBattle();
@@ -125,6 +128,7 @@ public class PveTests
         play.Get<PopupPveResult>().OnBtnMain();
         play.Run(2f);
         Assert.Equal(ManagerGame.SCENE_MAIN, play.Scene);
+        Assert.Equal(damage.ToString(), OpenLounge(play)._TxtMyTotDamage.text);
         play.NoErrors();
     }
 
