@@ -648,12 +648,14 @@ public static class Scenes
 
     static void SceneTest03()
     {
-        TestField<TestPlayer03>(out var hud, p => p._Target = None<EnemyChildHumanoidNormal>());
+        const int enemyLayer = 9;
+        TestField<TestPlayer03>(out var hud, p => { p._Target = None<EnemyChildHumanoidNormal>(); p._TargetLayer = 1 << enemyLayer; });
         var root = Obj("SceneTest03");
         Add<SceneTest03MN>(root, m =>
         {
             m._FP_HUD = hud;
             m._LibEnemy = Child<LibEnemy>(root, "LibEnemy", l => l._EnemyList = Many(2, i => TestEnemy(Prefab("TestEnemy" + (i + 1)))));
+            foreach (GameObject enemy in m._LibEnemy._EnemyList) enemy.layer = enemyLayer;
         });
         T[] Three<T>(string name) where T : Component => Many(3, i => Child<T>(root, name + (i + 1)));
         Add<SceneTest03UI>(root, u =>

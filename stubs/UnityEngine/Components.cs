@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine components and assets, holding values only: Animator (keeps its
 // parameters; Play sets the state that GetCurrentAnimatorStateInfo reports; no transitions and
-// no clip events), audio (no sound), Camera, colliders and Physics (a raycast finds nothing,
-// there are no contacts), and the blank assets Sprite, AudioClip and Texture2D.
+// no clip events), audio (no sound), Camera, colliders and Physics (a raycast finds the nearest collider on its
+// layers close to the ray; there are no contacts), and the blank assets Sprite, AudioClip and Texture2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,16 +102,31 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Transform transform => null;
-        public Vector3 point => Vector3.zero;
+        public Transform transform { get; internal set; }
+        public Vector3 point { get; internal set; }
     }
 
     public static class Physics
     {
+        /// The nearest enabled collider of an active object on the mask's layers, ahead of the origin within the
+        /// distance, whose object stands (as an upright body) within one unit of the ray.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
-            return false;
+            Vector3 dir = direction / direction.magnitude;
+            float nearest = float.MaxValue;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                Vector3 to = c.transform.position - origin;
+                float along = to.x * dir.x + to.y * dir.y + to.z * dir.z;
+                Vector3 side = to - dir * along;
+                side.y = 0f;
+                if (along < 0f || along > maxDistance || along >= nearest || side.magnitude > 1f) continue;
+                nearest = along;
+                hitInfo = new RaycastHit { transform = c.transform, point = origin + dir * along };
+            }
+            return hitInfo.transform != null;
         }
     }
 }

@@ -22,14 +22,16 @@ public class TestSceneTests
     }
 
     [Fact]
-    public void Scene03SpawnsAWaveCastsTheSkillsAndPaysTheGoldOfEachKill()
+    public void Scene03SpawnsAWaveCastsTheSkillsPaysTheGoldOfEachKillAndSendsTheNextWave()
     {
         using var play = new Play();
+        UnityEngine.Random.InitState(3);    // a first wave with enemies in the hero's lane
         play.Load("SceneTest03");
         play.Run(0.1f);
         var hero = play.Get<TestPlayer03>();
         var anim = hero.GetComponent<Animator>();
-        int wave = GameObject.Find("GROUP_ENEMY").transform.childCount;
+        var group = GameObject.Find("GROUP_ENEMY").transform;
+        int wave = group.childCount;
         Assert.InRange(wave, 2, 9);
         for (int n = 1; n <= 3; n++)
         {
@@ -40,6 +42,7 @@ public class TestSceneTests
 
         anim.Play("IDLE");
         play.Run(10.3f);
+        Assert.True(SceneTest03MN.instance._IsWar);    // the hero's raycast found the wave
         anim.Play("1HAttack");
         for (int i = 0; i < 5; i++)
         {
@@ -47,8 +50,8 @@ public class TestSceneTests
             hero.AnimEvent(99999);
         }
         play.Run(2f);
-        Assert.Equal(0, GameObject.Find("GROUP_ENEMY").transform.childCount);
         Assert.Equal((wave * 10).ToString(), play.Text("_TxtGold"));
+        Assert.InRange(group.GetComponentsInChildren<EnemyBase>().Count(e => e._ES != EnemyBase.EnemyState.DIE), 2, 9);
         play.NoErrors();
     }
 
