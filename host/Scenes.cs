@@ -225,7 +225,10 @@ public static class Scenes
         Popup<PopupItemList>(root, p =>
         {
             p._PF_TAG = Prefab("TagItemList", typeof(Button), typeof(TagItemList));
-            p._PF_TAG.GetComponent<TagItemList>()._RareLvStar = Stars(p._PF_TAG, "Star");
+            var tag = p._PF_TAG.GetComponent<TagItemList>();
+            tag._RareLvStar = Stars(p._PF_TAG, "Star");
+            tag._GroupRuby = Obj("_GroupRuby", p._PF_TAG);
+            tag._TxtRuby = Child<Text>(tag._GroupRuby, "_TxtRuby");
         });
         Popup<PopupItemCall>(root, p =>
         {
@@ -241,7 +244,11 @@ public static class Scenes
         {
             foreach (var sku in new[] { ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_500, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_1000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_2000,
                 ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_3000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_5000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_RUBY_8000, ManagerInApp.ANDROID_INAPP_SKU_INAPP_PACKAGE_1 })
-                Child<TagShop>(p.gameObject, sku, t => t._ShopItemId = sku);
+                Child<TagShop>(p.gameObject, sku, t =>
+                {
+                    t._ShopItemId = sku;
+                    t._BtnBuy = Child<Button>(t.gameObject, "_BtnBuy", b => b.onClick.AddListener(() => p.OnBtnBuy(sku)));
+                });
             p._BtnAdRuby = Child<Button>(p.gameObject, "_BtnAdRuby", b => b.onClick.AddListener(() => p.OnBtnVideoShow(1)));
             p._BtnAdMetal = Child<Button>(p.gameObject, "_BtnAdMetal", b => b.onClick.AddListener(() => p.OnBtnVideoShow(2)));
         });
@@ -353,6 +360,8 @@ public static class Scenes
             u._ArrHeroPic = new Image[3]; u._ArrTxtHeroLevel = new Text[3]; u._ArrSliderHp = new Slider[3]; u._ArrTxtHeroHp = new Text[3];
             u._ArrSliderMp = new Slider[3]; u._ArrTxtHeroMp = new Text[3]; u._ArrSliderExp = new Slider[3];
             u._CoverDie = Many(3, i => Obj("CoverDie" + (i + 1), root, false));
+            u._BtnAdRuby = Child<Button>(root, "_BtnAdRuby", b => b.onClick.AddListener(() => u.OnBtnVideoShow(1)));
+            u._BtnAdMetal = Child<Button>(root, "_BtnAdMetal", b => b.onClick.AddListener(() => u.OnBtnVideoShow(2)));
         });
         Libraries(root);
         LibEnemy(root);
@@ -367,6 +376,7 @@ public static class Scenes
             p._TxtBonusRuby = Localized(p.gameObject, "_TxtBonusRuby", "TITLE/TITLE_RUBY");
             p._TxtBonusGold = Localized(p.gameObject, "_TxtBonusGold", "TITLE/TITLE_GOLD");
             p._TxtBonusMetal = Localized(p.gameObject, "_TxtBonusMetal", "TITLE/TITLE_METAL");
+            p._BtnNextPlay = Child<Button>(p.gameObject, "_BtnNextPlay", b => b.onClick.AddListener(p.OnBtnNexDiffLvPlay));
         });
         Popup<PopupHeroDead>(root);
         Popup<PopupBossCall>(root, p => p._ArrTagBossCall = Many(3, i => Child<TagBossCall>(p.gameObject, "TagBossCall" + (i + 1), t => t._BossNo = i + 1)));

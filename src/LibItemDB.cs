@@ -136,7 +136,6 @@ public class LibItemDB : MonoBehaviour
     {
         DtoItem itemAttr    = GetItemAttrInfo(itemId);
         DtoInvenSlot slot   = new DtoInvenSlot();
-        slot.RareLv         = GetItemIdRareLevel(itemId);
         slot.ItemInfo.SetItem(itemAttr);
         int slotNo          = ManagerGame.instance.AddInvenSlot(slot);
 

@@ -223,12 +223,9 @@ public class ServerApiMN : MonoBehaviour
         Post("/pvp/bonus", NewForm(), EventManager.KEY_PVP_BONUS_GET_API_RESULT);
     }
 
-    // 티켓은 기기에 있다: 서버가 라운지 응답 PvPUserInfo 의 TicketCnt 로 돌려준다.
     public void OnApiPveLounge()
     {
-        WWWForm form = NewForm();
-        form.AddField("TicketCnt", ManagerGame.instance.GetPveDragonTicketCnt().ToString());
-        Post("/pve/lounge", form, EventManager.KEY_PVE_DRAGON_API_RESULT);
+        Post("/pve/lounge", NewForm(), EventManager.KEY_PVE_DRAGON_API_RESULT);
     }
 
     // 이번 레이드 데미지를 보내면 서버가 이번 주 합계를 돌려준다.

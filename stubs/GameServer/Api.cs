@@ -25,7 +25,6 @@ namespace GameServer
         public string Gid = "";
         public string Nickname = "";
         public string Backup = "";
-        public DateTime LoginDT;
         public List<Gift> GiftBox = new List<Gift>();
         public HashSet<string> UsedCoupons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         public Dictionary<string, string> EventCoupons = new Dictionary<string, string>(); // package → coupon no
@@ -43,9 +42,9 @@ namespace GameServer
         private int _GiftSeq;
         private int _EvtCouponSeq;
 
-        private void AddMainRoutes(string couponFile)
+        private void AddMainRoutes()
         {
-            _Coupons = LoadCoupons(couponFile ?? Environment.GetEnvironmentVariable("GAME_SERVER_COUPONS"));
+            _Coupons = LoadCoupons();
 
             _Routes["time"] = f => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             _Routes["giftbox/check"] = GiftboxCheck;
@@ -60,18 +59,11 @@ namespace GameServer
             _Routes["inapp/check"] = f => "FAIL"; // ManagerInApp.InAppCheak: the billing stand-in never pays, so no receipt passes
         }
 
-        private static Dictionary<string, string> LoadCoupons(string file)
+        private static Dictionary<string, string> LoadCoupons()
         {
             string text;
-            if (!string.IsNullOrEmpty(file))
-            {
-                text = File.ReadAllText(file);
-            }
-            else
-            {
-                using (Stream s = typeof(Server).Assembly.GetManifestResourceStream("coupons.txt"))
-                using (StreamReader r = new StreamReader(s)) text = r.ReadToEnd();
-            }
+            using (Stream s = typeof(Server).Assembly.GetManifestResourceStream("coupons.txt"))
+            using (StreamReader r = new StreamReader(s)) text = r.ReadToEnd();
             Dictionary<string, string> coupons = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (string line in text.Split('\n'))
             {
@@ -186,8 +178,7 @@ namespace GameServer
             string aid = Field(f, "AID"), package = Field(f, "Package");
             if (aid.Length == 0 || Field(f, "GID").Length == 0 || package.Length == 0 || Field(f, "Type") != "coupon_gen")
                 return ResultInfo("FAIL", "001");
-            string salt = Environment.GetEnvironmentVariable("GAME_SERVER_COUPON_SALT") ?? "YOUR_COUPON_KEY_SALT_";
-            if (Field(f, "Key") != Md5(salt + aid)) return ResultInfo("FAIL", "002");
+            if (Field(f, "Key") != Md5("YOUR_COUPON_KEY_SALT_" + aid)) return ResultInfo("FAIL", "002");
             Player p = Find(f);
             string no;
             if (p.EventCoupons.TryGetValue(package, out no)) return ResultInfo("FAIL", "101_" + no);
@@ -197,12 +188,11 @@ namespace GameServer
         }
 
         // ---------------- LOGIN INFO ----------------
-        /// <summary>Links the sending device (AID) to the signed-in player (GID) and stamps the login time.</summary>
+        /// <summary>Links the sending device (AID) to the signed-in player (GID).</summary>
         private string LoginInfoUpdate(Dictionary<string, string> f)
         {
             if (Field(f, "GID").Length == 0) return "0";
-            Player p = Find(f);
-            p.LoginDT = DateTime.Now;
+            Find(f);
             return "1";
         }
 

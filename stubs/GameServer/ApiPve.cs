@@ -1,7 +1,6 @@
 // Stands in for the game's server: the PvE part (dragon-raid lounge and weekly bonus).
 // Each player's raid week is kept here: whether they came to the lounge or raided this week, the week's
-// damage (each raid's result adds to it), the ticket count the client last sent, and the last closed
-// week's rank and bonus, kept until claimed.
+// damage (each raid's result adds to it), and the last closed week's rank and bonus, kept until claimed.
 // Setting: GAME_SERVER_PVE_WEEK_SECONDS, the week's length (default 7 days).
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,6 @@ namespace GameServer
         public int UserNo;
         public bool InWeek;
         public long TotDamage;
-        public int TicketCnt;
         public int PrevRank;
         public string PrevDT = "", PrevBonusType = "", PrevBonusDT = "";
     }
@@ -50,18 +48,17 @@ namespace GameServer
         /// <summary>1 + this week's players with more damage: equal damage shares a rank.</summary>
         private int PveRank(PveRecord r) { return 1 + _Pve.Values.Count(o => o.InWeek && o.TotDamage > r.TotDamage); }
 
-        /// <summary>Coming to the lounge enters the week; the reply is the week's top 50, the sender's standing and tickets.</summary>
+        /// <summary>Coming to the lounge enters the week; the reply is the week's top 50, the sender's standing and PvP tickets.</summary>
         private string PveLounge(Dictionary<string, string> f)
         {
             PveRecord r = Pve(f);
             r.InWeek = true;
-            int.TryParse(Field(f, "TicketCnt"), out r.TicketCnt);
             return Json(new
             {
                 PveRank50 = _Pve.Values.Where(o => o.InWeek).OrderByDescending(o => o.TotDamage).ThenBy(o => o.UserNo).Take(50)
                     .Select(o => new { o.TotDamage, o.Player.Nickname }),
                 PveUserInfo = new[] { new { r.Player.Nickname, r.TotDamage, NowRank = PveRank(r), r.PrevDT, r.PrevRank, r.PrevBonusType, r.PrevBonusDT } },
-                PvPUserInfo = new[] { new { r.TicketCnt } },
+                PvPUserInfo = new[] { new { Pvp(f).TicketCnt } },
             });
         }
 

@@ -20,11 +20,11 @@ namespace GameServer
         private readonly Dictionary<string, Func<Dictionary<string, string>, string>> _Routes =
             new Dictionary<string, Func<Dictionary<string, string>, string>>();
 
-        /// <summary>Starts listening on 127.0.0.1:port (0 = a free port). couponFile null = the built-in coupons.txt.</summary>
-        public static Server Start(int port = 0, string couponFile = null)
+        /// <summary>Starts listening on 127.0.0.1:port (0 = a free port).</summary>
+        public static Server Start(int port = 0)
         {
             Server server = new Server();
-            server.AddMainRoutes(couponFile);
+            server.AddMainRoutes();
             server.AddPvpRoutes();
             server.AddPveRoutes();
             for (int attempt = 0; ; attempt++)
@@ -99,44 +99,18 @@ namespace GameServer
             ctx.Response.Close();
         }
 
-        /// <summary>Form fields of a urlencoded or multipart post (and of the query string).</summary>
+        /// <summary>Form fields of a urlencoded post.</summary>
         private static Dictionary<string, string> ReadForm(HttpListenerRequest req)
         {
             Dictionary<string, string> form = new Dictionary<string, string>();
             string body;
             using (StreamReader reader = new StreamReader(req.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
-            string type = req.ContentType ?? "";
-            int b = type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-            if (type.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && b >= 0)
-            {
-                string boundary = "--" + type.Substring(b + 9).Trim('"');
-                foreach (string part in body.Split(boundary))
-                {
-                    int n1 = part.IndexOf("name=\"");
-                    int head = part.IndexOf("\r\n\r\n");
-                    if (n1 < 0 || head < 0) continue;
-                    n1 += 6;
-                    string name = part.Substring(n1, part.IndexOf('"', n1) - n1);
-                    string value = part.Substring(head + 4);
-                    form[name] = value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
-                }
-            }
-            else
-            {
-                AddPairs(form, body);
-            }
-            AddPairs(form, req.Url.Query.TrimStart('?'));
-            return form;
-        }
-
-        private static void AddPairs(Dictionary<string, string> form, string text)
-        {
-            foreach (string pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = pair.IndexOf('=');
-                string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
-                if (!form.ContainsKey(key)) form[key] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
+                form[WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
             }
+            return form;
         }
     }
 }

@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public class Object
     {
         static int s_NextId;
@@ -122,13 +120,10 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName) => SendMessage(methodName, null);
+        public void SendMessage(string methodName, object value)
         {
-            if (!activeInHierarchy) return;
-            if (!StandIn.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+            if (activeInHierarchy && !StandIn.SendMessageTo(this, methodName, value))
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -150,9 +145,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => _GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _GameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => _GameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => _GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _GameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -186,7 +179,6 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { _Until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting => Time.realtimeSinceStartup < _Until;
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
         public abstract bool keepWaiting { get; }

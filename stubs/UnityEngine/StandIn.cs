@@ -273,7 +273,7 @@ namespace UnityEngine
                 else CallMethod(inv.Owner, m, null);
             }
 
-            StepCoroutines(false);
+            StepCoroutines();
             foreach (var mb in Behaviours()) if (mb._Started && Running(mb)) Call(mb, "LateUpdate");
 
             if (s_PendingAsync != null)
@@ -287,8 +287,6 @@ namespace UnityEngine
                     op._Progress = 1f; op._IsDone = true;
                 }
             }
-
-            StepCoroutines(true);
 
             foreach (var entry in s_DestroyQueue.ToArray())
                 if (entry.Value <= Time.s_Time + Eps)
@@ -396,12 +394,11 @@ namespace UnityEngine
             s_Coroutines.Remove(c);
         }
 
-        static void StepCoroutines(bool endOfFrame)
+        static void StepCoroutines()
         {
             foreach (var c in s_Coroutines.ToArray())
             {
                 if (c._Done || c._Owner._Destroyed || !c._Owner.gameObject.activeInHierarchy) { c._Done = true; s_Coroutines.Remove(c); continue; }
-                if ((c._Wait is WaitForEndOfFrame) != endOfFrame) continue;
                 bool ready = c._Wait switch
                 {
                     Timed t => t.Until <= Time.s_Time + Eps,

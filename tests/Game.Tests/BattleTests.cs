@@ -208,7 +208,7 @@ public class BattleTests
     {
         using var play = Battle(1, () => { for (int i = 0; i < 59; i++) UnityEngine.Object.FindObjectOfType<LibItemDB>().AddInvenItem("W_S_01_1001"); });
         Fight(play, () => play.Get<PopupInvenFull>().gameObject.activeSelf);
-        Assert.Equal("Inventory full. Back to the village in 10 s.", play.Text("_TxtWaitCnt"));
+        Assert.Equal("Back to the village in 10 s.", play.Text("_TxtWaitCnt"));
         Assert.Equal("01_01_02", Game.GetNowStageLevel());
         Assert.True(Game.GetMaxWarInvenCnt() > 60);
         play.Run(10.5f);

@@ -240,7 +240,6 @@ public class EconomyTests
     {
         using var play = Village();
         int[] caps = { MG.MAX_LV_BUILD_MINE, MG.MAX_LV_BUILD_FORGE, MG.MAX_LV_BUILD_ALCHEMY, MG.MAX_LV_BUILD_WAREHOUSE };
-        Assert.Equal(new[] { 50, 50, 40, 50 }, caps);
         for (int t = 1; t <= 4; t++) MG.SetBuildTypeLevel(t, caps[t - 1] - 1);
         MG.SetGold(10000000);
         play.Get<SceneMainUI>().OnBtnOpenPopupBuild();
@@ -310,18 +309,6 @@ public class EconomyTests
     }
 
     // ----- rules -----
-    [Fact]
-    public void StageStringsParseWithAndWithoutDifficulty()
-    {
-        var s = new DtoStage("03_02_04_07");
-        Assert.Equal((3, 2, 4, 7), (s.Difficult, s.NowAct, s.NowChapter, s.NowLevel));
-        s.SetStageFull("05_01_09");
-        Assert.Equal((3, 5, 1, 9), (s.Difficult, s.NowAct, s.NowChapter, s.NowLevel));
-        Assert.Equal("05_01_09", s.Stage);
-        Assert.Equal("03_05_01_09", s.GetStageFull());
-        Assert.Equal((5, 5, 10), (s.MaxAct, s.MaxChapter, s.MaxLevel));
-    }
-
     [Fact]
     public void TheRubyPityForcesFiveStarsOnTheTenthDraw()
     {

@@ -10,10 +10,19 @@ public class HeroTests
     static Play Info(int hero = 1, params string[] items)
     {
         var play = new Play().Start();
-        foreach (var id in items) play.Get<LibItemDB>().AddInvenItem(id);
+        foreach (var id in items) AddItem(play, id);
         play.Get<SceneMainUI>().OnBtnHeroInfo(hero);
         play.Run(0.5f);
         return play;
+    }
+
+    // An item into the inventory with its grade, as the game's draws give it.
+    static void AddItem(Play play, string id)
+    {
+        var lib = play.Get<LibItemDB>();
+        var slot = new DtoInvenSlot { RareLv = lib.GetItemIdRareLevel(id) };
+        slot.ItemInfo.SetItem(lib.GetItemAttrInfo(id));
+        MG.AddInvenSlot(slot);
     }
 
     static TagInvenSlot Slot(Play play, int no) => play.Get<PopupHeroWeapon>()._GROUP_CONTENT.transform.GetChild(no - 1).GetComponent<TagInvenSlot>();
@@ -76,7 +85,7 @@ public class HeroTests
         Open(play, 2).OnBtnEquip();
         Assert.Equal(("W_M_01_1005", "W_M_01_1012"), (MG.GetHeroItemSlot(1, 6).ItemInfo.ItemId, MG.GetInvenItemSlot(2).ItemInfo.ItemId));
 
-        for (int i = 0; i < 60; i++) play.Get<LibItemDB>().AddInvenItem("W_S_01_1001");
+        for (int i = 0; i < 60; i++) AddItem(play, "W_S_01_1001");
         play.Get<PopupHeroWeapon>()._ArrHeroSlot[5].OnBtnClick();
         info.OnBtnRelease();
         Assert.Equal(Play.Term("DIALOG/DLG_MSG_INVEN_FULL"), play.Dialog);
@@ -94,7 +103,7 @@ public class HeroTests
     public void SortCloseGapsAndTabsFilterWeaponsAndArmour()
     {
         using var play = new Play().Start();
-        foreach (var id in new[] { "W_S_01_1001", "D_C_02_1001", "W_S_01_1002" }) play.Get<LibItemDB>().AddInvenItem(id);
+        foreach (var id in new[] { "W_S_01_1001", "D_C_02_1001", "W_S_01_1002" }) AddItem(play, id);
         MG.SetInvenItemSlot(1, null);
         play.Get<SceneMainUI>().OnBtnHeroInfo(1);
         var weapon = play.Get<PopupHeroWeapon>();

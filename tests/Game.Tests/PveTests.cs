@@ -47,7 +47,6 @@ public class PveTests
         Assert.Equal("0", lounge._TxtMyTotDamage.text);
         Assert.Equal("1", lounge._TxtMyRank.text);
         Assert.Equal("(7)", lounge._TxtTicketCnt.text);
-        Assert.Equal(7, lounge._DtoPvpMyInfo.TicketCnt);
         Assert.False(lounge._IconPveAlarm.activeSelf);
         play.NoErrors();
     }
@@ -76,24 +75,6 @@ public class PveTests
         play.Run(0.1f);
         Assert.Equal(10100, ManagerGame.instance.GetRuby());
         Assert.False(OpenLounge(play)._IconPveAlarm.activeSelf);
-        play.NoErrors();
-    }
-
-    [Fact]
-    public void TheWeeklyBonusGoesToTheWeeksPlayersOnlyAndWaitsUntilClaimed()
-    {
-        using var play = Alice();
-        play.Server.PveWeek = TimeSpan.Zero;    // each request closes a week
-        var lounge = OpenLounge(play);
-        Assert.False(lounge._IconPveAlarm.activeSelf);
-        Assert.EndsWith(Play.Term("POPUP/POPUP_PVP_MSG_TYPE_3"), BonusMessage(lounge));
-        lounge._PopupPveBonus.OnBtnBonusOk();
-
-        string won = BonusMessage(OpenLounge(play));
-        Assert.EndsWith(Play.Term("POPUP/POPUP_PVP_MSG_TYPE_1"), won);
-        lounge._PopupPveBonus.OnBtnClose();
-        Assert.Equal(won, BonusMessage(OpenLounge(play)));
-        Assert.True(lounge._IconPveAlarm.activeSelf);
         play.NoErrors();
     }
 

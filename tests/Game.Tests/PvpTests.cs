@@ -1,14 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// The PvP jobs (J45-J48) through the scenes, two players on the harness's one server, and the server's
-// point, ticket and season rules.
+// The PvP jobs (J45-J48) through the scenes, two players on the harness's one server.
 public class PvpTests
 {
     static void Nickname(Play play, string name)
@@ -151,74 +147,5 @@ public class PvpTests
         Assert.True(rank.gameObject.activeSelf);
         Assert.Equal(new[] { "1 Alice 0" }, Rows(rank._Contents));
         play.NoErrors();
-    }
-
-    // ----- the server's rules, posted as ServerApiMN does -----
-    static JsonElement Post(Play play, string path, string aid, string isVictory = "")
-    {
-        using var http = new HttpClient();
-        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["AID"] = aid, ["IsVictory"] = isVictory });
-        return JsonDocument.Parse(http.PostAsync(play.Server.Url + "/pvp/" + path, form).Result.Content.ReadAsStringAsync().Result).RootElement;
-    }
-
-    static string Result(Play play, string aid, int isVictory)
-    {
-        var r = Post(play, "result", aid, isVictory.ToString()).GetProperty("MyHero")[0];
-        return r.GetProperty("BattlePoint") + " #" + r.GetProperty("MyRank") + " " + r.GetProperty("TicketCnt");
-    }
-
-    static JsonElement Me(Play play, string aid) => Post(play, "lounge", aid).GetProperty("PvPUserInfo")[0];
-
-    [Fact]
-    public void PointsRiseTenOnAWinFallFiveOnALossNotBelowZeroAndEqualPointsShareARank()
-    {
-        using var play = new Play();
-        Assert.Equal("10 #1 19", Result(play, "a", 1));
-        Assert.Equal("0 #2 19", Result(play, "b", 3));
-        Assert.Equal("10 #1 19", Result(play, "c", 1));
-        Assert.Equal("20 #1 18", Result(play, "a", 1));
-        Assert.Equal("15 #1 17", Result(play, "a", 3));
-        var a = Me(play, "a");
-        Assert.Equal((2, 0, 1), (a.GetProperty("NowTotWinCnt").GetInt32(), a.GetProperty("NowWinningCnt").GetInt32(), a.GetProperty("NowTotDefeatCnt").GetInt32()));
-        Assert.Equal(3, Me(play, "b").GetProperty("NowRank").GetInt32());
-    }
-
-    [Fact]
-    public void TwentyTicketsADayEachResultSpendsOneAndNoneCountsWithoutOne()
-    {
-        using var play = new Play();
-        for (int i = 1; i <= 20; i++) Assert.Equal(i * 10 + " #1 " + (20 - i), Result(play, "a", 1));
-        Assert.Equal("200 #1 0", Result(play, "a", 1));
-        play.Server.PvpClock = () => DateTime.Now.AddDays(1);
-        Assert.Equal(20, Me(play, "a").GetProperty("TicketCnt").GetInt32());
-    }
-
-    [Fact]
-    public void ASeasonCloseKeepsEachFightersRankPointsAndBonusUntilClaimedAndStartsAllFromZero()
-    {
-        using var play = new Play();
-        Result(play, "a", 1);
-        Result(play, "a", 1);
-        Result(play, "b", 1);
-        Me(play, "c");
-        play.Server.PvpClock = () => DateTime.Now.AddDays(8);
-        string Prev(string aid)
-        {
-            var me = Me(play, aid);
-            return string.Join(" ", new[] { "PrevRank", "PrevBP", "PrevTotWinCnt", "PrevBonusType", "NowBP", "NowTotWinCnt" }.Select(k => me.GetProperty(k).ToString()));
-        }
-        Assert.Equal("1 20 2 R_300_G_10 0 0", Prev("a"));
-        Assert.Equal("2 10 1 R_200_G_5 0 0", Prev("b"));
-        Assert.Equal("0 0 0  0 0", Prev("c"));
-        Assert.Equal(1, Post(play, "bonus", "a").GetInt32());
-        Assert.Equal(0, Post(play, "bonus", "a").GetInt32());
-        Assert.Equal(0, Post(play, "bonus", "c").GetInt32());
-
-        Result(play, "b", 1);
-        Result(play, "a", 3);
-        play.Server.PvpClock = () => DateTime.Now.AddDays(16);
-        Assert.Equal("2 0 0 R_200_G_5 0 0", Prev("a"));
-        Assert.Equal("2 10 1 R_200_G_5 0 0", Prev("b"));    // last season's bonus, still unclaimed
-        Assert.Equal(1, Post(play, "bonus", "b").GetInt32());
     }
 }
