@@ -10,6 +10,9 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
+    // The layer the enemies stand on, which the heroes' raycasts look for (TargetLayer masks).
+    const int EnemyLayer = 9;
+
     public static void Register()
     {
         StandIn.Scenes[ManagerGame.SCENE_INTRO] = SceneIntro;
@@ -604,7 +607,6 @@ public static class Scenes
     // heroes face it (+x). Nothing spawns it; the heroes' attacks reach it by distance (PveHeroMN).
     static void ScenePveDragon()
     {
-        const int enemyLayer = 9;
         KeptManager();
         var root = Obj("ScenePveDragon");
         var mn = Add<ScenePveDragonMN>(root, m => { m._BGMs = new[] { Art<AudioClip>("BgmPve") }; m._Player = new GameObject[3]; });
@@ -620,7 +622,7 @@ public static class Scenes
 
         var dragon = Obj("Dragon", Obj("GROUP_ENEMY"));
         dragon.transform.position = new Vector3(-13f, 0f, 2f);
-        dragon.layer = enemyLayer;
+        dragon.layer = EnemyLayer;
         Add<BoxCollider>(dragon);
         Add<EnemyBase>(dragon);
         Add<PveDragonMN>(dragon);
@@ -635,7 +637,7 @@ public static class Scenes
             Add<HUDInfo>(hero);
             Add<PveHeroMN>(hero, h =>
             {
-                h._PlayerType = i + 1; h._ArrSkillId = heroes[i]._ArrSkillId.Take(3).ToArray(); h._TargetLayer = 1 << enemyLayer;
+                h._PlayerType = i + 1; h._ArrSkillId = heroes[i]._ArrSkillId.Take(3).ToArray(); h._TargetLayer = 1 << EnemyLayer;
                 (h._PF_SKILL_01, h._PF_SKILL_02, h._PF_SKILL_03, h._POS_SKILL_FRONT, h._POS_SKILL_BOTTOM) = HeroSkills(hero, i + 1);
             });
             Add<AnimEventHero2>(hero);
@@ -658,14 +660,13 @@ public static class Scenes
 
     static void SceneTest03()
     {
-        const int enemyLayer = 9;
-        TestField<TestPlayer03>(out var hud, p => { p._Target = None<EnemyChildHumanoidNormal>(); p._TargetLayer = 1 << enemyLayer; });
+        TestField<TestPlayer03>(out var hud, p => { p._Target = None<EnemyChildHumanoidNormal>(); p._TargetLayer = 1 << EnemyLayer; });
         var root = Obj("SceneTest03");
         Add<SceneTest03MN>(root, m =>
         {
             m._FP_HUD = hud;
             m._LibEnemy = Child<LibEnemy>(root, "LibEnemy", l => l._EnemyList = Many(2, i => TestEnemy(Prefab("TestEnemy" + (i + 1)))));
-            foreach (GameObject enemy in m._LibEnemy._EnemyList) enemy.layer = enemyLayer;
+            foreach (GameObject enemy in m._LibEnemy._EnemyList) enemy.layer = EnemyLayer;
         });
         T[] Three<T>(string name) where T : Component => Many(3, i => Child<T>(root, name + (i + 1)));
         Add<SceneTest03UI>(root, u =>
