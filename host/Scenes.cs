@@ -10,7 +10,8 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    // The layer the enemies stand on, which the heroes' raycasts look for (TargetLayer masks).
+    // The layers the heroes and the enemies stand on, which the other side's raycasts look for (TargetLayer masks).
+    const int HeroLayer = 8;
     const int EnemyLayer = 9;
 
     public static void Register()
@@ -396,8 +397,9 @@ public static class Scenes
         return Obj("_GROUP_ENV");
     }
 
-    // The heroes' start in the three lanes the enemies spawn in (EnemyGenMN, EnemyBossGen), leader in the middle one.
-    static Vector3[] Lanes() => new[] { new Vector3(-16.9f, 0, 0.5f), new Vector3(-18.5f, 0, 1.2f), new Vector3(-20f, 0, -0.6f) };
+    // The heroes' start, one behind the other, leader in front, each within a unit of the three lanes the enemies
+    // spawn in (z -0.6, 0.5, 1.2: EnemyGenMN, EnemyBossGen), so that an enemy's raycast in any lane finds them.
+    static Vector3[] Lanes() => new[] { new Vector3(-16.9f, 0, 0.3f), new Vector3(-18.5f, 0, 0.35f), new Vector3(-20f, 0, 0.25f) };
 
     // Two follow cameras over the heroes' start; the first is the main one (enemies spawn ahead of it).
     static Camera[] FollowCameras() => Many(2, i =>
@@ -430,6 +432,7 @@ public static class Scenes
     static GameObject HeroWar(int type)
     {
         var go = Prefab("HeroWar" + type, typeof(Animator), typeof(HUDInfo), typeof(BoxCollider));
+        go.layer = HeroLayer;
         go.transform.rotation = Quaternion.Euler(0, 90, 0);    // facing the enemies (+x)
         go.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { clips = HeroClips.Select(c => Art<AnimationClip>(c)).ToArray() };
         Add<AnimEventHero2>(go, e => e._AnimEvents = HeroClips.Skip(2).Take(4)
@@ -438,6 +441,7 @@ public static class Scenes
         {
             h._PlayerType = type;
             h._Target = None<EnemyChildHumanoidNormal>();
+            h._TargetLayer = 1 << EnemyLayer;
             h._ArrSkillId = Many(3, k => "SKILL_AT" + (char)('A' + type - 1) + "_" + (k + 1));
             (h._PF_SKILL_01, h._PF_SKILL_02, h._PF_SKILL_03, h._POS_SKILL_FRONT, h._POS_SKILL_BOTTOM) = HeroSkills(go, type);
         });
@@ -480,11 +484,16 @@ public static class Scenes
             .SelectMany(a => a).Select(e => Art<Sprite>(e.name)).ToArray();
     });
 
+    // Its Animator starts in the controller's default state, Idle, which the enemy reads once (Init).
     static GameObject Enemy(string name, int type, int level)
     {
         var go = Prefab(name, typeof(CapsuleCollider), typeof(HUDInfo), typeof(EnemyChildHumanoidNormal));
+        go.layer = EnemyLayer;
+        go.GetComponent<Animator>().Play("Idle");
         Add<DtoEnemy>(go, d => { d._EnemyType = type; d._EnemyLv = level; });
-        go.GetComponent<EnemyChildHumanoidNormal>()._Target = None<Transform>().gameObject;
+        var enemy = go.GetComponent<EnemyChildHumanoidNormal>();
+        enemy._Target = None<Transform>().gameObject;
+        enemy._TargetLayer = 1 << HeroLayer;
         return go;
     }
 
@@ -654,9 +663,9 @@ public static class Scenes
         ui._PopupPveResult = Popup<PopupPveResult>(root);
     }
 
-    static void SceneTest01() => Child<Test01MN>(null, "Test01MN", m => m._FP_HUD = TestRunField<TstPlayer01>(p => p._Target = None<EnemyChildHumanoidNormal>()));
+    static void SceneTest01() => Child<Test01MN>(null, "Test01MN", m => m._FP_HUD = TestRunField<TstPlayer01>(p => { p._Target = None<EnemyChildHumanoidNormal>(); p._TargetLayer = 1 << EnemyLayer; }));
 
-    static void SceneTest02() => Child<Test02MN>(null, "Test02MN", m => m._FP_HUD = TestRunField<TstPlayer02>(p => p._Target = None<EnemyChildHumanoidNormal>()));
+    static void SceneTest02() => Child<Test02MN>(null, "Test02MN", m => m._FP_HUD = TestRunField<TstPlayer02>(p => { p._Target = None<EnemyChildHumanoidNormal>(); p._TargetLayer = 1 << EnemyLayer; }));
 
     static void SceneTest03()
     {
@@ -726,7 +735,12 @@ public static class Scenes
     static GameObject TestRunField<TPlayer>(Action<TPlayer> set) where TPlayer : Component
     {
         var group = TestField(out var hud, set);
-        for (int i = 1; i <= 3; i++) TestEnemy(Obj("Enemy" + i, group)).transform.position = new Vector3(10f * i, 0f, 0f);
+        for (int i = 1; i <= 3; i++)
+        {
+            var enemy = TestEnemy(Obj("Enemy" + i, group));
+            enemy.transform.position = new Vector3(10f * i, 0f, 0f);
+            enemy.layer = EnemyLayer;
+        }
         return hud;
     }
 

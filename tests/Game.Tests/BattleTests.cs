@@ -101,7 +101,7 @@ public class BattleTests
     [Fact]
     public void J37_ClearingTheLastLevelGrantsTheBonusAndMovesOnToTheNextDifficulty()
     {
-        using var play = Battle(50, () => { Game.SetMaxClearStage("01_05_05_09"); Game.SetHeroLevel(2, 60); });
+        using var play = Battle(50, () => { Game.SetMaxClearStage("01_05_05_09"); foreach (int type in new[] { 1, 2, 3 }) Game.SetHeroLevel(type, 60); });
         int ruby = Game.GetRuby();
         long metal = Game.GetMetalCnt(), gold = Game.GetGold();
         Fight(play, () => play.Get<PopupGameResult>().gameObject.activeSelf, 300);
@@ -192,10 +192,10 @@ public class BattleTests
     }
 
     [Fact]
-    public void J41_AWipedPartyRetriesOneChapterBackAfterTenSeconds()
+    public void J41_TheEnemiesWipeTheStandingPartyAndItRetriesOneChapterBackAfterTenSeconds()
     {
         using var play = Battle(25, () => Game.SetMaxClearStage("01_01_03_04"));
-        foreach (var hero in UnityEngine.Object.FindObjectsOfType<HeroBattleMN>()) hero.TakeDamage(100000);
+        play.RunUntilActive(play.Get<PopupHeroDead>().gameObject, 60);    // the enemies' own hits
         Assert.Equal("All heroes fell. Retry from stage 01_02_01.", play.Text("_TxtInfoStage"));
         play.Run(10.5f);
         Assert.Equal(ManagerGame.SCENE_BATTLE, play.Scene);

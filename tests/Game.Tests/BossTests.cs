@@ -66,9 +66,9 @@ public class BossTests
     }
 
     [Fact]
-    public void J44_PauseFreezesUntilResumedAndAWipedPartyIsBackInTheVillageAfterTenSeconds()
+    public void J44_PauseFreezesUntilResumedAndTheBossWipesTheIdlePartyWhichIsBackInTheVillageAfterTenSeconds()
     {
-        using var play = Summon();
+        using var play = Summon(false, () => Game.SetHeroLevel(2, 1));
         var leader = play.Get<HeroBattleMN>();
         leader.GetComponent<Animator>().Play("RUN");
         play.Get<StageBossUI>().OnBtnPause();
@@ -79,7 +79,7 @@ public class BossTests
         play.Get<PopupBossPause>().OnBtnResume();
         play.Run(3);
         Assert.True(leader.transform.position.x > x + 2);
-        foreach (var hero in UnityEngine.Object.FindObjectsOfType<HeroBattleMN>()) hero.TakeDamage(1000000);
+        play.RunUntilActive(play.Get<PopupBossDefeat>().gameObject, 180);    // the boss's own hits
         Assert.True(play.Get<PopupBossDefeat>().gameObject.activeSelf);
         Assert.Equal("Back to the village in 10 s.", play.Text("_TxtWaitCnt"));
         Assert.Equal(1, Game.GetBossLevel(1));

@@ -47,6 +47,12 @@ public sealed class Play : IDisposable
 
     public void Run(float seconds) => StandIn.Run(seconds);
 
+    /// Runs a second at a time until the object is active, at most the seconds given.
+    public void RunUntilActive(GameObject go, float seconds)
+    {
+        for (float t = 0; t < seconds && !go.activeSelf; t++) Run(1);
+    }
+
     public string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     public T Get<T>(int n = 1) where T : Component => UnityEngine.Object.FindObjectsOfType(typeof(T), true).Cast<T>().ElementAt(n - 1);

@@ -5,17 +5,27 @@ using Xunit;
 public class TestSceneTests
 {
     [Theory]
-    [InlineData("SceneTest01", "Test01MN", 15f)]
-    [InlineData("SceneTest02", "Test02MN", 25f)]
-    public void AStoppedHeroStaysAndARunningOneReloadsTheSceneAtTheFinish(string scene, string manager, float toFinish)
+    [InlineData("SceneTest01", "Test01MN", "TstPlayer01", 6f)]
+    [InlineData("SceneTest02", "Test02MN", "TstPlayer02", 16f)]
+    public void AStoppedHeroStaysAndARunningOneKillsEachEnemyOnItsWayAndReloadsTheSceneAtTheFinish(string scene, string manager, string player, float toFinish)
     {
         using var play = new Play();
         play.Load(scene);
         play.Run(0.1f);
         foreach (var no in new[] { 1, 3, 4 }) Program.Command("call " + manager + ".OnBtnEvent " + no);
-        play.Run(toFinish);
-        Assert.Single(play.Log, "[scene] " + scene);
+        var hero = GameObject.Find("Player").transform;
+        float x = hero.position.x;
+        play.Run(5);
+        Assert.Equal(x, hero.position.x);
         Program.Command("call " + manager + ".OnBtnEvent 2");
+        for (int i = 1; i <= 3; i++)
+        {
+            play.Run(4);
+            Assert.InRange(hero.position.x, 10f * i - 1.6f, 10f * i - 1.4f);    // stopped within 1.5 of enemy i
+            Program.Command("call Animator#1.Play Idle");    // its attack starts
+            play.Run(0.1f);
+            for (int hit = 0; hit < 2; hit++) Program.Command("call " + player + ".AnimEventAttack 99999");
+        }
         play.Run(toFinish);
         Assert.Equal(2, play.Log.Count(l => l == "[scene] " + scene));
         play.NoErrors();
