@@ -675,7 +675,6 @@ public static class Scenes
         {
             m._FP_HUD = hud;
             m._LibEnemy = Child<LibEnemy>(root, "LibEnemy", l => l._EnemyList = Many(2, i => TestEnemy(Prefab("TestEnemy" + (i + 1)))));
-            foreach (GameObject enemy in m._LibEnemy._EnemyList) enemy.layer = EnemyLayer;
         });
         T[] Three<T>(string name) where T : Component => Many(3, i => Child<T>(root, name + (i + 1)));
         Add<SceneTest03UI>(root, u =>
@@ -735,18 +734,14 @@ public static class Scenes
     static GameObject TestRunField<TPlayer>(Action<TPlayer> set) where TPlayer : Component
     {
         var group = TestField(out var hud, set);
-        for (int i = 1; i <= 3; i++)
-        {
-            var enemy = TestEnemy(Obj("Enemy" + i, group));
-            enemy.transform.position = new Vector3(10f * i, 0f, 0f);
-            enemy.layer = EnemyLayer;
-        }
+        for (int i = 1; i <= 3; i++) TestEnemy(Obj("Enemy" + i, group)).transform.position = new Vector3(10f * i, 0f, 0f);
         return hud;
     }
 
-    // An enemy with the stats of MonsterLevelConfig's first row (LibEnemy rewrites a prefab's).
+    // An enemy on the enemies' layer with the stats of MonsterLevelConfig's first row (LibEnemy rewrites a prefab's).
     static GameObject TestEnemy(GameObject go)
     {
+        go.layer = EnemyLayer;
         go.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
         Add<CapsuleCollider>(go);
         Add<HUDInfo>(go);
