@@ -31,7 +31,7 @@ public class AnimEventHero : MonoBehaviour
 		int cntRuntimeAnimatorControllerClips = _Anim.runtimeAnimatorController.animationClips.Length;
 		for( int i = 0; i < cntRuntimeAnimatorControllerClips; ++ i )
 		{
-			_DicAnimClip.Add( _Anim.runtimeAnimatorController.animationClips[i].name, i );
+			_DicAnimClip.TryAdd( _Anim.runtimeAnimatorController.animationClips[i].name, i );
 		}
 
 		int cntAnimEvents = _AnimEvents.Length;

@@ -88,6 +88,19 @@ public class BattleTests
     }
 
     [Fact]
+    public void AClipThatTwoAnimatorStatesShareStillGetsItsAttackEvent()
+    {
+        using var play = new Play();
+        var hero = new GameObject("Hero");
+        hero.SetActive(false);
+        var attack = new AnimationClip { name = "BASE_ATTACK" };
+        hero.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { attack, new AnimationClip { name = "IDLE" }, attack } };
+        hero.AddComponent<AnimEventHero>()._AnimEvents = new[] { new DtoAnimEvent { ClipName = "BASE_ATTACK", EventTime = 0.3f, FuncName = "AnimEvent", ParamNum = 1 } };
+        hero.SetActive(true);
+        Assert.Equal("AnimEvent", attack.events.Single().functionName);
+    }
+
+    [Fact]
     public void TheLastWaveOfAChaptersLastLevelIsItsBossAlone()
     {
         using var play = Battle(10, () => { Game.SetMaxClearStage("01_01_01_09"); Game.SetHeroLevel(2, 30); });
