@@ -18,7 +18,7 @@ public class LibSkill : MonoBehaviour
             dto.SkillId     = data[index]["SkillId"].ToString();
             dto.Atk         = long.Parse(data[index]["ATK"].ToString());
             dto.Mana        = long.Parse(data[index]["MANA"].ToString());
-            dto.CoolTime    = float.Parse(data[index]["CoolTime"].ToString());
+            dto.CoolTime    = float.Parse(data[index]["CoolTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             dto.CodeId      = data[index]["CodeId"].ToString();
             dto.CodeValue   = int.Parse(data[index]["CodeValue"].ToString());
             dto.AddValue    = int.Parse(data[index]["AddValue"].ToString());
