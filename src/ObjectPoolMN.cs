@@ -108,6 +108,7 @@ public class ObjectPoolMN : MonoBehaviour
         obj.transform.position = new Vector3(999, 999, 999);
         SetParentTransform(obj);
         obj.SetActive(false);
+        Destroy(obj);
     }
 
 

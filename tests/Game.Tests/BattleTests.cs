@@ -83,7 +83,10 @@ public class BattleTests
         var slot = Game.GetInvenItemSlot(1);
         Assert.Equal(1, slot.SlotNo);
         Assert.True(Game.GetItemBook(slot.ItemInfo.ItemId).RareLv > 0);
+        var returned = ObjectPoolMN.instance.GET_PF_ITEM();
+        ObjectPoolMN.instance.RemoveObject(returned);
         play.Run(0.1f);
+        Assert.True(returned == null);
         Assert.Equal(Game.GetMissionNowCnt(ManagerGame.MISSION_ITEM_100) + "/60", play.Text("_TxtInvenCnt"));
     }
 
