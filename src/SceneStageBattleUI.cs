@@ -129,7 +129,7 @@ public class SceneStageBattleUI : MonoBehaviour
     }
     public void UiUpdateLog(long metal)
     {
-        StopLoopDisplayLog();
+        StartLoopDisplayLog();
         _GroupLog.SetActive(true);
         _TxtLog.text = string.Format("{0} {1} {2}"
                                     , LocalizationManager.GetTermTranslation("TITLE/TITLE_METAL")
@@ -139,7 +139,7 @@ public class SceneStageBattleUI : MonoBehaviour
     private void StartLoopDisplayLog()
     {
         StopLoopDisplayLog();
-        StartCoroutine(LoopDisplayLog());
+        _LoopDisplayLog = StartCoroutine(LoopDisplayLog());
     }
     private void StopLoopDisplayLog()
     {

@@ -103,7 +103,7 @@ public class StageBossUI : MonoBehaviour
 
 	public void UiUpdateLog(long metal)
 	{
-		StopLoopDisplayLog();
+		StartLoopDisplayLog();
 		_GroupLog.SetActive(true);
 
 		_TxtLog.text = string.Format("{0} {1} {2}",
@@ -116,7 +116,7 @@ public class StageBossUI : MonoBehaviour
 	private void StartLoopDisplayLog()
 	{
 		StopLoopDisplayLog();
-		StartCoroutine(LoopDisplayLog());
+		_LoopDisplayLog = StartCoroutine(LoopDisplayLog());
 	}
 
 	private void StopLoopDisplayLog()

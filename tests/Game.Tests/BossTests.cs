@@ -34,6 +34,10 @@ public class BossTests
     {
         using var play = Summon();
         int ruby = Game.GetRuby();
+        var ui = play.Get<StageBossUI>();
+        ui.UiUpdateLog(12);
+        play.Run(2.1f);
+        Assert.False(ui._GroupLog.activeSelf);
         BattleTests.Fight(play, () => ResultOpen(play), 300);
         Assert.Equal(ruby + 15, Game.GetRuby());
         for (int no = 1; no <= 3; no++)
