@@ -281,7 +281,7 @@ public class SceneStageBattleMN : MonoBehaviour {
     public void Game_Resume() {
         _GAME_STATUS = GAME_STATUS.RESUME;
         if (ManagerGame.instance.GetWave2xSpeedOption() == 1) {
-            Time.timeScale = (float)ManagerGame.instance.MAX_TIMESCALE_2X_SPEED;
+            Time.timeScale = (float)ManagerGame.instance.GetWaveSpeed();
         }
         else {
             Time.timeScale = 1f;

@@ -277,7 +277,7 @@ public class StageBossMN : MonoBehaviour
 		_GAME_STATUS = GAME_STATUS.RESUME;
 		if (ManagerGame.instance.GetWave2xSpeedOption () == 1)
 		{
-			Time.timeScale = (float)ManagerGame.instance.MAX_TIMESCALE_2X_SPEED;
+			Time.timeScale = (float)ManagerGame.instance.GetWaveSpeed();
 		}
 		else
 		{
@@ -559,7 +559,7 @@ public class StageBossMN : MonoBehaviour
 			dto._EnemyExp += (ulong)addExp;
 		}
 		//전장 한 사이클이 끝났는지 체크
-		if (_GroupEnemy.transform.childCount <= 0)
+		if (_IsWar && _GroupEnemy.transform.childCount <= 0)
 		{
 			WAVE_RESULT();
 		}

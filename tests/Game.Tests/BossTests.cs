@@ -58,6 +58,7 @@ public class BossTests
         using var play = Summon(true, () => { Game.SetBossLevel(1, 3); Game.SetBossLevel(2, 1); Game.SetSecBossCooltime(2, 600); });
         int ruby = Game.GetRuby();
         BattleTests.Fight(play, () => ResultOpen(play));
+        UnityEngine.Object.FindObjectOfType<EnemyBase>().EnemyDestroy();    // its kill announced again after the war ended
         Assert.Equal(ruby + 5, Game.GetRuby());
         Assert.Equal(4, Game.GetBossLevel(1));
         Assert.Equal(1, Game.GetBossLevel(2));
