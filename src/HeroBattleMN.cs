@@ -141,12 +141,18 @@ public class HeroBattleMN : MonoBehaviour
 	{
 		if (SceneManager.GetActiveScene ().name.Equals ("SceneStageBattle")) {
 			if (SceneStageBattleMN.instance._GAME_STATUS != SceneStageBattleMN.GAME_STATUS.PLAY) {
-				ChangePlayerStatus (1);
+				StopLoopAutoAttack ();
+				if (this._PS != STATUS.DIE) {
+					ChangePlayerStatus (1);
+				}
 				return;
 			}
 		} else if (SceneManager.GetActiveScene ().name.Equals ("SceneStageBoss")) {
 			if (StageBossMN.instance._GAME_STATUS != StageBossMN.GAME_STATUS.PLAY) {
-				ChangePlayerStatus (1);
+				StopLoopAutoAttack ();
+				if (this._PS != STATUS.DIE) {
+					ChangePlayerStatus (1);
+				}
 				return;
 			}
 		}
@@ -622,6 +628,9 @@ public class HeroBattleMN : MonoBehaviour
 		dtoBullet._Damage = LibSkill.instance.GetSkillDamage (_PlayerType, _ArrSkillId [1], dtoBullet._Damage);
 
 		for (int i = 0; i < lst.Count; i++) {
+			if (lst [i] == null) {
+				continue;
+			}
 			try { 
 				GameObject obj = Instantiate (_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
 				obj.transform.SetParent (_POS_SKILL_FRONT);
@@ -821,12 +830,12 @@ public class HeroBattleMN : MonoBehaviour
 	IEnumerator LoopAutoRecoverHpMp ()
 	{
 		while (_PS != STATUS.DIE && _HeroInfo._HP > 0) {
-			if ((_HeroInfo._HP + 1) < _HeroInfo._MaxHP) {
+			if ((_HeroInfo._HP + 1) <= _HeroInfo._MaxHP) {
 				_HeroInfo._HP += 1;
 				_HUD.AddHpPoint (1);
 			}
 
-			if ((_HeroInfo._MP + 1) < _HeroInfo._MaxMP) {
+			if ((_HeroInfo._MP + 1) <= _HeroInfo._MaxMP) {
 				_HeroInfo._MP += 1;
 			}
 
