@@ -185,10 +185,10 @@ public class ScenePvpBattleMN : MonoBehaviour
         System.Text.StringBuilder sbSkillOption = new System.Text.StringBuilder();
         for (int ii = 0; ii < 6; ii++)
         {
-            string skillKeyValue = LibHero.instance._ArrHeroList[i - 1]._ArrSkillId[ii];
+            string skillKeyValue = LibHero.instance._ArrHeroList[playerNo - 1]._ArrSkillId[ii];
 
-            string skillLevelKey = ManagerGame.instance.MakeTagKey("_PLAYER_NO_" + i + "_SKILL_" + skillKeyValue, "_LEVEL__");
-            int skillLv = ManagerGame.instance.GetSkillLevel(i, skillKeyValue);
+            string skillLevelKey = ManagerGame.instance.MakeTagKey("_PLAYER_NO_" + playerNo + "_SKILL_" + skillKeyValue, "_LEVEL__");
+            int skillLv = ManagerGame.instance.GetSkillLevel(playerNo, skillKeyValue);
             sbSkillOption.Append(skillLv.ToString());
             if (ii < 5)
             {

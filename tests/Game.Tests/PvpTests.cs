@@ -101,6 +101,7 @@ public class PvpTests
     {
         using var play = new Play().Start();
         Nickname(play, "Alice");
+        ManagerGame.instance.AddSkillLevel(2, LibHero.instance._ArrHeroList[1]._ArrSkillId[0], 2);    // hero 2 stands first
         OpenLounge(play).OnBtnPvpBattle();
         play.Run(0.1f);
         Assert.Equal(Play.Term("PVP/POPUP_PVP_READY_INFO"), play.Dialog);
@@ -113,6 +114,7 @@ public class PvpTests
         Assert.Equal("24", play.Text("_ArrHeroAtk[5]"));
         play.Get<PvpBossMN>().TakeDamageOk(new DtoBullet(1, 50, false) { _HeroTag = "T_PVP_YOU" });    // a hit of the opponent's
         Assert.Equal("50", play.Text("_TxtDamage"));
+        Assert.Equal(new[] { 3, 1 }, new[] { 3, 4 }.Select(k => ScenePvpBattleMN.instance._LstPvpHero[k].SkillLevel[0]));
         play.Run(32f);
         var result = play.Get<PopupPvpResult>();
         Assert.Equal(new[] { "Bob " + Play.Term("TERM/TERM_DEFEAT"), "-5", "0", "1", Play.Term("TERM/TERM_BATTLE") + " ( 19)", Play.Term("PVP/POPUP_PVP_TODAY_BONUS_VS_1") },
