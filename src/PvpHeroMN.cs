@@ -473,7 +473,6 @@ using System.Collections;
         {
             result = true;
         }
-        result = false;
         return result;
     }
 

@@ -115,6 +115,12 @@ public class PvpTests
         play.Get<PvpBossMN>().TakeDamageOk(new DtoBullet(1, 50, false) { _HeroTag = "T_PVP_YOU" });    // a hit of the opponent's
         Assert.Equal("50", play.Text("_TxtDamage"));
         Assert.Equal(new[] { 3, 1 }, new[] { 3, 4 }.Select(k => ScenePvpBattleMN.instance._LstPvpHero[k].SkillLevel[0]));
+        var hammer = UnityEngine.Object.FindObjectsOfType<PvpHeroMN>().First(h => h._PlayerType == 1);
+        hammer._PvpHeroInfo.HeroInfo._CriticalPercent = 100;
+        hammer._PvpHeroInfo.HeroInfo._CriticalDamage = 50;
+        hammer.AnimEventAttack("BASE_ATTACK");
+        var hit = UnityEngine.Object.FindObjectsOfType<SkillDamage>().Last()._BulletInfo;
+        Assert.Equal((true, 60L), (hit._IsCritical, hit._Damage));
         play.Run(32f);
         var result = play.Get<PopupPvpResult>();
         Assert.Equal(new[] { "Bob " + Play.Term("TERM/TERM_DEFEAT"), "-5", "0", "1", Play.Term("TERM/TERM_BATTLE") + " ( 19)", Play.Term("PVP/POPUP_PVP_TODAY_BONUS_VS_1") },
