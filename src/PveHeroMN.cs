@@ -112,7 +112,7 @@ public class PveHeroMN : MonoBehaviour
         if (ScenePveDragonMN.instance._GAME_STATUS != ScenePveDragonMN.GAME_STATUS.PLAY)
         {
             if (_LoopAutoAttack != null) { StopLoopAutoAttack(); }
-            ChangePlayerStatus(1);
+            if (this._PS != STATUS.DIE) { ChangePlayerStatus(1); }
             return;
         }
 
@@ -726,12 +726,12 @@ public class PveHeroMN : MonoBehaviour
     {
         while (this._PS != PveHeroMN.STATUS.DIE && this._HeroInfo._HP > 0)
         {
-            if (this._HeroInfo._HP + 1 < this._HeroInfo._MaxHP)
+            if (this._HeroInfo._HP + 1 <= this._HeroInfo._MaxHP)
             {
                 this._HeroInfo._HP += 1;
                 this._HUD.AddHpPoint(1);
             }
-            if (this._HeroInfo._MP + 1 < this._HeroInfo._MaxMP)
+            if (this._HeroInfo._MP + 1 <= this._HeroInfo._MaxMP)
             {
                 this._HeroInfo._MP += 1;
             }

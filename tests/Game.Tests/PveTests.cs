@@ -114,6 +114,25 @@ public class PveTests
     }
 
     [Fact]
+    public void ADeadHeroStaysDeadWhenTheRaidEnds()
+    {
+        using var play = Alice();
+        OpenLounge(play).OnBtnPvpBattle();
+        play.Run(1.6f);
+        var hero = play.Get<PveHeroMN>(1);
+        hero._HeroInfo._HP = 0;
+        play.Run(0.1f);
+        Assert.Equal(PveHeroMN.STATUS.DIE, hero._PS);
+        var anim = hero.GetComponent<Animator>();
+        anim.ResetTrigger("tDie");    // the die clip has played
+        play.Run(7f);
+        Assert.True(play.Get<PopupPveResult>().gameObject.activeSelf);
+        Assert.Equal(PveHeroMN.STATUS.DIE, hero._PS);
+        Assert.False(anim.GetBool("tDie"));
+        play.NoErrors();
+    }
+
+    [Fact]
     public void WithoutATicketNoRaidStartsAndTicketsComeBackOnePerCooldown()
     {
         using var play = Alice();
