@@ -68,15 +68,15 @@ public class PopupPveDragon : MonoBehaviour
 		// ---------------------
 		JsonData jsonDragonBossPve = JsonMapper.ToObject (_JsonData);
 
-		bool isNoList = false;
+		bool isNoList = true;
 		try{
 			string dummy = jsonDragonBossPve["PveRank50"][0]["RankList"].ToString ();
 		}
 		catch(System.Exception){
-			isNoList = true;
+			isNoList = jsonDragonBossPve["PveRank50"].Count == 0;
 		}
 
-		if (!isNoList) {
+		if (isNoList) {
 			_GroupPveTopRankTag.SetActive (false);
 			_CoverPveNoList.SetActive (true);
 		} else {

@@ -96,16 +96,16 @@ public class PopupPvpLounge : MonoBehaviour
         JsonData _dataArr = JsonMapper.ToObject(_JsonData);
 
         bool _isRanker = false;
-        // The list is drawn only when reading RankList from the first PvpRank50 entry throws. When
-        // that read succeeds, the no-list cover is shown and the existing tags are left as they
-        // were.
+        // The list is drawn only when reading RankList from the first PvpRank50 entry throws and
+        // the list has entries. When that read succeeds, or the list is empty, the no-list cover is
+        // shown and the existing tags are left as they were.
         try
         {
             string test = _dataArr["PvpRank50"][0]["RankList"].ToString();
         }
         catch (Exception)
         {
-            _isRanker = true;
+            _isRanker = _dataArr["PvpRank50"].Count > 0;
         }
 
         if (_isRanker == false)

@@ -48,6 +48,12 @@ public class PveTests
         Assert.Equal("1", lounge._TxtMyRank.text);
         Assert.Equal("(7)", lounge._TxtTicketCnt.text);
         Assert.False(lounge._IconPveAlarm.activeSelf);
+        Assert.False(lounge._CoverPveNoList.activeSelf);
+
+        lounge.OpenPopup("{'PveRank50':[],'PvPUserInfo':[{'TicketCnt':7}],'PveUserInfo':[{'Nickname':'Alice','TotDamage':0,"
+            + "'NowRank':1,'PrevDT':'','PrevRank':0,'PrevBonusType':'','PrevBonusDT':''}]}");    // a week nobody raided
+        Assert.True(lounge._CoverPveNoList.activeSelf);
+        Assert.False(lounge._GroupPveTopRankTag.activeSelf);
         play.NoErrors();
     }
 
