@@ -48,6 +48,12 @@ public class PveTests
         Assert.Equal("1", lounge._TxtMyRank.text);
         Assert.Equal("(7)", lounge._TxtTicketCnt.text);
         Assert.False(lounge._IconPveAlarm.activeSelf);
+        Assert.False(lounge._CoverPveNoList.activeSelf);
+
+        lounge.OpenPopup("{'PveRank50':[],'PvPUserInfo':[{'TicketCnt':7}],'PveUserInfo':[{'Nickname':'Alice','TotDamage':0,"
+            + "'NowRank':1,'PrevDT':'','PrevRank':0,'PrevBonusType':'','PrevBonusDT':''}]}");    // a week nobody raided
+        Assert.True(lounge._CoverPveNoList.activeSelf);
+        Assert.False(lounge._GroupPveTopRankTag.activeSelf);
         play.NoErrors();
     }
 
@@ -110,6 +116,25 @@ public class PveTests
         play.Run(2f);
         Assert.Equal(ManagerGame.SCENE_MAIN, play.Scene);
         Assert.Equal(damage.ToString(), OpenLounge(play)._TxtMyTotDamage.text);
+        play.NoErrors();
+    }
+
+    [Fact]
+    public void ADeadHeroStaysDeadWhenTheRaidEnds()
+    {
+        using var play = Alice();
+        OpenLounge(play).OnBtnPvpBattle();
+        play.Run(1.6f);
+        var hero = play.Get<PveHeroMN>(1);
+        hero._HeroInfo._HP = 0;
+        play.Run(0.1f);
+        Assert.Equal(PveHeroMN.STATUS.DIE, hero._PS);
+        var anim = hero.GetComponent<Animator>();
+        anim.ResetTrigger("tDie");    // the die clip has played
+        play.Run(7f);
+        Assert.True(play.Get<PopupPveResult>().gameObject.activeSelf);
+        Assert.Equal(PveHeroMN.STATUS.DIE, hero._PS);
+        Assert.False(anim.GetBool("tDie"));
         play.NoErrors();
     }
 
