@@ -57,7 +57,7 @@ public class LibHero : MonoBehaviour
 
         dto._HP = dto._STR * ADD_HP_POINT;
         dto._MaxHP = dto._HP;
-        dto._MP = dto._INT * ADD_INT_POINT;
+        dto._MP = dto._INT * ADD_MP_POINT;
         dto._MaxMP = dto._MP;
 
         dto._NearAtk = (long)(dto._STR * _ADD_NEAR_ATK);

@@ -137,7 +137,7 @@ public class BattleTests
         heroes[1].TakeDamage(300);
         long hurt = healer._HP;
         play.Get<TagSkillButton>(4).OnPointerDown(null);
-        Assert.Equal(175, healer._MP);
+        Assert.Equal(280, healer._MP);
         heroes[1].AnimEventAttack("SKILL_01");
         Assert.Equal(hurt + healer._MaxHP / 5, healer._HP);
         Assert.Equal(healer._MaxMP, healer._MP);

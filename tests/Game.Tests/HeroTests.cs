@@ -62,6 +62,7 @@ public class HeroTests
         Assert.Equal("22", play.Text("_TxtHeroAttrInt"));   // 15 + 2*3 + 1
         Assert.Equal("11", play.Text("_TxtHeroAttrAgt"));   // 8 + 2*1 + 1
         Assert.Equal("55", play.Text("_TxtHeroAttack"));    // INT * 2.5
+        Assert.Equal("430", play.Text("_TxtHeroAttrMP"));   // base 21 * 10, then the re-sum's 22 * 10
         play.Get<PopupHeroWeapon>().OnBtnHeroAttrInfo();
         Assert.True(play.Get<PopupHeroAttrInfo>().gameObject.activeSelf);
 
