@@ -79,7 +79,9 @@ public class PopupHeroStartWar : MonoBehaviour
             }
         }
 
-        UiUpdateStartWarCnt();
+        // The faces of an earlier opening are destroyed only at the end of the frame, so the
+        // count waits for them to go, as in CheckAddHeroWait.
+        Invoke( "UiUpdateStartWarCnt", 0.1f );
 
         UiUpdateAddHeroInfo();
     }

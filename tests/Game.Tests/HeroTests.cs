@@ -333,6 +333,9 @@ public class HeroTests
         play.Get<PopupHeroStartWar>().OnBtnClose();
         play.Run(0.1f);
         Assert.Equal(new[] { 1, 3, 2 }, VillageHeroes());
+        play.Get<SceneMainUI>().OnBtnHeroStartWar();
+        play.Run(0.2f);
+        Assert.Equal("3/3", play.Text("_TxtHeroStartWarCnt"));
         play.Restart();
         Assert.Equal(new[] { 1, 3, 2 }, VillageHeroes());
     }
