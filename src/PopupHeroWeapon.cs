@@ -202,7 +202,7 @@ public class PopupHeroWeapon : MonoBehaviour
 
     public void UpdateInventory()
     {
-        int maxInvenCnt = ManagerGame.instance.GetMaxInvenCnt();
+        int maxInvenCnt = _GROUP_CONTENT.transform.childCount; // every slot Init made, the war tutorial's extra ones too
         if (_GROUP_CONTENT.transform.childCount > 0)
         {
             for (int i = 1; i <= maxInvenCnt; i++)

@@ -117,6 +117,16 @@ public class HeroTests
         Assert.Equal(new[] { true, false, false }, new[] { 1, 2, 3 }.Select(n => Slot(play, n).gameObject.activeSelf));
         weapon.ChangeTabInven(2);
         Assert.Equal(new[] { false, true, false }, new[] { 1, 2, 3 }.Select(n => Slot(play, n).gameObject.activeSelf));
+
+        // the war tutorial's larger inventory: its slots past 60 are sorted and shown too
+        MG.SetMaxWarInvenCnt(65);
+        for (int i = 0; i < 58; i++) AddItem(play, "W_S_01_1001");
+        MG.SetInvenItemSlot(63, MG.GetInvenItemSlot(1));
+        play.Get<PopupHeroInfo>().OnBtnClose();
+        play.Run(0.1f);
+        play.Get<SceneMainUI>().OnBtnHeroInfo(1);
+        weapon.OnInvenAlign();
+        Assert.Equal((61, 0), (Slot(play, 61)._InvenSlot.SlotNo, Slot(play, 63)._InvenSlot.SlotNo));
         play.NoErrors();
     }
 
