@@ -50,6 +50,7 @@ public class PopupHeroWeapon : MonoBehaviour
     private void OnDisable()
     {
         _HeroType = 0;
+        _BtnInvenAlign.enabled = true; // LoopCheckBtnEnable stops with the popup
         // 기존 컨텐츠 삭제
         if (_GROUP_CONTENT.transform.childCount > 0)
         {
