@@ -577,7 +577,7 @@ public class LibItemDB : MonoBehaviour
         else if (levelId >= 11) {
             colorLv = 3;                                            // 다듬어진
         }
-        else if (levelId >= 7) {
+        else if (levelId >= 8) {
             colorLv = 2;                                            // 제작된
         }
 
