@@ -1106,7 +1106,7 @@ public class ManagerGame : MonoBehaviour {
     // 아이템 도감 처리 - 아이템 ID 만으로 받아온다. 도감 자체에서 해당 아이템의 모든 종류의 도감을 확인하는 방식.
     public void SetItemBook(DtoItemBook dto) {
 
-        string tagKey = MakeTagKey("_ITEM_BOOK_DATA_ID_", dto.ItemId);
+        string tagKey = MakeTagKey("_ITEM_BOOK_DATA_ID_", dto?.ItemId);
 
         string convert = string.Empty;
 
