@@ -202,7 +202,7 @@ public class SubPopupItemInfo : MonoBehaviour
 			}
 
 			//룬만 사용할수 있다(장비에는 없음)
-			if (_ArrList[0].Equals("E") && _ArrList[0].Equals("S")) {
+			if (_ArrList[0].Equals("E") || _ArrList[0].Equals("S")) {
 				_BtnUse.gameObject.SetActive (true);
 			}
 
