@@ -50,6 +50,7 @@ public class PopupHeroWeapon : MonoBehaviour
     private void OnDisable()
     {
         _HeroType = 0;
+        _BtnInvenAlign.enabled = true; // LoopCheckBtnEnable stops with the popup
         // 기존 컨텐츠 삭제
         if (_GROUP_CONTENT.transform.childCount > 0)
         {
@@ -202,7 +203,7 @@ public class PopupHeroWeapon : MonoBehaviour
 
     public void UpdateInventory()
     {
-        int maxInvenCnt = ManagerGame.instance.GetMaxInvenCnt();
+        int maxInvenCnt = _GROUP_CONTENT.transform.childCount; // every slot Init made, the war tutorial's extra ones too
         if (_GROUP_CONTENT.transform.childCount > 0)
         {
             for (int i = 1; i <= maxInvenCnt; i++)

@@ -62,6 +62,7 @@ public class HeroTests
         Assert.Equal("22", play.Text("_TxtHeroAttrInt"));   // 15 + 2*3 + 1
         Assert.Equal("11", play.Text("_TxtHeroAttrAgt"));   // 8 + 2*1 + 1
         Assert.Equal("55", play.Text("_TxtHeroAttack"));    // INT * 2.5
+        Assert.Equal("430", play.Text("_TxtHeroAttrMP"));   // base 21 * 10, then the re-sum's 22 * 10
         play.Get<PopupHeroWeapon>().OnBtnHeroAttrInfo();
         Assert.True(play.Get<PopupHeroAttrInfo>().gameObject.activeSelf);
 
@@ -116,6 +117,16 @@ public class HeroTests
         Assert.Equal(new[] { true, false, false }, new[] { 1, 2, 3 }.Select(n => Slot(play, n).gameObject.activeSelf));
         weapon.ChangeTabInven(2);
         Assert.Equal(new[] { false, true, false }, new[] { 1, 2, 3 }.Select(n => Slot(play, n).gameObject.activeSelf));
+
+        // the war tutorial's larger inventory: its slots past 60 are sorted and shown too
+        MG.SetMaxWarInvenCnt(65);
+        for (int i = 0; i < 58; i++) AddItem(play, "W_S_01_1001");
+        MG.SetInvenItemSlot(63, MG.GetInvenItemSlot(1));
+        play.Get<PopupHeroInfo>().OnBtnClose();
+        play.Run(0.1f);
+        play.Get<SceneMainUI>().OnBtnHeroInfo(1);
+        weapon.OnInvenAlign();
+        Assert.Equal((61, 0), (Slot(play, 61)._InvenSlot.SlotNo, Slot(play, 63)._InvenSlot.SlotNo));
         play.NoErrors();
     }
 
@@ -332,6 +343,9 @@ public class HeroTests
         play.Get<PopupHeroStartWar>().OnBtnClose();
         play.Run(0.1f);
         Assert.Equal(new[] { 1, 3, 2 }, VillageHeroes());
+        play.Get<SceneMainUI>().OnBtnHeroStartWar();
+        play.Run(0.2f);
+        Assert.Equal("3/3", play.Text("_TxtHeroStartWarCnt"));
         play.Restart();
         Assert.Equal(new[] { 1, 3, 2 }, VillageHeroes());
     }
