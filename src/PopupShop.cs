@@ -1,8 +1,9 @@
 /*
  * Runs a shop popup that sells in-app items and grants ruby or metal for a rewarded ad. Each
  * reward kind has its own cooldown, stored through ManagerGame under key 1 (ruby) or 2 (metal).
- * Opening calls Init, which sets up ads, subtracts the time since the stored last play time from
- * both cooldowns, and starts a once-a-second loop that draws each button from its stored cooldown.
+ * Opening calls Init, which sets up ads, subtracts from each cooldown the time since that kind's
+ * stored last play time, stamps both kinds anew, and starts a once-a-second loop that draws each
+ * button from its stored cooldown.
  * Closing with the close button stops the loop and stamps the last play time for both kinds, so
  * the next Init can deduct the time spent away. A fully watched ad, or a VIP level, sets that
  * cooldown to its maximum and adds a random amount.
@@ -61,8 +62,8 @@ public class PopupShop : MonoBehaviour
 
         System.DateTime nowTime;
         System.DateTime lastPlayTime;
-        // If parsing fails, lastPlayTime stays DateTime.MinValue, so the span is huge and both
-        // cooldowns below clamp to 0.
+        // If parsing fails, lastPlayTime stays DateTime.MinValue, so the span is huge and that
+        // cooldown below clamps to 0.
         System.DateTime.TryParse(ManagerGame.instance.GetUnityAdLastPlayTime(1), out lastPlayTime);
         // Formatting and re-parsing the current time drops its sub-second part before the
         // subtraction.
@@ -91,10 +92,16 @@ public class PopupShop : MonoBehaviour
         int adViewRemainSec2 = ManagerGame.instance.GetUnityAdViewTime(2);
         if (adViewRemainSec2 > 0)
         {
-            adViewRemainSec2 -= (int)_span_second_double;
+            // Metal is stamped on its own (its ad, the VIP path), so its span comes from its stamp.
+            System.DateTime.TryParse(ManagerGame.instance.GetUnityAdLastPlayTime(2), out lastPlayTime);
+            adViewRemainSec2 -= (int)(nowTime - lastPlayTime).TotalSeconds;
             if (adViewRemainSec2 < 0) adViewRemainSec2 = 0;
             ManagerGame.instance.SetUnityAdViewTime(2, adViewRemainSec2);
         }
+        // Stamped now, so a later Init (a reopen, or a restart without the close button) deducts
+        // only the time after this one.
+        ManagerGame.instance.SetUnityAdLastPlayTime(1);
+        ManagerGame.instance.SetUnityAdLastPlayTime(2);
 
         // Started only after both cooldowns are corrected, so the first tick already shows the
         // deducted time.

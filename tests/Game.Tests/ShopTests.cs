@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +86,21 @@ public class ShopTests
         play.Run(40);
         Assert.True(shop._BtnAdRuby.enabled);
         Assert.Equal(Play.Term("TITLE/TITLE_BTN_AD_VIEW"), play.Text("_TxtAdRuby"));
+    }
+
+    [Fact]
+    public void OpeningDeductsFromEachCooldownTheTimeSinceItsOwnStampOnce()
+    {
+        using var play = Village();
+        var mg = ManagerGame.instance;
+        mg.SetUnityAdViewTime(1, 60);
+        mg.SetUnityAdViewTime(2, 60);
+        ObscuredPrefs.SetString("__UNITY_AD_TYPE_1_LAST_PLAY_TIME__", System.DateTime.Now.AddSeconds(-30).ToString("yyyy-MM-dd HH:mm:ss"));
+        mg.SetUnityAdLastPlayTime(2);
+        play.Get<SceneMainUI>().OnBtnOpenPopupShop();
+        play.Get<SceneMainUI>().OnBtnOpenPopupShop();    // opened again without the close button
+        Assert.InRange(mg.GetUnityAdViewTime(1), 28, 30);
+        Assert.InRange(mg.GetUnityAdViewTime(2), 58, 60);
     }
 
     [Fact]
