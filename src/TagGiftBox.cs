@@ -52,7 +52,7 @@ public class TagGiftBox : MonoBehaviour
         }
         else if (giftBonusSplit[0].Equals("G")) {
             _ArrIcon[1].gameObject.SetActive(true);            
-            long getGold = int.Parse(giftBonusSplit[1]);
+            long getGold = long.Parse(giftBonusSplit[1]);
             if (ManagerGame.instance.GetVipLevel() > 0)
             {
                 getGold *= 2;
@@ -196,6 +196,13 @@ public class TagGiftBox : MonoBehaviour
         else if (result == ShowResult.Failed)
         {
             // Do not reward the player if the ad failed to load, due to no connection or other errors.
+        }
+        if (result != ShowResult.Finished)
+        {
+            // The gift stays claimable, and a later plain claim is not doubled.
+            _IsAdView = false;
+            _BtnGet.enabled = true;
+            _BtnGetAdView.enabled = true;
         }
     }
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using UnityEngine.Advertisements;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Xunit;
 
@@ -70,6 +72,11 @@ public class ServerTests
         var tags = OpenGiftBox(play);
         Assert.Equal(new[] { "100", "50000" }, tags.Select(t => t._TxtGiftCost.text));
         Assert.Equal(Play.Term("EVENT/GIFT_COUPON"), tags[0]._TxtGiftTitle.text);
+        // an ad started on the first gift and skipped: its buttons come back, and its claim is not doubled
+        typeof(TagGiftBox).GetField("_IsAdView", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tags[0], true);
+        tags[0]._BtnGet.enabled = tags[0]._BtnGetAdView.enabled = false;
+        typeof(TagGiftBox).GetMethod("HandleShowResult", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tags[0], new object[] { ShowResult.Skipped });
+        Assert.True(tags[0]._BtnGet.enabled && tags[0]._BtnGetAdView.enabled);
         tags[0].OnBtnGiftGet();
         play.Run(0.1f);
         tags[1].OnBtnAdView();
