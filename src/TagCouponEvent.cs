@@ -99,6 +99,7 @@ public class TagCouponEvent : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
+                ManageDialog.instance.DialogOk(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_API_SERVER_CHECK_1") + " " + www.error);
                 SceneMainMN.instance._UI.OnClosePopupProgress();
             }
             else
