@@ -62,7 +62,7 @@ public class TestHeroSword04 : MonoBehaviour
     {
         while(true)
         {
-            if (_Anim.GetCurrentAnimatorStateInfo(0).fullPathHash == ANIM_STATE_INFO_IDLE)
+            if (_IsAutoAttack && _Anim.GetCurrentAnimatorStateInfo(0).fullPathHash == ANIM_STATE_INFO_IDLE)
             {                
                 Anim_BaseAttack();
             }

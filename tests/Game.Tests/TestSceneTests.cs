@@ -85,6 +85,13 @@ public class TestSceneTests
         var target = GameObject.Find("TestMon01").transform.position;
         Assert.NotNull(GameObject.Find("SkillMeteor(Clone)"));
         Assert.True(Vector3.Distance(target, GameObject.Find("SkillLightningStorm(Clone)").transform.position) < 0.01f);
+
+        var sword = play.Get<TestHeroSword04>();
+        sword._IsAutoAttack = false;    // auto-attack off: the idle hero fires no base attack
+        sword.GetComponent<Animator>().Play("IDLE");
+        sword.GetComponent<Animator>().ResetTrigger("tBaseAttack");
+        play.Run(0.3f);
+        Assert.False(sword.GetComponent<Animator>().GetBool("tBaseAttack"));
         play.NoErrors();
     }
 }
