@@ -108,7 +108,7 @@ public class TestHeroMN04 : MonoBehaviour
     {
         while (true)
         {
-            if (this._Anim.GetCurrentAnimatorStateInfo(0).fullPathHash == TestHeroMN04.ANIM_STATE_INFO_IDLE)
+            if (this._IsAutoAttack && this._Anim.GetCurrentAnimatorStateInfo(0).fullPathHash == TestHeroMN04.ANIM_STATE_INFO_IDLE)
             {
                 this.Anim_BaseAttack();
             }
