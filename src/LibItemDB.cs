@@ -440,13 +440,13 @@ public class LibItemDB : MonoBehaviour
         }
         else 
         if (rareLv == 2) {
-            int levelMin = 8;
+            int levelMin = 7;
             int levelMax = 11;
             levelId = UnityEngine.Random.Range(levelMin, levelMax);
         }
         else {
             int levelMin = 1;
-            int levelMax = 8;
+            int levelMax = 7;
             levelId = UnityEngine.Random.Range(levelMin, levelMax);
         }
 
@@ -577,7 +577,7 @@ public class LibItemDB : MonoBehaviour
         else if (levelId >= 11) {
             colorLv = 3;                                            // 다듬어진
         }
-        else if (levelId >= 8) {
+        else if (levelId >= 7) {
             colorLv = 2;                                            // 제작된
         }
 
