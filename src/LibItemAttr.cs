@@ -13,8 +13,8 @@ public class LibItemAttr : MonoBehaviour
         {
             DtoItemAttr dto = new DtoItemAttr();
             dto.AttrId = list[i]["ItemAttrId"].ToString();
-            dto.MinValue = float.Parse(list[i]["MinValue"].ToString());
-            dto.MaxValue = float.Parse(list[i]["MaxValue"].ToString());
+            dto.MinValue = float.Parse(list[i]["MinValue"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            dto.MaxValue = float.Parse(list[i]["MaxValue"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             _Data.Add(dto.AttrId, dto);
         }

@@ -38,15 +38,15 @@ public class LibItemDB : MonoBehaviour
             dto.ItemId      = data[index]["ItemId"].ToString();
             dto.SellCost     = int.Parse(data[index]["SellCost"].ToString());
             dto.AttrId1      = data[index]["AttrId1"].ToString();
-            dto.AttrValue1   = float.Parse(data[index]["AttrValue1"].ToString());
+            dto.AttrValue1   = float.Parse(data[index]["AttrValue1"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             dto.AttrId2      = data[index]["AttrId2"].ToString();
-            dto.AttrValue2   = float.Parse(data[index]["AttrValue2"].ToString());
+            dto.AttrValue2   = float.Parse(data[index]["AttrValue2"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             dto.AttrId3      = data[index]["AttrId3"].ToString();
-            dto.AttrValue3   = float.Parse(data[index]["AttrValue3"].ToString());
+            dto.AttrValue3   = float.Parse(data[index]["AttrValue3"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             dto.AttrId4      = data[index]["AttrId4"].ToString();
-            dto.AttrValue4   = float.Parse(data[index]["AttrValue4"].ToString());
+            dto.AttrValue4   = float.Parse(data[index]["AttrValue4"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             dto.AttrId5      = data[index]["AttrId5"].ToString();
-            dto.AttrValue5   = float.Parse(data[index]["AttrValue5"].ToString());
+            dto.AttrValue5   = float.Parse(data[index]["AttrValue5"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             _Data.Add(dto.ItemId, dto);
         }

@@ -389,4 +389,18 @@ public class HeroTests
         Assert.Equal((1, 2, 9970), (MG.GetSkillLevel(1, "ID_SKILL_ADD_STR"), MG.GetHeroSkillPoint(1), MG.GetRuby()));
         Assert.Equal("Skill points: 2", play.Text("_TxtSkillPoint"));
     }
+
+    [Fact]
+    public void ItemTablesReadTheirDottedDecimalsOnACommaDecimalDevice()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            using var play = new Play().Start();
+            Assert.Equal(0.5f, play.Get<LibItemDB>().GetItemAttrInfo("W_S_01_1001").AttrValue3);
+            play.NoErrors();
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
 }
