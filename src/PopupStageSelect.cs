@@ -90,13 +90,13 @@ public class PopupStageSelect : MonoBehaviour
             else
             {
                 // The cleared stage belongs to another difficulty, so only the first tab opens,
-                // though the selection still follows the cleared stage's act.
+                // and it is the one selected.
                 for (int i = 0; i < 1; i++)
                 {
                     _ArrTabAct[i].enabled = true;
                     _ArrTabAct[i].GetComponent<Image>().color = Color.white;
                 }
-                SelectTabAct(dtoStage.NowAct);
+                SelectTabAct(1);
             }
         }
 

@@ -56,6 +56,7 @@ public class EconomyTests
     {
         using var play = Village();
         MG.SetMaxPlayDiffLevel(2);
+        MG.SetMaxClearStage("01_03_02_05");
         play.Get<SceneMainUI>().OnBtnBattle();
         var popup = play.Get<PopupStageSelect>();
         popup.OnBtnOpenPopupDiffLv();
@@ -65,6 +66,7 @@ public class EconomyTests
         diff.OnBtnClose();
         Assert.Equal(2, MG.GetNowPlayDiffLevel());
         Assert.Equal("2", popup._TxtDiffLv.text);
+        Assert.True(popup.GetComponentsInChildren<TagBtnStage>()[0]._Btn.enabled);    // act 1 of the new difficulty
 
         popup.OnBtnOpenPopupDiffLv();
         for (int i = 0; i < 5; i++) diff.OnBtnNextDiffLv();
