@@ -1,8 +1,8 @@
 /*
  * Shows newly drawn items in a fixed set of slots and can break down the low-rarity ones into
  * metal. Init hides all slots and resets the fill counter, and each AddInvenSlot call fills the
- * next slot. ItemAutoDestroy converts items whose rarity is at or below the saved destroy option
- * into metal, clears their inventory slots and reports the total.
+ * next slot. ItemAutoDestroy converts the shown items whose rarity is at or below the saved
+ * destroy option into metal, clears their inventory slots and reports the total.
  */
 using UnityEngine;
 
@@ -49,7 +49,7 @@ public class SubPopupItemCall : MonoBehaviour
     {
         int cnt = 0;
         int itemDestroyOption = ManagerGame.instance.GetItemDestroyOption();
-        for (int i = 0; i < _ArrInvenSlot.Length; i++)
+        for (int i = 0; i < _OrderNo; i++)
         {
             // Rarity at or below the option is broken down: its metal is added, the inventory slot
             // is set to null and the amount adds to the total in the dialog.

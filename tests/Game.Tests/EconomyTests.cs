@@ -144,6 +144,12 @@ public class EconomyTests
         play.Run(5f);
         Assert.Equal(11, Items());
         Assert.True(MG.GetMetalCnt() > 1000);
+
+        Fill(38);
+        call.OnBtnBuy(3);
+        Fill(2);    // the inventory fills up during the draw, which stops after nine items
+        play.Run(5f);
+        Assert.Equal(51, Items());
     }
 
     [Fact]
