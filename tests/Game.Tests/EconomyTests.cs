@@ -240,6 +240,13 @@ public class EconomyTests
         tags[3].OnBtnAction();
         Assert.Equal(Play.Term("DIALOG/DLG_MSG_NOT_ENOUGH_RUBY"), play.Dialog);
         Assert.Equal(2, MG.GetBuildTypeLevel(1));
+
+        MG.SetBuildTypeLevel(1, 0);
+        MG.SetGold(100000);
+        play.Get<SceneMainUI>().OnBtnOpenPopupBuild();
+        Assert.Equal("20K", tags[0]._TxtCost.text);
+        tags[0].OnBtnAction();
+        Assert.Equal(80000, MG.GetGold());
         play.NoErrors();
     }
 
