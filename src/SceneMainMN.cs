@@ -353,6 +353,11 @@ public class SceneMainMN : MonoBehaviour {
             return;
         }
 
+        if (!hasFocus) {
+            ManagerGame.instance.SetLastPlayTime();
+            return;
+        }
+
         this.CheckEndGameToStartGameTime();
     }
 

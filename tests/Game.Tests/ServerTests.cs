@@ -31,13 +31,15 @@ public class ServerTests
         using var play = new Play().Start();
         var mg = ManagerGame.instance;
         mg.SetWarehouseRes(1, 48000);
+        LastPlayTime(-301);    // the device clock runs those 301 s too
         play.Run(301);
+        play.Get<SceneMainMN>().SendMessage("OnApplicationFocus", false);    // pays nothing the loop paid
         Assert.Equal(50000, mg.GetWarehouseRes(1));
         Assert.Equal(20, mg.GetWarehouseRes(2));
         long ruby = mg.GetWarehouseRes(3);
         Assert.InRange(ruby, 1, 2);
 
-        LastPlayTime(-301);    // the device clock ran those 301 s too
+        LastPlayTime(-1);    // collected a second later
         play.Get<SceneMainUI>().OnBtnWarehouseResGet();
         play.Run(0.1f);
         Assert.Equal("+ 50000", play.Get<PopupAlarmWarehouse>()._TxtGold.text);
