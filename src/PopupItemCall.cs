@@ -216,10 +216,10 @@ public class PopupItemCall : MonoBehaviour {
             int slotNo = SceneMainMN.instance.CallItemGet(_TopHeroLevel, isRuby);
             if (slotNo == 0) {
                 if (_CostUseGold > 0) {
-                    ManagerGame.instance.AddGold(_CostUseGold);
+                    ManagerGame.instance.AddGold(_CostUseGold * (maxCnt - nowCnt + 1) / maxCnt);
                 }
                 else {
-                    ManagerGame.instance.AddRuby(_CostUseRuby);
+                    ManagerGame.instance.AddRuby(_CostUseRuby * (maxCnt - nowCnt + 1) / maxCnt);
                 }
 
                 nowCnt = 1000; // 중지
