@@ -28,9 +28,9 @@ public class PopupHelp : MonoBehaviour {
         // viewed.
         ManagerGame.instance.SetIsTutorialView(true);
 
-        _ArrGroup[0].SetActive(false);
-        _ArrGroup[1].SetActive(false);
-        _ArrGroup[2].SetActive(false);
+        for (int i = 0; i < _ArrGroup.Length; i++) {
+            _ArrGroup[i].SetActive(false);
+        }
 
         // _PageNo is 1-based, so page 1 maps to index 0.
         _ArrGroup[_PageNo - 1].SetActive(true);
