@@ -56,6 +56,7 @@ public class EconomyTests
     {
         using var play = Village();
         MG.SetMaxPlayDiffLevel(2);
+        MG.SetMaxClearStage("01_03_02_05");
         play.Get<SceneMainUI>().OnBtnBattle();
         var popup = play.Get<PopupStageSelect>();
         popup.OnBtnOpenPopupDiffLv();
@@ -65,6 +66,7 @@ public class EconomyTests
         diff.OnBtnClose();
         Assert.Equal(2, MG.GetNowPlayDiffLevel());
         Assert.Equal("2", popup._TxtDiffLv.text);
+        Assert.True(popup.GetComponentsInChildren<TagBtnStage>()[0]._Btn.enabled);    // act 1 of the new difficulty
 
         popup.OnBtnOpenPopupDiffLv();
         for (int i = 0; i < 5; i++) diff.OnBtnNextDiffLv();
@@ -142,6 +144,12 @@ public class EconomyTests
         play.Run(5f);
         Assert.Equal(11, Items());
         Assert.True(MG.GetMetalCnt() > 1000);
+
+        Fill(38);
+        call.OnBtnBuy(3);
+        Fill(2);    // the inventory fills up during the draw, which stops after nine items
+        play.Run(5f);
+        Assert.Equal(51, Items());
     }
 
     [Fact]
@@ -232,6 +240,13 @@ public class EconomyTests
         tags[3].OnBtnAction();
         Assert.Equal(Play.Term("DIALOG/DLG_MSG_NOT_ENOUGH_RUBY"), play.Dialog);
         Assert.Equal(2, MG.GetBuildTypeLevel(1));
+
+        MG.SetBuildTypeLevel(1, 0);
+        MG.SetGold(100000);
+        play.Get<SceneMainUI>().OnBtnOpenPopupBuild();
+        Assert.Equal("20K", tags[0]._TxtCost.text);
+        tags[0].OnBtnAction();
+        Assert.Equal(80000, MG.GetGold());
         play.NoErrors();
     }
 
