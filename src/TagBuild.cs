@@ -31,11 +31,13 @@ public class TagBuild : MonoBehaviour
             if(_Type == 1)
             {
                 txtInfo = string.Format(LocalizationManager.GetTermTranslation("POPUP/POPUP_BUILD_MINE_INFO"), Utils.GetDisplayNumberComma(dtoBuild.GET_VALUE));
+                _CostGold = dtoBuild.COST;
                 _MaxLv = ManagerGame.instance.MAX_LV_BUILD_MINE;
             }
             else if (_Type == 2)
             {
                 txtInfo = string.Format(LocalizationManager.GetTermTranslation("POPUP/POPUP_BUILD_FORGE_INFO"), Utils.GetDisplayNumberComma(dtoBuild.GET_VALUE));
+                _CostGold = dtoBuild.COST;
                 _MaxLv = ManagerGame.instance.MAX_LV_BUILD_FORGE;
             }
             else if (_Type == 3)
@@ -48,14 +50,15 @@ public class TagBuild : MonoBehaviour
                 {
                     txtInfo = string.Format(LocalizationManager.GetTermTranslation("POPUP/POPUP_BUILD_ALCHEMY_INFO"), dtoBuild.GET_VALUE, dtoBuild.ADD_VALUE, dtoBuild.ADD_PERCENT);
                 }
+                _CostRuby = (int)dtoBuild.COST;
                 _MaxLv = ManagerGame.instance.MAX_LV_BUILD_ALCHEMY;
             }
             if (buildTypeLv == 0)
             {
                 dtoBuild = LibBuild.instance.GetBuildInfo(_Type, 1);
+                if (_Type == 3) _CostRuby = (int)dtoBuild.COST; else _CostGold = dtoBuild.COST; // level 0 is charged the level-1 cost it shows
             }
             nextCost = dtoBuild.COST;
-            if (_Type == 3) _CostRuby = (int)nextCost; else _CostGold = nextCost;
         }
         else
         {
