@@ -63,6 +63,7 @@ public class PopupAlarmWarehouse : MonoBehaviour {
         }
         
         // ----------------------------------------
+        CancelInvoke("ClosePopup");
         Invoke("ClosePopup", _TimeAutoClose);
     }
 

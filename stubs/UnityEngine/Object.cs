@@ -161,6 +161,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => StandIn.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine._Done = true; }
         public void Invoke(string methodName, float time) => StandIn.AddInvoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => StandIn.CancelInvoke(this, methodName);
     }
 
     public sealed class Coroutine : YieldInstruction

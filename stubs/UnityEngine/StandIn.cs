@@ -348,6 +348,8 @@ namespace UnityEngine
         // ----- invoke -----
         internal static void AddInvoke(MonoBehaviour mb, string method, float time)
             => s_Invokes.Add(new InvokeEntry { Owner = mb, Method = method, Due = Time.s_Time + time });
+        internal static void CancelInvoke(MonoBehaviour mb, string method)
+            => s_Invokes.RemoveAll(i => i.Owner == mb && i.Method == method);
 
         // ----- coroutines -----
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
