@@ -30,15 +30,15 @@ public class PopupPvpRank : MonoBehaviour
 
         bool isNull = false;
 
-        // The cover shows when the first entry's RankList reads without throwing. Any exception,
-        // such as a missing key, sets isNull and leads to the row-building branch.
+        // The cover shows when the first entry's RankList reads without throwing, or the list is
+        // empty. Any other exception, such as a missing key, leads to the row-building branch.
         try
         {
             string a = gg["PvpRank50"][0]["RankList"].ToString();
         }
         catch (Exception e)
         {
-            isNull = true;
+            isNull = gg["PvpRank50"].Count > 0;
             
         }
 

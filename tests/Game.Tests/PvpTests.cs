@@ -154,6 +154,9 @@ public class PvpTests
         var rank = play.Get<PopupPvpRank>();
         Assert.True(rank.gameObject.activeSelf);
         Assert.Equal(new[] { "1 Alice 0" }, Rows(rank._Contents));
+        Assert.False(rank._CoverNoList.activeSelf);
+        rank.OpenPopup("{'PvpRank50':[]}");    // a season nobody has fought
+        Assert.True(rank._CoverNoList.activeSelf);
         play.NoErrors();
     }
 }
