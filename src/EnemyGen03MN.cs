@@ -54,8 +54,8 @@ public class EnemyGen03MN : MonoBehaviour
             item.GetComponent<EnemyBase>()._EnemyName = enemyName;
             item.transform.SetParent(_GroupEnemy.transform);
             int rndPos = UnityEngine.Random.Range(0, posZ.Length);
-            var random_X = UnityEngine.Random.Range(0.5f, 2f);
-            item.transform.localPosition = new Vector3(cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+            var addPos = UnityEngine.Random.Range(0.5f, 2f);
+            item.transform.localPosition = new Vector3(cameraPos.x + 30f + addPos, 0f, posZ[rndPos]);
             item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
         }
 
@@ -69,7 +69,7 @@ public class EnemyGen03MN : MonoBehaviour
     public void OnBossCalllByStage()
     {
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
-        var _cameraPos = Camera.main.transform.position;
+        var cameraPos = Camera.main.transform.position;
 
         GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectBossStage(SceneTest03MN.instance._Stage.Difficult, 0);
         string enemyName = go.name;
@@ -77,15 +77,15 @@ public class EnemyGen03MN : MonoBehaviour
         item.GetComponent<EnemyBase>()._EnemyName = enemyName;
         item.transform.SetParent(_GroupEnemy.transform);
         int rndPos = UnityEngine.Random.Range(0, posZ.Length);
-        var random_X = UnityEngine.Random.Range(0.5f, 2f);
-        item.transform.localPosition = new Vector3(_cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+        var addPos = UnityEngine.Random.Range(0.5f, 2f);
+        item.transform.localPosition = new Vector3(cameraPos.x + 30f + addPos, 0f, posZ[rndPos]);
         item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
 
     }
     public void OnBossCallByChapter()
     {
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
-        var _cameraPos = Camera.main.transform.position;
+        var cameraPos = Camera.main.transform.position;
 
         GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectBossStage(SceneTest03MN.instance._Stage.Difficult, 5);
         string enemyName = go.name;
@@ -93,15 +93,15 @@ public class EnemyGen03MN : MonoBehaviour
         item.GetComponent<EnemyBase>()._EnemyName = enemyName;
         item.transform.SetParent(_GroupEnemy.transform);
         int rndPos = UnityEngine.Random.Range(0, posZ.Length);
-        var random_X = UnityEngine.Random.Range(0.5f, 2f);
-        item.transform.localPosition = new Vector3(_cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+        var addPos = UnityEngine.Random.Range(0.5f, 2f);
+        item.transform.localPosition = new Vector3(cameraPos.x + 30f + addPos, 0f, posZ[rndPos]);
         item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
 
     }
     public void OnBossCallByAct()
     {
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
-        var _cameraPos = Camera.main.transform.position;
+        var cameraPos = Camera.main.transform.position;
 
         GameObject go = SceneTest03MN.instance._LibEnemy.GetObjectBossStage(SceneTest03MN.instance._Stage.Difficult, 11);
         string enemyName = go.name;
@@ -109,8 +109,8 @@ public class EnemyGen03MN : MonoBehaviour
         item.GetComponent<EnemyBase>()._EnemyName = enemyName;
         item.transform.SetParent(_GroupEnemy.transform);
         int rndPos = UnityEngine.Random.Range(0, posZ.Length);
-        var random_X = UnityEngine.Random.Range(0.5f, 2f);
-        item.transform.localPosition = new Vector3(_cameraPos.x + 30f + random_X, 0f, posZ[rndPos]);
+        var addPos = UnityEngine.Random.Range(0.5f, 2f);
+        item.transform.localPosition = new Vector3(cameraPos.x + 30f + addPos, 0f, posZ[rndPos]);
         item.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
 
     }
