@@ -125,9 +125,9 @@ public class SceneTest03MN : MonoBehaviour {
 
     public void SceneLoad()
     {
-        var _sceneName = "SceneTest01";
-        _sceneName = SceneManager.GetActiveScene().name;
-        SceneManager.LoadScene(_sceneName, LoadSceneMode.Single);
+        var sceneName = "SceneTest01";
+        sceneName = SceneManager.GetActiveScene().name;
+        SceneManager.LoadScene(sceneName, LoadSceneMode.Single);
     }
 
 
