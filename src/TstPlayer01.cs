@@ -296,22 +296,22 @@ public class TstPlayer01 : MonoBehaviour
     //HUD 주입
     void AttachHud()
     {
-        GameObject _HUDClone = Test01MN.instance.Get_PF_HUD();
-        _HUDClone.transform.position = new Vector3(0f, 100f, 0f);
+        GameObject hudClone = Test01MN.instance.Get_PF_HUD();
+        hudClone.transform.position = new Vector3(0f, 100f, 0f);
         // The clone gets a follower that tracks this transform with HUDInfo's offset. It is then
         // parented under GROUP_HUD_HP, which must exist or Find returns null and this throws.
         // Finally it is registered with HUDInfo, coloured green and filled with the hero's HP.
-        _HUDClone.AddComponent<HUDFollowObject>();
+        hudClone.AddComponent<HUDFollowObject>();
 
-        _HUDClone.GetComponent<HUDFollowObject>().setOffset(_HUD._Offset);
-        _HUDClone.GetComponent<HUDFollowObject>().setTarget(transform);
+        hudClone.GetComponent<HUDFollowObject>().setOffset(_HUD._Offset);
+        hudClone.GetComponent<HUDFollowObject>().setTarget(transform);
 
-        _HUDClone.transform.parent = GameObject.Find("GROUP_HUD_HP").transform;
+        hudClone.transform.parent = GameObject.Find("GROUP_HUD_HP").transform;
 
-        _HUDClone.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        hudClone.transform.localRotation = Quaternion.Euler(0, 0, 0);
 
         _HUD.SetColor(Color.green);
-        _HUD.setHUD(_HUDClone);
+        _HUD.setHUD(hudClone);
 
         _HUD.setHealth(_HeroInfo._HP);
 
@@ -333,8 +333,8 @@ public class TstPlayer01 : MonoBehaviour
             {
                 // A new DtoBullet is built per hit with fixed arguments; nothing lands if the
                 // target was cleared before the event fired.
-                DtoBullet _BulletInfo = new DtoBullet(1, 50L, false);
-                _Target.TakeDamageOk(_BulletInfo);
+                DtoBullet bullet = new DtoBullet(1, 50L, false);
+                _Target.TakeDamageOk(bullet);
             }
         }
     }

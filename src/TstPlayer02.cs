@@ -292,20 +292,20 @@ public class TstPlayer02 : MonoBehaviour
     {
         // Takes the HUD prefab from Test01MN.instance, so a Test01MN must exist in the scene when
         // this runs.
-        GameObject _HUDClone = Test01MN.instance.Get_PF_HUD();
-        _HUDClone.transform.position = new Vector3(0f, 100f, 0f);
-        _HUDClone.AddComponent<HUDFollowObject>();
+        GameObject hudClone = Test01MN.instance.Get_PF_HUD();
+        hudClone.transform.position = new Vector3(0f, 100f, 0f);
+        hudClone.AddComponent<HUDFollowObject>();
 
-        _HUDClone.GetComponent<HUDFollowObject>().setOffset(_HUD._Offset);
-        _HUDClone.GetComponent<HUDFollowObject>().setTarget(transform);
+        hudClone.GetComponent<HUDFollowObject>().setOffset(_HUD._Offset);
+        hudClone.GetComponent<HUDFollowObject>().setTarget(transform);
 
         // GROUP_HUD_HP must exist in the scene, otherwise Find returns null and this line throws.
-        _HUDClone.transform.parent = GameObject.Find("GROUP_HUD_HP").transform;
+        hudClone.transform.parent = GameObject.Find("GROUP_HUD_HP").transform;
 
-        _HUDClone.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        hudClone.transform.localRotation = Quaternion.Euler(0, 0, 0);
 
         _HUD.SetColor(Color.green);
-        _HUD.setHUD(_HUDClone);
+        _HUD.setHUD(hudClone);
 
         _HUD.setHealth(_HeroInfo._HP);
 
@@ -326,8 +326,8 @@ public class TstPlayer02 : MonoBehaviour
             {
                 // Fixed arguments per hit; nothing happens if the target was cleared before the
                 // event arrived.
-                DtoBullet _BulletInfo = new DtoBullet(1, 50L, false);
-                _Target.TakeDamageOk(_BulletInfo);
+                DtoBullet bullet = new DtoBullet(1, 50L, false);
+                _Target.TakeDamageOk(bullet);
             }
         }
     }
