@@ -83,14 +83,14 @@ public class PopupGiftBox : MonoBehaviour
             tmp30days.transform.SetParent(_GroupTag.transform);
             tmp30days.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
-            int _lstcount = _LstGiftBox.Count;
+            int giftCount = _LstGiftBox.Count;
             RectTransform tRtf = _GroupTag.GetComponent<RectTransform>();
             Vector2 dsize = tRtf.sizeDelta;
             // Container height is 150 per gift plus 60 for the header line; 3 gifts give 510.
-            dsize.y = (150 * _lstcount)+60;
+            dsize.y = (150 * giftCount)+60;
             tRtf.sizeDelta = dsize;
             
-            for (int i = 0; i < _lstcount; i++)
+            for (int i = 0; i < giftCount; i++)
             {
                 // Each entry gets its DtoGiftBox through an Init message; its local position,
                 // scale and rotation are reset after parenting.
@@ -135,18 +135,18 @@ public class PopupGiftBox : MonoBehaviour
         _LstGiftBox = new List<DtoGiftBox>();
         //giftboxList NULL CASE
         if (!jsonData["GiftBoxList"].ToString().Equals("NO_DATA")) {
-            int _Count = jsonData["GiftBoxList"].Count;
+            int giftCount = jsonData["GiftBoxList"].Count;
             //giftboxList EVENT CASE
-            for(int i = 0; i < _Count; i++) {
+            for(int i = 0; i < giftCount; i++) {
 
                 // Fields are read as text, and int.Parse is used for the numeric ones; a missing
                 // or non-numeric field throws and stops the rebuild.
-                int _SeqNo = int.Parse(jsonData["GiftBoxList"][i]["SeqNoGiftBox"].ToString());
-                int _EventType = int.Parse(jsonData["GiftBoxList"][i]["EventType"].ToString());
-                string _BonusType = jsonData["GiftBoxList"][i]["BonusType"].ToString();
-                string _TitleCode = jsonData["GiftBoxList"][i]["TitleCode"].ToString();
-                int _IsGet = int.Parse(jsonData["GiftBoxList"][i]["IsGet"].ToString());
-                _LstGiftBox.Add(new DtoGiftBox(_SeqNo ,_TitleCode, _EventType, _BonusType, _IsGet));
+                int seqNo = int.Parse(jsonData["GiftBoxList"][i]["SeqNoGiftBox"].ToString());
+                int eventType = int.Parse(jsonData["GiftBoxList"][i]["EventType"].ToString());
+                string bonusType = jsonData["GiftBoxList"][i]["BonusType"].ToString();
+                string titleCode = jsonData["GiftBoxList"][i]["TitleCode"].ToString();
+                int isGet = int.Parse(jsonData["GiftBoxList"][i]["IsGet"].ToString());
+                _LstGiftBox.Add(new DtoGiftBox(seqNo ,titleCode, eventType, bonusType, isGet));
             }
         }
         ChangeList();
