@@ -71,20 +71,20 @@ public class PopupShop : MonoBehaviour
 
         System.TimeSpan span = nowTime - lastPlayTime;
 
-        int _span_days = span.Days;             // 일
-        int _span_hours = span.Hours;           // 시간
-        int _span_minute = span.Minutes;        // 분
-        int _span_second = span.Seconds;        // 초
-        double _span_hours_double = span.TotalHours;
-        double _span_minute_double = span.TotalMinutes;
-        double _span_second_double = span.TotalSeconds;
+        int spanDays = span.Days;               // 일
+        int spanHours = span.Hours;             // 시간
+        int spanMinutes = span.Minutes;         // 분
+        int spanSeconds = span.Seconds;         // 초
+        double spanTotalHours = span.TotalHours;
+        double spanTotalMinutes = span.TotalMinutes;
+        double spanTotalSeconds = span.TotalSeconds;
 
         int adViewRemainSec = ManagerGame.instance.GetUnityAdViewTime(1);
         if(adViewRemainSec > 0)
         {
             // Example: 300 s left and the last stamp 120 s ago stores 180; a stamp 400 s ago
             // clamps to 0. Cooldowns already at 0 are not rewritten.
-            adViewRemainSec -= (int)_span_second_double;
+            adViewRemainSec -= (int)spanTotalSeconds;
             if (adViewRemainSec < 0) adViewRemainSec = 0;
             ManagerGame.instance.SetUnityAdViewTime(1, adViewRemainSec);
         }
