@@ -268,13 +268,11 @@ public class PopupSetting : MonoBehaviour
     {
         ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[0]);
 
-        string term = "DIALOG/DLG_MSG_GAME_REIVEW";
+        String termMsg = I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_GAME_REIVEW");
 
-        String termMsg = I2.Loc.LocalizationManager.GetTermTranslation(term);
-
-        Button.ButtonClickedEvent _event = new Button.ButtonClickedEvent();
-        _event.AddListener(() => { ReviewDialogConfirmOk(); });
-        ManageDialog.instance.DialogYesNo(termMsg, _event);
+        Button.ButtonClickedEvent yesEvent = new Button.ButtonClickedEvent();
+        yesEvent.AddListener(() => { ReviewDialogConfirmOk(); });
+        ManageDialog.instance.DialogYesNo(termMsg, yesEvent);
     }
      
     public void ReviewDialogConfirmOk()
