@@ -59,8 +59,7 @@ public class TagGiftBox : MonoBehaviour
             }
             _TxtGiftCost.text = getGold.ToString();
         }
-        string title = LocalizationManager.GetTermTranslation("EVENT/" + _GiftBoxInfo.TitleCode);
-        _TxtGiftTitle.text = title;
+        _TxtGiftTitle.text = LocalizationManager.GetTermTranslation("EVENT/" + _GiftBoxInfo.TitleCode);
                
         
         if (_GiftBoxInfo.IsGet == 1)
