@@ -67,8 +67,8 @@ public class TagCouponEvent : MonoBehaviour
         string key = ServerApiMN.getMD5("YOUR_COUPON_KEY_SALT_" + ServerApiMN.getMD5((string)ServerApiMN.instance._AID));
 
         System.Text.StringBuilder urlApiGift = new System.Text.StringBuilder("");
-        urlApiGift.Append((string)ServerApiMN.instance._ServerApiUrl);
-        urlApiGift.Append((string)ServerApiMN.instance._ApiEvtCouponGet);
+        urlApiGift.Append(ServerApiMN.instance._ServerApiUrl);
+        urlApiGift.Append(ServerApiMN.instance._ApiEvtCouponGet);
         string url = urlApiGift.ToString();
 
         WWWForm form = new WWWForm();
