@@ -14,7 +14,7 @@ public class EnemyBossGen : MonoBehaviour
         _GroupEnemy = GameObject.Find("GROUP_ENEMY");
     }
     
-    public void OnBossCalllByStage(int no)
+    public void OnBossCallByStage(int no)
     {
         float [] Pos_Z = { -0.6f, 0.5f, 1.2f};
 

@@ -66,7 +66,7 @@ public class EnemyGen03MN : MonoBehaviour
     /// - 보스 소환사 보스 소환 시 -
     /// </summary>
     /// --------------------------------------------
-    public void OnBossCalllByStage()
+    public void OnBossCallByStage()
     {
         float[] posZ = new float[] { -0.6f, 0.5f, 1.2f };
         var _cameraPos = Camera.main.transform.position;

@@ -117,7 +117,7 @@ public class EnemyGenMN : MonoBehaviour
         yield return new WaitForSeconds(3f);
     }
 
-    public void OnBossCalllByStage()
+    public void OnBossCallByStage()
     {
         float[] posZ = new float[] {-0.6f, 0.5f, 1.2f};
         Vector3 cameraPos = Camera.main.transform.position;

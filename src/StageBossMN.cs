@@ -300,7 +300,7 @@ public class StageBossMN : MonoBehaviour
 	//--------------------------------------------------------------------------------
 	public void WAVE_START()
 	{
-		EnemyBossGen.instance.OnBossCalllByStage( _CallBossNo );
+		EnemyBossGen.instance.OnBossCallByStage( _CallBossNo );
 		_IsWar = true;
 
 		StartLoopWarCheck();
