@@ -392,7 +392,7 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
         }
 
         _EnemyBase._EnemyInfo._HP -= bullet._Damage;
-        _EnemyBase._HUD.DamangeProcess(bullet._Damage);
+        _EnemyBase._HUD.DamageProcess(bullet._Damage);
 
         if (_EnemyBase._EnemyInfo._HP <= 0)
         {

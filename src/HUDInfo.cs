@@ -59,7 +59,7 @@ public class HUDInfo : MonoBehaviour {
         UpdateHealthBar();
     }
 
-    public void DamangeProcess(long damage) {
+    public void DamageProcess(long damage) {
         _Health -= damage;
         if (_Health < 0) {
             _Health = 0;

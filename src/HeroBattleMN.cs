@@ -712,7 +712,7 @@ public class HeroBattleMN : MonoBehaviour
 		}
 
 		_HeroInfo._HP -= value;
-		_HUD.DamangeProcess (value);
+		_HUD.DamageProcess (value);
 
 		if (_HeroInfo._HP <= 0) {
 			_HeroInfo._HP = 0;

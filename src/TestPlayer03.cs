@@ -436,7 +436,7 @@ public class TestPlayer03 : MonoBehaviour
         }
 
         this._HeroInfo._HP -= damage;
-        this._HUD.DamangeProcess(damage);
+        this._HUD.DamageProcess(damage);
 
         if (this._HeroInfo._HP <= 0)
         {
