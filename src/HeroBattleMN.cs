@@ -740,7 +740,7 @@ public class HeroBattleMN : MonoBehaviour
 
 		long effectValue = (long)param;
 
-		GameObject obj = ObjectPoolMN.instance.GET__PF_SKILL_LIGHT_HEAL ();
+		GameObject obj = ObjectPoolMN.instance.GET_PF_SKILL_LIGHT_HEAL ();
 		obj.transform.parent = this.transform;
 		obj.transform.localPosition = new Vector3 (0, 0.5f, 0);
 

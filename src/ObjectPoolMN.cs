@@ -76,7 +76,7 @@ public class ObjectPoolMN : MonoBehaviour
 		return GameObject.Instantiate (_PF_EFF_DAMAGE_ALLY);
     }
 
-    public GameObject GET__PF_SKILL_LIGHT_HEAL() 
+    public GameObject GET_PF_SKILL_LIGHT_HEAL() 
     {
 		return GameObject.Instantiate (_PF_SKILL_LIGHT_HEAL);
     }

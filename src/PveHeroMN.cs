@@ -673,7 +673,7 @@ public class PveHeroMN : MonoBehaviour
     {
         if (this._PS == STATUS.DIE || this._HeroInfo._HP <= 0) { return; }
         Int64 buffValue = (Int64)param;
-        GameObject objGo = ObjectPoolMN.instance.GET__PF_SKILL_LIGHT_HEAL();
+        GameObject objGo = ObjectPoolMN.instance.GET_PF_SKILL_LIGHT_HEAL();
         objGo.transform.parent = this.transform;
         objGo.transform.localPosition = new Vector3(0f, 0.5f, 0f);
 
