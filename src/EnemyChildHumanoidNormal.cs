@@ -126,14 +126,14 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
         }
         else
         {
-            if ((int)_EnemyBase._ES == (int)EnemyBase.EnemyState.MOVE && _Target != null && Vector3.Distance(_Target.transform.position, transform.position) <= _TargetStopDistance)
+            if (_EnemyBase._ES == EnemyBase.EnemyState.MOVE && _Target != null && Vector3.Distance(_Target.transform.position, transform.position) <= _TargetStopDistance)
             {
                 ActionIdle();
                 _AttackNowTime = 0.0f;
             }
         }
 
-        if ((int)_EnemyBase._ES != (int)EnemyBase.EnemyState.IDLE)
+        if (_EnemyBase._ES != EnemyBase.EnemyState.IDLE)
         {
             if (_AnimBaseState.fullPathHash == AnimState_Idle)
             {
@@ -160,13 +160,13 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
                 }
             }
 
-            if ((int)_EnemyBase._ES == (int)EnemyBase.EnemyState.IDLE && _PlayerInRange == false && Vector3.Distance(_Target.transform.position, transform.position) > _TargetStopDistance)
+            if (_EnemyBase._ES == EnemyBase.EnemyState.IDLE && _PlayerInRange == false && Vector3.Distance(_Target.transform.position, transform.position) > _TargetStopDistance)
             {
                 ActionMove();
             }
 
             _AttackNowTime += Time.deltaTime;
-            if (_PlayerInRange && (int)_EnemyBase._ES == (int)EnemyBase.EnemyState.IDLE && _AttackNowTime >= _AttackDelayTime)
+            if (_PlayerInRange && _EnemyBase._ES == EnemyBase.EnemyState.IDLE && _AttackNowTime >= _AttackDelayTime)
             {
                 _AttackNowTime = 0.0f;
                 ActionAttack();
@@ -189,7 +189,7 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
 
     public void ActionAttack()
     {
-        if ((int)_EnemyBase._ES != (int)EnemyBase.EnemyState.IDLE)
+        if (_EnemyBase._ES != EnemyBase.EnemyState.IDLE)
             return;
         
         _EnemyBase._ES = EnemyBase.EnemyState.ATTACK;
@@ -220,16 +220,16 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
                 _EnemyBase._EnemyInfo._ATK,
                 false);
 
-            GameObject _go = Instantiate(
+            GameObject go = Instantiate(
                 ObjectPoolMN.instance._PF_BULLET_ENEMY_ARROW_01,
                 transform.position,
-                transform.rotation) as GameObject;
+                transform.rotation);
 
-            _go.transform.SetParent(transform);
-            _go.transform.localRotation = Quaternion.Euler(0, 0, 0);
-            _go.transform.localPosition = new Vector3(0, 1.0f, 0.5f);
-            _go.SendMessage("SetBullet", bullet);
-            _go.transform.SetParent(null);
+            go.transform.SetParent(transform);
+            go.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            go.transform.localPosition = new Vector3(0, 1.0f, 0.5f);
+            go.SendMessage("SetBullet", bullet);
+            go.transform.SetParent(null);
         }
         else
         {
@@ -347,10 +347,10 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
     public void PlayerTargetMoveStop(GameObject target)
     {
         SetTarget(target);
-        StartCoroutine(LooopPlayerTargetMoveStop());
+        StartCoroutine(LoopPlayerTargetMoveStop());
     }
 
-    private IEnumerator LooopPlayerTargetMoveStop()
+    private IEnumerator LoopPlayerTargetMoveStop()
     {
         _IsMoveStop = true;
 
@@ -383,9 +383,9 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
 
         if (_IsDamageEffect)
         {
-            GameObject _go = Instantiate(ObjectPoolMN.instance._PF_EFF_DAMAGE, Vector3.zero, Quaternion.identity) as GameObject;
-            _go.transform.position = new Vector3(transform.position.x, transform.position.y + 1.0f, transform.position.z);
-            Destroy(_go, 2.0f);
+            GameObject go = Instantiate(ObjectPoolMN.instance._PF_EFF_DAMAGE, Vector3.zero, Quaternion.identity);
+            go.transform.position = new Vector3(transform.position.x, transform.position.y + 1.0f, transform.position.z);
+            Destroy(go, 2.0f);
             _IsDamageEffect = false;
 
             StartLoopDamageEffTimeCheck();
@@ -405,38 +405,38 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
             _EnemyBase._HUD.ShowHideSprite(true);
 
             // EFF - 데미지
-            GameObject _goDamage = Instantiate(ObjectPoolMN.instance._PF_EFF_DAMAGE_POINT, Vector3.zero, Quaternion.identity) as GameObject;
-            float _num = 1.0f;
+            GameObject goDamage = Instantiate(ObjectPoolMN.instance._PF_EFF_DAMAGE_POINT, Vector3.zero, Quaternion.identity);
+            float offsetY = 1.0f;
             if (_EnemyBase._EnemyInfo._EnemyType == 2 || _EnemyBase._EnemyInfo._EnemyType == 3)
             {
-                _num = 2.5f;
+                offsetY = 2.5f;
             }
             else if (_EnemyBase._EnemyInfo._EnemyType == 5)
             {
-                _num = 5.0f;
+                offsetY = 5.0f;
             }
 
-            _goDamage.GetComponent<EffDamage>().Init(new Vector3(transform.position.x, transform.position.y + _num, transform.position.z), bullet._Damage, bullet._IsCritical);
+            goDamage.GetComponent<EffDamage>().Init(new Vector3(transform.position.x, transform.position.y + offsetY, transform.position.z), bullet._Damage, bullet._IsCritical);
         }
 
         EventManager.TriggerEventPm1(EventManager.KEY_ENEMY_PROFILE_DISPLAY, _EnemyBase);
     }
 
     // - Target -
-    public void SetTarget(GameObject _target)
+    public void SetTarget(GameObject target)
     {
         if (_EnemyBase == null || _EnemyBase._ES == EnemyBase.EnemyState.DIE)
         {
             return;
         }
 
-        _Target = _target;
+        _Target = target;
 
-        Vector3 zero = transform.position;
-        Vector3 one = _Target.transform.position;
+        Vector3 myPos = transform.position;
+        Vector3 targetPos = _Target.transform.position;
         
         // 캐릭터의 방향을 조절해준다.
-        if (zero.x >= one.x)
+        if (myPos.x >= targetPos.x)
         {
             // 좌측
             transform.rotation = Quaternion.Euler(0, -120, 0);
@@ -474,7 +474,7 @@ public class EnemyChildHumanoidNormal : MonoBehaviour, IEnemyAcNormal
         }
     }
 
-    private void FindAllienceCheck()
+    private void FindAllianceCheck()
     {
         _Target = GameObject.FindWithTag("Player");
     }
