@@ -58,7 +58,7 @@ public class AnimEventHero : MonoBehaviour
 		{
 			gameObject.SendMessage("AnimEventAttack", num);
 		}
-		catch (Exception eeee)
+		catch (Exception e)
 		{
 		}
 	}
@@ -69,7 +69,7 @@ public class AnimEventHero : MonoBehaviour
 		{
 			gameObject.SendMessage ("AnimEventBuff", num);
 		}
-		catch (Exception eeee)
+		catch (Exception e)
 		{
 
 		}

@@ -16,19 +16,19 @@ public class EnemyBossGen : MonoBehaviour
     
     public void OnBossCallByStage(int no)
     {
-        float [] Pos_Z = { -0.6f, 0.5f, 1.2f};
+        float [] posZ = { -0.6f, 0.5f, 1.2f};
 
-        Vector3 mainCamera = Camera.main.transform.position;
+        Vector3 cameraPos = Camera.main.transform.position;
         // 레벨에 맞춰서 몬스터를 로드한다.
         GameObject EnemyObj = StageBossMN.instance._LibEnemy.GetObjectBossWar(no);
         string EnemyName = EnemyObj.name;
-        GameObject clone = Instantiate(EnemyObj) as GameObject;
+        GameObject clone = Instantiate(EnemyObj);
         clone.GetComponent<EnemyBase>()._EnemyName = EnemyName;
         clone.transform.SetParent(_GroupEnemy.transform);
 
-        int randomPosZ = Random.Range(0, Pos_Z.Length);
+        int randomPosZ = Random.Range(0, posZ.Length);
         float randomPosX = Random.Range(0.5f, 2.0f);
-        clone.transform.localPosition = new Vector3(mainCamera.x + 30.0f + randomPosX, 0.0f, Pos_Z[randomPosZ]);
+        clone.transform.localPosition = new Vector3(cameraPos.x + 30.0f + randomPosX, 0.0f, posZ[randomPosZ]);
         clone.transform.localRotation = Quaternion.Euler(0, -90f, 0);        
     }    
 }

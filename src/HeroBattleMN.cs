@@ -724,7 +724,7 @@ public class HeroBattleMN : MonoBehaviour
 			EventManager.TriggerEventPm1 (EventManager.KEY_HERO_PROFILE_UPDATE, _HeroInfo);
 			EventManager.TriggerEventPm1 (EventManager.KEY_HERO_DIE, _HeroInfo);
 		} else {
-			GameObject obj = Instantiate (ObjectPoolMN.instance._PF_EFF_DAMAGE_ALLY, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate (ObjectPoolMN.instance._PF_EFF_DAMAGE_ALLY, Vector3.zero, Quaternion.identity);
 			obj.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y + 1, this.transform.position.z);
 			Destroy (obj, 2.0f);
 		}
@@ -857,8 +857,8 @@ public class HeroBattleMN : MonoBehaviour
 		return IsCritical;
 	}
 
-	long GetCriticalDamage (long damange)
+	long GetCriticalDamage (long damage)
 	{
-		return damange + damange * _HeroInfo._CriticalDamage / 100;
+		return damage + damage * _HeroInfo._CriticalDamage / 100;
 	}
 }

@@ -141,7 +141,7 @@ public class StageBossMN : MonoBehaviour
 		for( int i = 0; i < 3; ++ i )
 		{
 			int startNumber = ManagerGame.instance.GetHeroStartWar( ( i + 1 ) );
-			_Player[i] = GameObject.Instantiate( _LibHero._ArrHeroList[startNumber - 1]._HeroWar ) as GameObject;
+			_Player[i] = GameObject.Instantiate( _LibHero._ArrHeroList[startNumber - 1]._HeroWar );
 			_Player[i].transform.position = _ArrPosPlayer[i];
 			HeroBattleMN hero = _Player[i].GetComponent<HeroBattleMN>();
 			hero._HeroInfo._WarOrderNo = (i + 1);
@@ -432,7 +432,7 @@ public class StageBossMN : MonoBehaviour
 						//-- 죽지 않은 서포터 케릭터들만 리스트에 담는당.
 						List<int> listNoDieHeroNo = new List<int>();
 						bool isCheckBattle = false;
-						bool isAllHp50Percent = false;
+						bool isLowHp = false;
 						for (int i = 0; i < 3; i++)
 						{
 							HeroBattleMN hero = _Player [i].GetComponent<HeroBattleMN> ();
@@ -441,7 +441,7 @@ public class StageBossMN : MonoBehaviour
 								listNoDieHeroNo.Add (i);
 								if (hero._HeroInfo._HP <= (hero._HeroInfo._MaxHP / 2))
 								{
-									isAllHp50Percent = true;
+									isLowHp = true;
 								}
 							}
 
@@ -462,7 +462,7 @@ public class StageBossMN : MonoBehaviour
 							int skillNo = UnityEngine.Random.Range(0, 3);
 
 							//-- 히어로 타입1이 살아있는 경우만 
-							if (_HeroType1StartMemberNo > -1 && _Player[_HeroType1StartMemberNo].GetComponent<HeroBattleMN>()._HeroInfo._HP > 0 && isAllHp50Percent == true)
+							if (_HeroType1StartMemberNo > -1 && _Player[_HeroType1StartMemberNo].GetComponent<HeroBattleMN>()._HeroInfo._HP > 0 && isLowHp == true)
 							{
 								_ArrPlayerSkillGroup[_HeroType1StartMemberNo]._TagSkills [0].OnBtnAction ();
 								nowAutoSkillCool = 0f;
