@@ -99,8 +99,8 @@ public class EnemyGenMN : MonoBehaviour
         //해골 전사들 나타내기. 난이도 7 이상부터는 무조건 나옴.
         if (SceneStageBattleMN.instance._Stage.Difficult > 6)
         {
-            int rndSkullWarrrior = UnityEngine.Random.Range(1,SceneStageBattleMN.instance._Stage.NowAct) + 1;
-            for (int i = 0; i < rndSkullWarrrior; i++)
+            int rndSkullWarrior = UnityEngine.Random.Range(1,SceneStageBattleMN.instance._Stage.NowAct) + 1;
+            for (int i = 0; i < rndSkullWarrior; i++)
             {
                 GameObject enemyPrefab = SceneStageBattleMN.instance._LibEnemy.GetObjectEnemySkullWarrior(SceneStageBattleMN.instance._Stage.Difficult, SceneStageBattleMN.instance._Stage.NowAct);
                 string enemyName = enemyPrefab.gameObject.name;

@@ -56,9 +56,9 @@ public class LibEnemy : MonoBehaviour
         return enemy;
     }
 
-    public GameObject GetObjectEnemyNo(int diffLv, int pLevel)
+    public GameObject GetObjectEnemyNo(int diffLv, int enemyNo)
     {
-        GameObject obj = _EnemyList[pLevel - 0];
+        GameObject obj = _EnemyList[enemyNo - 0];
         DtoEnemy enemy = obj.GetComponent<DtoEnemy>();
 
         enemy._HP = long.Parse(_EnemyData[enemy._EnemyLv]["HP"].ToString());
@@ -204,13 +204,13 @@ public class LibEnemy : MonoBehaviour
 
         if (diffLv > 1)
         {
-            int i = _EnemyData.Count;
+            int maxLv = _EnemyData.Count;
 
-            enemy._HP += long.Parse(_EnemyData[i - 1]["HP"].ToString()) * (diffLv - 1);
+            enemy._HP += long.Parse(_EnemyData[maxLv - 1]["HP"].ToString()) * (diffLv - 1);
             enemy._MaxHP = enemy._HP;
-            enemy._ATK += long.Parse(_EnemyData[i - 1]["ATK"].ToString()) * (diffLv - 1);
-            enemy._EnemyGold += long.Parse(_EnemyData[i - 1]["GOLD"].ToString()) * (diffLv - 1);
-            enemy._EnemyExp += ulong.Parse(_EnemyData[i - 1]["EXP"].ToString()) * (ulong)(diffLv - 1);
+            enemy._ATK += long.Parse(_EnemyData[maxLv - 1]["ATK"].ToString()) * (diffLv - 1);
+            enemy._EnemyGold += long.Parse(_EnemyData[maxLv - 1]["GOLD"].ToString()) * (diffLv - 1);
+            enemy._EnemyExp += ulong.Parse(_EnemyData[maxLv - 1]["EXP"].ToString()) * (ulong)(diffLv - 1);
         }
 
         enemy._HP = enemy._HP * 5;
@@ -232,13 +232,13 @@ public class LibEnemy : MonoBehaviour
 
         if (diffLv > 1)
         {
-            int i = _EnemyData.Count;
+            int maxLv = _EnemyData.Count;
 
-            enemy._HP += long.Parse(_EnemyData[i - 1]["HP"].ToString()) * (diffLv - 1);
+            enemy._HP += long.Parse(_EnemyData[maxLv - 1]["HP"].ToString()) * (diffLv - 1);
             enemy._MaxHP = enemy._HP;
-            enemy._ATK += long.Parse(_EnemyData[i - 1]["ATK"].ToString()) * (diffLv - 1);
-            enemy._EnemyGold += long.Parse(_EnemyData[i - 1]["GOLD"].ToString()) * (diffLv - 1);
-            enemy._EnemyExp += ulong.Parse(_EnemyData[i - 1]["EXP"].ToString()) * (ulong)(diffLv - 1);
+            enemy._ATK += long.Parse(_EnemyData[maxLv - 1]["ATK"].ToString()) * (diffLv - 1);
+            enemy._EnemyGold += long.Parse(_EnemyData[maxLv - 1]["GOLD"].ToString()) * (diffLv - 1);
+            enemy._EnemyExp += ulong.Parse(_EnemyData[maxLv - 1]["EXP"].ToString()) * (ulong)(diffLv - 1);
         }
 
         enemy._HP = enemy._HP * 7;

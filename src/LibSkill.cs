@@ -33,8 +33,7 @@ public class LibSkill : MonoBehaviour
     public DtoSkill GetSkillInfo(string skillId)
     {
         if(_Data.ContainsKey(skillId) == true) {
-            DtoSkill dto    = new DtoSkill( _Data[skillId] );
-            return dto;
+            return new DtoSkill( _Data[skillId] );
         }
 
         return null;
@@ -50,8 +49,6 @@ public class LibSkill : MonoBehaviour
             addAtk = skill.CodeValue + (skill.AddValue * (skillLv - 1));
         }
 
-        long result = (heroAtk + addAtk);
-
-        return result;
+        return heroAtk + addAtk;
     }
 }

@@ -56,10 +56,10 @@ public class PopupGameResult : MonoBehaviour
         // Each bonus grows by half its base per level above 1: level 3 gives 1000 + (int)(2 * 0.5
         // * 1000) = 2000 ruby and 3000000 + 3000000 = 6000000 gold, while level 2 gives 1500 ruby.
         int bonusRuby = _BonusRuby + (int)((_BonusDiffLv - 1) * 0.5f * _BonusRuby);
-        long bunusGold = _BonusGold + (int)((_BonusDiffLv - 1) * 0.5f * _BonusGold);
+        long bonusGold = _BonusGold + (int)((_BonusDiffLv - 1) * 0.5f * _BonusGold);
         long bonusMetal = _BonusMetal + (int)((_BonusDiffLv - 1) * 0.5f * _BonusMetal);
         ManagerGame.instance.AddRuby(bonusRuby);
-        ManagerGame.instance.AddGold(bunusGold);
+        ManagerGame.instance.AddGold(bonusGold);
         ManagerGame.instance.AddMetalCnt(bonusMetal);
 
         // Clearing the term keeps the Localize component from replacing the composed
@@ -68,7 +68,7 @@ public class PopupGameResult : MonoBehaviour
         _TxtBonusRuby.text = I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_RUBY") + "  " + bonusRuby;
 
         _TxtBonusGold.GetComponent<I2.Loc.Localize>().Term = string.Empty;
-        _TxtBonusGold.text = I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_GOLD") + "  " + bunusGold;
+        _TxtBonusGold.text = I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_GOLD") + "  " + bonusGold;
 
         _TxtBonusMetal.GetComponent<I2.Loc.Localize>().Term = string.Empty;
         _TxtBonusMetal.text = I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_METAL") + "  " + bonusMetal;
