@@ -76,8 +76,7 @@ public class PopupHeroDead : MonoBehaviour
         ManagerGame.instance.SetNowStageLevel(_MoveStage);
         // Reloading the active scene by name in Single mode restarts the battle with the stage
         // just stored.
-        string tempActiveScene = SceneManager.GetActiveScene().name;
-        SceneManager.LoadScene(tempActiveScene, LoadSceneMode.Single);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
     }
 
     public void OnBtnMain()

@@ -195,8 +195,8 @@ public class SceneStageBattleMN : MonoBehaviour {
             }
 
             // 영웅 슬롯 아이템 Check 
-            for ( int aa = 1; aa <= 6; aa++) {
-                DtoInvenSlot slot =  ManagerGame.instance.GetHeroItemSlot(heroNo, aa);
+            for ( int slotNo = 1; slotNo <= 6; slotNo++) {
+                DtoInvenSlot slot =  ManagerGame.instance.GetHeroItemSlot(heroNo, slotNo);
                 if (slot.SlotNo == 0) continue;
                 if ( slot.ItemInfo.AttrId1.Equals("ATTR_009")) {
                     _HeroTotAddGold += (int) slot.ItemInfo.AttrValue1;
@@ -247,9 +247,9 @@ public class SceneStageBattleMN : MonoBehaviour {
         nowAct = Random.Range(1, 4);
         nowAct = 0;
         string stageStr2 = string.Format("RES_STAGE_{0:00}_{1:00}_{2:00}", nowAct, 1, 1);
-        GameObject _child = Instantiate(Resources.Load("Stage/" + stageStr2, typeof(GameObject))) as GameObject;
-        _child.transform.SetParent(_GROUP_ENV.transform);
-        _child.transform.localPosition = new Vector3(0f, 0f, 0f);
+        GameObject child = Instantiate(Resources.Load("Stage/" + stageStr2, typeof(GameObject))) as GameObject;
+        child.transform.SetParent(_GROUP_ENV.transform);
+        child.transform.localPosition = new Vector3(0f, 0f, 0f);
 
         Time.timeScale = 1f;
         _UI.UiUpdateWave2xSpeedTime();
@@ -440,8 +440,7 @@ public class SceneStageBattleMN : MonoBehaviour {
                             OpenPopupBonus(_Stage.Difficult-1);
                         }
                         else if (!ManagerGame.instance.GetIsMaxDiffClear()) {
-                            string temp22 = string.Format("{0:00}_{1:00}_{2:00}", 1, 1, 1);
-                            ManagerGame.instance.SetNowStageLevel(temp22);
+                            ManagerGame.instance.SetNowStageLevel(string.Format("{0:00}_{1:00}_{2:00}", 1, 1, 1));
                             Invoke("SceneLoad", 4f);
                         }
                         else {
@@ -625,8 +624,7 @@ public class SceneStageBattleMN : MonoBehaviour {
 
     // Get Prefab 
     public GameObject Get_PF_HUD() {
-        GameObject child = Instantiate(_FP_HUD);
-        return child;
+        return Instantiate(_FP_HUD);
     }
 
     // 신 갱신
@@ -667,10 +665,10 @@ public class SceneStageBattleMN : MonoBehaviour {
         _TotExp += tempDto._EnemyExp;
 
         GameObject child = Instantiate(ObjectPoolMN.instance._PF_EFF_GOLD, Vector3.zero, Quaternion.identity);
-        float acv = 0f;
-        if (tempDto._EnemyType == 2) acv = 2.5f;
-        else if (tempDto._EnemyType == 3) acv = 5.0f;
-        child.GetComponent<EffGold>().Init(new Vector3(tempDto.gameObject.transform.position.x, tempDto.gameObject.transform.position.y + 1f + acv, tempDto.gameObject.transform.position.z), tempDto._EnemyGold);
+        float offsetY = 0f;
+        if (tempDto._EnemyType == 2) offsetY = 2.5f;
+        else if (tempDto._EnemyType == 3) offsetY = 5.0f;
+        child.GetComponent<EffGold>().Init(new Vector3(tempDto.gameObject.transform.position.x, tempDto.gameObject.transform.position.y + 1f + offsetY, tempDto.gameObject.transform.position.z), tempDto._EnemyGold);
         ManagerGame.instance.AddGold(tempDto._EnemyGold);
 
         ManagerGame.instance.AddGPGsData(ManagerGpgsScript.L_GOLD_RANK_1, tempDto._EnemyGold);

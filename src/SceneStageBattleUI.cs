@@ -256,7 +256,7 @@ public class SceneStageBattleUI : MonoBehaviour
 
     public void OnBtnSkillPlayer1(int skillNo)
     {
-        EventManager.TriggerEventPm1(EventManager.KEY_PLAYER_1_SKILL_01, (object)skillNo);
+        EventManager.TriggerEventPm1(EventManager.KEY_PLAYER_1_SKILL_01, skillNo);
     }
     public void OnBtnPause()
     {
@@ -302,13 +302,13 @@ public class SceneStageBattleUI : MonoBehaviour
             if (_AdViewType == 1)
             {
                 ManagerGame.instance.SetUnityAdViewTime(_AdViewType, ManagerGame.instance._UnityAdRubyMaxSecond);
-                var _adRuby = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_RUBY, ManagerGame.instance._MAX_AD_RUBY + 1);
-                ManagerGame.instance.AddRuby(_adRuby);
+                var adRuby = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_RUBY, ManagerGame.instance._MAX_AD_RUBY + 1);
+                ManagerGame.instance.AddRuby(adRuby);
                 _BtnAdRuby.enabled = false;
                 StringBuilder sb = new StringBuilder();
                 sb.Append(LocalizationManager.GetTermTranslation("TITLE/TITLE_RUBY"));
                 sb.Append(" ");
-                sb.Append(_adRuby);
+                sb.Append(adRuby);
                 sb.Append(LocalizationManager.GetTermTranslation("TERM/TERM_RUBY_CNT"));
                 sb.Append(" ");
                 sb.Append(LocalizationManager.GetTermTranslation("TITLE/TITLE_BTN_GET"));
@@ -318,13 +318,13 @@ public class SceneStageBattleUI : MonoBehaviour
             else if (_AdViewType == 2)
             {
                 ManagerGame.instance.SetUnityAdViewTime(_AdViewType, ManagerGame.instance._UnityAdMetalMaxSecond);
-                var _adMetal = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_METAL, ManagerGame.instance._MAX_AD_METAL + 1);
-                ManagerGame.instance.AddMetalCnt(_adMetal);
+                var adMetal = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_METAL, ManagerGame.instance._MAX_AD_METAL + 1);
+                ManagerGame.instance.AddMetalCnt(adMetal);
                 _BtnAdMetal.enabled = false;
                 StringBuilder sb = new StringBuilder();
                 sb.Append(LocalizationManager.GetTermTranslation("TITLE/TITLE_METAL"));
                 sb.Append(" ");
-                sb.Append(_adMetal);
+                sb.Append(adMetal);
                 sb.Append(LocalizationManager.GetTermTranslation("TERM/TERM_RUBY_CNT"));
                 sb.Append(" ");
                 sb.Append(LocalizationManager.GetTermTranslation("TITLE/TITLE_BTN_GET"));
@@ -343,14 +343,14 @@ public class SceneStageBattleUI : MonoBehaviour
             if (_AdViewType == 1)
             {
                 ManagerGame.instance.SetUnityAdViewTime(_AdViewType, ManagerGame.instance._UnityAdRubyMaxSecond);
-                var _adRuby = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_RUBY, ManagerGame.instance._MAX_AD_RUBY + 1);
-                ManagerGame.instance.AddRuby(_adRuby);
+                var adRuby = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_RUBY, ManagerGame.instance._MAX_AD_RUBY + 1);
+                ManagerGame.instance.AddRuby(adRuby);
             }
             else if (_AdViewType == 2)
             {
                 ManagerGame.instance.SetUnityAdViewTime(_AdViewType, ManagerGame.instance._UnityAdMetalMaxSecond);
-                var _adMetal = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_METAL, ManagerGame.instance._MAX_AD_METAL + 1);
-                ManagerGame.instance.AddMetalCnt(_adMetal);
+                var adMetal = UnityEngine.Random.Range(ManagerGame.instance._MIN_AD_METAL, ManagerGame.instance._MAX_AD_METAL + 1);
+                ManagerGame.instance.AddMetalCnt(adMetal);
             }
         }
         else
@@ -370,14 +370,14 @@ public class SceneStageBattleUI : MonoBehaviour
 
     public void UiUpdateAutoSkill()
     {
-        var _autoSkill = ManagerGame.instance.GetBattleAutoSkill();
-        _CoverAutoSkill.SetActive(!_autoSkill);
+        var autoSkill = ManagerGame.instance.GetBattleAutoSkill();
+        _CoverAutoSkill.SetActive(!autoSkill);
     }
     public void OnBtnAutoSkill()
     {
-        bool _autoSkill = ManagerGame.instance.GetBattleAutoSkill();
-        _autoSkill = !_autoSkill;
-        ManagerGame.instance.SetBattleAutoSkill(_autoSkill);
+        bool autoSkill = ManagerGame.instance.GetBattleAutoSkill();
+        autoSkill = !autoSkill;
+        ManagerGame.instance.SetBattleAutoSkill(autoSkill);
         UiUpdateAutoSkill();
     }
 
