@@ -712,7 +712,7 @@ public class HeroBattleMN : MonoBehaviour
 		}
 
 		_HeroInfo._HP -= value;
-		_HUD.DamangeProcess (value);
+		_HUD.DamageProcess (value);
 
 		if (_HeroInfo._HP <= 0) {
 			_HeroInfo._HP = 0;
@@ -724,7 +724,7 @@ public class HeroBattleMN : MonoBehaviour
 			EventManager.TriggerEventPm1 (EventManager.KEY_HERO_PROFILE_UPDATE, _HeroInfo);
 			EventManager.TriggerEventPm1 (EventManager.KEY_HERO_DIE, _HeroInfo);
 		} else {
-			GameObject obj = Instantiate (ObjectPoolMN.instance._PF_EFF_DAMAGE_ALLY, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate (ObjectPoolMN.instance._PF_EFF_DAMAGE_ALLY, Vector3.zero, Quaternion.identity);
 			obj.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y + 1, this.transform.position.z);
 			Destroy (obj, 2.0f);
 		}
@@ -740,7 +740,7 @@ public class HeroBattleMN : MonoBehaviour
 
 		long effectValue = (long)param;
 
-		GameObject obj = ObjectPoolMN.instance.GET__PF_SKILL_LIGHT_HEAL ();
+		GameObject obj = ObjectPoolMN.instance.GET_PF_SKILL_LIGHT_HEAL ();
 		obj.transform.parent = this.transform;
 		obj.transform.localPosition = new Vector3 (0, 0.5f, 0);
 
@@ -857,8 +857,8 @@ public class HeroBattleMN : MonoBehaviour
 		return IsCritical;
 	}
 
-	long GetCriticalDamage (long damange)
+	long GetCriticalDamage (long damage)
 	{
-		return damange + damange * _HeroInfo._CriticalDamage / 100;
+		return damage + damage * _HeroInfo._CriticalDamage / 100;
 	}
 }
