@@ -777,7 +777,7 @@ public class HeroBattleMN : MonoBehaviour
 		bool isLevelUp = LibHero.instance.AddHeroExp (_HeroInfo._PlayerType, heroExp);
 
 		if (isLevelUp) {
-			ManagerGame.instance.AddHeroSkillPint (_PlayerType, 1);
+			ManagerGame.instance.AddHeroSkillPoint (_PlayerType, 1);
 
 			//PF_EFF_LEVEL_UP
 			GameObject obj = Instantiate (ObjectPoolMN.instance._PF_EFF_LEVEL_UP, this.transform.position, Quaternion.identity);

@@ -193,9 +193,9 @@ public class ManagerGame : MonoBehaviour {
         SetHeroLevel(3, _TestHeroLevel);
 
         // 스킬 포인트
-        AddHeroSkillPint(1, 10);
-        AddHeroSkillPint(2, 10);
-        AddHeroSkillPint(3, 10);
+        AddHeroSkillPoint(1, 10);
+        AddHeroSkillPoint(2, 10);
+        AddHeroSkillPoint(3, 10);
     }
 
     private bool GetIsFirst() {
@@ -516,7 +516,7 @@ public class ManagerGame : MonoBehaviour {
         return ObscuredPrefs.GetInt(tagKey, 0);
     }
 
-    public void AddHeroSkillPint(int heroType, int point) {
+    public void AddHeroSkillPoint(int heroType, int point) {
 
         int nowPoint = GetHeroSkillPoint(heroType);
         nowPoint += point;
@@ -1174,7 +1174,7 @@ public class ManagerGame : MonoBehaviour {
 
 
     // WAVE 2X SPEED
-    public void SetWeve2xSpeedOption(int value) {
+    public void SetWave2xSpeedOption(int value) {
         ObscuredPrefs.SetInt("__WAVE_2X_SPEED_OPTION_", value);
         ObscuredPrefs.Save();
     }

@@ -169,7 +169,7 @@ public class SceneStageBattleUI : MonoBehaviour
         int speed = ManagerGame.instance.GetWaveSpeed();
         if (speed >= ManagerGame.instance.MAX_TIMESCALE_2X_SPEED)
         {
-            ManagerGame.instance.SetWeve2xSpeedOption(0);
+            ManagerGame.instance.SetWave2xSpeedOption(0);
             speed = 1;
             Time.timeScale = 1;
         }
@@ -177,7 +177,7 @@ public class SceneStageBattleUI : MonoBehaviour
         {
             speed = speed + 1;
             Time.timeScale = (float)speed;
-            ManagerGame.instance.SetWeve2xSpeedOption(1);
+            ManagerGame.instance.SetWave2xSpeedOption(1);
         }
         ManagerGame.instance.SetWaveSpeed(speed);
         UiUpdateWave2xSpeedTime();
@@ -209,7 +209,7 @@ public class SceneStageBattleUI : MonoBehaviour
         }
         if (ManagerGame.instance.GetVipLevel() == 0)
         {
-            ManagerGame.instance.SetWeve2xSpeedOption(0);
+            ManagerGame.instance.SetWave2xSpeedOption(0);
         }
         UiUpdateWave2xSpeedTime();
         Time.timeScale = 1;

@@ -154,7 +154,7 @@ public class StageBossUI : MonoBehaviour
 		int nowSpeed = ManagerGame.instance.GetWaveSpeed();
 		if (nowSpeed >= ManagerGame.instance.MAX_TIMESCALE_2X_SPEED)
 		{
-			ManagerGame.instance.SetWeve2xSpeedOption(0);
+			ManagerGame.instance.SetWave2xSpeedOption(0);
 			nowSpeed = 1;
 			Time.timeScale = 1f;
 		}
@@ -162,7 +162,7 @@ public class StageBossUI : MonoBehaviour
 		{
 			nowSpeed++;
 			Time.timeScale = (float)nowSpeed;
-			ManagerGame.instance.SetWeve2xSpeedOption(1);
+			ManagerGame.instance.SetWave2xSpeedOption(1);
 		}
 
 		ManagerGame.instance.SetWaveSpeed(nowSpeed);
@@ -206,7 +206,7 @@ public class StageBossUI : MonoBehaviour
 		//-- 기본 1배속으로 끝낸다.
 		if ((int)ManagerGame.instance.GetVipLevel () == 0)
 		{
-			ManagerGame.instance.SetWeve2xSpeedOption (0);
+			ManagerGame.instance.SetWave2xSpeedOption (0);
 		}
 		UiUpdateWave2xSpeedTime();
 		Time.timeScale = 1f;

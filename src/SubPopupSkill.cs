@@ -83,7 +83,7 @@ public class SubPopupSkill : MonoBehaviour
 			ManagerGame.instance.SetSkillLevel (_HeroType, skillId, 1);
 		}
 
-		ManagerGame.instance.AddHeroSkillPint (_HeroType, makeCost);
+		ManagerGame.instance.AddHeroSkillPoint (_HeroType, makeCost);
 		ManagerGame.instance.UseRuby (_CostRubySkillReset);
 		Init (_HeroType);
 	}

@@ -378,7 +378,7 @@ public class HeroTests
         str.OnBtnLevelup();
         Assert.Equal(Play.Term("DIALOG/DLG_MSG_NOT_ENOUGH_SKILL_POINT"), play.Dialog);
 
-        MG.AddHeroSkillPint(1, 2);
+        MG.AddHeroSkillPoint(1, 2);
         str.OnBtnLevelup();
         str.OnBtnLevelup();
         Assert.Equal((3, 0), (MG.GetSkillLevel(1, "ID_SKILL_ADD_STR"), MG.GetHeroSkillPoint(1)));
