@@ -132,7 +132,7 @@ public class ManagerGame : MonoBehaviour {
 
         _Audio = GetComponents<AudioSource>();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 
         // TEST 초기화
@@ -437,11 +437,11 @@ public class ManagerGame : MonoBehaviour {
         return ObscuredPrefs.GetULong("__HERO_TYPE_" + heroType + "_EXP", 0);
     }
 
-    public bool AddHeroExp(int HeroType, ulong exp, ulong maxExp) {
+    public bool AddHeroExp(int heroType, ulong exp, ulong maxExp) {
         bool isUp = false;
 
-        ObscuredInt nowLevel = GetHeroLevel(HeroType);
-        ObscuredULong nowExp = GetHeroExp(HeroType);
+        ObscuredInt nowLevel = GetHeroLevel(heroType);
+        ObscuredULong nowExp = GetHeroExp(heroType);
 
         // 레벨 검사 - 최대 레벨보다 낮을경우에만 경험치 취득 가능.
         if (nowLevel >= MAX_HERO_LEVEL) {
@@ -456,11 +456,11 @@ public class ManagerGame : MonoBehaviour {
             nowLevel++;
             nowExp -= maxExp;
 
-            SetHeroLevel(HeroType, nowLevel);
+            SetHeroLevel(heroType, nowLevel);
             isUp = true;
         }
 
-        SetHeroExp(HeroType, nowExp);
+        SetHeroExp(heroType, nowExp);
 
         return isUp;
     }
@@ -852,8 +852,7 @@ public class ManagerGame : MonoBehaviour {
     }
 
     public int GetConfigBGM() {
-        int value = PlayerPrefs.GetInt(TAG_CONFIG_BGM, 1);
-        return value;
+        return PlayerPrefs.GetInt(TAG_CONFIG_BGM, 1);
     }
 
     public void SetConfigSound(int value) { // 0 : off, 1 : on
@@ -861,8 +860,7 @@ public class ManagerGame : MonoBehaviour {
     }
 
     public int GetConfigSound() {
-        int value = PlayerPrefs.GetInt(TAG_CONFIG_SOUND, 1);
-        return value;
+        return PlayerPrefs.GetInt(TAG_CONFIG_SOUND, 1);
     }
 
 
@@ -925,15 +923,15 @@ public class ManagerGame : MonoBehaviour {
 
         string tempLastPlayTime = instance.GetLastPlayTime();
 
-        DateTime curretTime;
         DateTime lastPlayTime;
+        DateTime nowTime;
 
 
-        DateTime.TryParse(tempLastPlayTime, out curretTime);
-        DateTime.TryParse(nowTimeStr, out lastPlayTime);
+        DateTime.TryParse(tempLastPlayTime, out lastPlayTime);
+        DateTime.TryParse(nowTimeStr, out nowTime);
 
         // 비교하여 마지막 플레이 시간이 최신인 경우에만 저장
-        if (DateTime.Compare(lastPlayTime, curretTime) >= 0) {
+        if (DateTime.Compare(nowTime, lastPlayTime) >= 0) {
             ObscuredPrefs.SetString("__GAME_LAST_PLAY_TIME__", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             ObscuredPrefs.Save();
         }
@@ -1154,8 +1152,7 @@ public class ManagerGame : MonoBehaviour {
     }
 
     public ObscuredInt GetVipLevel() {
-        ObscuredInt vipLevel = ObscuredPrefs.GetInt("VIP_LEVEL", 0);
-        return vipLevel;
+        return ObscuredPrefs.GetInt("VIP_LEVEL", 0);
     }
 
     public bool AddVipLevel() {
@@ -1180,8 +1177,7 @@ public class ManagerGame : MonoBehaviour {
     }
 
     public int GetWave2xSpeedOption() {
-        int option = ObscuredPrefs.GetInt("__WAVE_2X_SPEED_OPTION_", 0);
-        return option;
+        return ObscuredPrefs.GetInt("__WAVE_2X_SPEED_OPTION_", 0);
     }
 
 
