@@ -26,7 +26,7 @@ public class LibItemDB : MonoBehaviour
     [HideInInspector] public Dictionary<int, DtoItemEnchant> _DataItemEnchant = new Dictionary<int, DtoItemEnchant>();
     [HideInInspector] public Dictionary<string, Sprite> _Icons = new Dictionary<string, Sprite>();
 
-    string[] ARR_HTTR_ID = new string[] { "ATTR_001", "ATTR_002", "ATTR_003", "ATTR_004", "ATTR_005" };
+    string[] ARR_ATTR_ID = new string[] { "ATTR_001", "ATTR_002", "ATTR_003", "ATTR_004", "ATTR_005" };
 
 
     void Awake()
@@ -76,9 +76,7 @@ public class LibItemDB : MonoBehaviour
     public DtoItem GetItemAttrInfo(string itemId)
     {
         if(_Data.ContainsKey(itemId) == true) {
-            DtoItem dto = new DtoItem(_Data[itemId]);
-
-            return dto;
+            return new DtoItem(_Data[itemId]);
         }
 
         return null;
@@ -93,12 +91,12 @@ public class LibItemDB : MonoBehaviour
 
             if (itemId.IndexOf("D_C_01") > -1 || itemId.IndexOf("D_C_02") > -1 || itemId.IndexOf("D_C_03") > -1) {
                 int addAttrIndex = Random.Range(0, 3);
-                dto.AttrId2 = ARR_HTTR_ID[addAttrIndex];
+                dto.AttrId2 = ARR_ATTR_ID[addAttrIndex];
             }
             else
             if (itemId.IndexOf("D_C_04") > -1 || itemId.IndexOf("D_C_05") > -1) {
                 int addAttrIndex = Random.Range(0, 5);
-                dto.AttrId1 = ARR_HTTR_ID[addAttrIndex];
+                dto.AttrId1 = ARR_ATTR_ID[addAttrIndex];
             }
 
             if(rareLv == 1) {
@@ -144,7 +142,7 @@ public class LibItemDB : MonoBehaviour
         }
     }
 
-    public void AddIvenItem(int slotNo, string itemId)
+    public void AddInvenItem(int slotNo, string itemId)
     {
         DtoItem itemAttr = GetItemAttrInfo(itemId);
         DtoInvenSlot slot = new DtoInvenSlot();
@@ -327,7 +325,7 @@ public class LibItemDB : MonoBehaviour
         int itemIndex   = Random.Range(0, _ArrMaxItemCnt.Length);
         int addLucky = 0;
         if (lucky > 0) {
-            addLucky = (int)(lucky / 100);
+            addLucky = lucky / 100;
         }
 
         float addFloor = 0;
@@ -338,7 +336,6 @@ public class LibItemDB : MonoBehaviour
 
         float lot = UnityEngine.Random.Range(0.1f, 101);
 
-        string itemId   = string.Empty;
         int maxLevel    = _ArrMaxItemCnt[itemIndex];
         int levelId     = 0;
 
@@ -486,14 +483,12 @@ public class LibItemDB : MonoBehaviour
 
         }
 
-        itemId = string.Format("{0}_{1:1000}", itemTypeCode, levelId);
-        return itemId;
+        return string.Format("{0}_{1:1000}", itemTypeCode, levelId);
     }
 
 
     public int GetDismantleMetalCnt(int rareLv, int starCnt)
     {
-        int metalCnt = 0;
         int baseMetalCnt = 0;
 
         switch(rareLv) {
@@ -527,9 +522,7 @@ public class LibItemDB : MonoBehaviour
 
         baseMetalCnt *= 2;
 
-        metalCnt = baseMetalCnt * starCnt;
-
-        return metalCnt;
+        return baseMetalCnt * starCnt;
     }
 
 
@@ -590,26 +583,26 @@ public class LibItemDB : MonoBehaviour
             return;
 
         if (item.AttrValue1 > 0) {
-            item.AttrValue1 += GetStartCntAddItemAttr(item.AttrId1, item.RareLv);
+            item.AttrValue1 += GetStarCntAddItemAttr(item.AttrId1, item.RareLv);
         }
         if(item.AttrValue2 > 0) {
-            item.AttrValue2 += GetStartCntAddItemAttr(item.AttrId2, item.RareLv);
+            item.AttrValue2 += GetStarCntAddItemAttr(item.AttrId2, item.RareLv);
         }
         if (item.AttrValue3 > 0) {
-            item.AttrValue3 += GetStartCntAddItemAttr(item.AttrId3, item.RareLv);
+            item.AttrValue3 += GetStarCntAddItemAttr(item.AttrId3, item.RareLv);
         }
         if (item.AttrValue4 > 0) {
-            item.AttrValue4 += GetStartCntAddItemAttr(item.AttrId4, item.RareLv);
+            item.AttrValue4 += GetStarCntAddItemAttr(item.AttrId4, item.RareLv);
         }
         if (item.AttrValue5 > 0) {
-            item.AttrValue5 += GetStartCntAddItemAttr(item.AttrId5, item.RareLv);
+            item.AttrValue5 += GetStarCntAddItemAttr(item.AttrId5, item.RareLv);
         }
     }
 
     /// <summary>
     /// 추가 스텟 계산
     /// </summary>
-    public int GetStartCntAddItemAttr(string attrId, int starCnt)
+    public int GetStarCntAddItemAttr(string attrId, int starCnt)
     {
         int addValue = 0;
         if (attrId.Equals("ATTR_001") || attrId.Equals("ATTR_002") || attrId.Equals("ATTR_003")) {
