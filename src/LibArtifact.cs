@@ -41,17 +41,17 @@ public class LibArtifact : MonoBehaviour
     {
         instance = this;
 
-        List<Dictionary<string, object>> _data = CSVReader.Read("CSV/ARTIFACT_DB");
+        List<Dictionary<string, object>> list = CSVReader.Read("CSV/ARTIFACT_DB");
 
-        for (int i = 0; i < _data.Count; i++)
+        for (int i = 0; i < list.Count; i++)
         {
-            DtoArtifact _artifact = new DtoArtifact();
-            _artifact.ArtifactId = _data[i]["ArtifactId"].ToString();
-            _artifact.ItemAttrId = _data[i]["ItemAttrId"].ToString();
-            _artifact.BaseValue = int.Parse(_data[i]["BaseValue"].ToString());
+            DtoArtifact artifact = new DtoArtifact();
+            artifact.ArtifactId = list[i]["ArtifactId"].ToString();
+            artifact.ItemAttrId = list[i]["ItemAttrId"].ToString();
+            artifact.BaseValue = int.Parse(list[i]["BaseValue"].ToString());
 
-            _Data.Add(_artifact.ArtifactId, _artifact);
-            _DataIcons.Add(_artifact.ArtifactId, _ArrIcon[i]);
+            _Data.Add(artifact.ArtifactId, artifact);
+            _DataIcons.Add(artifact.ArtifactId, _ArrIcon[i]);
         }
     }
 
@@ -153,13 +153,13 @@ public class LibArtifact : MonoBehaviour
                     else if (artifact.ArtifactId.Equals("CD_AT_010"))
                     {
                         // Health Point(체력 증가%) 이다.
-                        hero._HP += (long)((float)hero._HP * (float)artifact.BaseValue * artifact.Lv / 100.0f);
+                        hero._HP += (long)((float)hero._HP * artifact.BaseValue * artifact.Lv / 100.0f);
                         hero._MaxHP = hero._HP;
                     }
                     else if (artifact.ArtifactId.Equals("CD_AT_011"))
                     {
                         // Magic Point(마나 증가%) 이다.
-                        hero._MP += (long)((float)hero._MP * (float)artifact.BaseValue * artifact.Lv / 100.0f);
+                        hero._MP += (long)((float)hero._MP * artifact.BaseValue * artifact.Lv / 100.0f);
                         hero._MaxMP = hero._MP;
                     }
                     else if (artifact.ArtifactId.Equals("CD_AT_006"))
@@ -178,16 +178,16 @@ public class LibArtifact : MonoBehaviour
     /// </summary>
     public object GetEtcBuff(int buffType)
     {
-        object var = 0;
+        object value = 0;
 
         DtoArtifact artifact = GetArtifactInfo(_ArrEtcBuff[buffType]);
         artifact.Lv = ManagerGame.instance.GetArtifactLevel(artifact.ArtifactId);
 
         if (artifact.Lv > 0)
         {
-            var = artifact.BaseValue * artifact.Lv;
+            value = artifact.BaseValue * artifact.Lv;
         }
 
-        return var;
+        return value;
     }
 }
