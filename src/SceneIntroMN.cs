@@ -92,33 +92,30 @@ public class SceneIntroMN : MonoBehaviour
     // ##### Event Start ##### //
     string GetRandomItemId()
     {
-        string r_Id = string.Empty;
-        string _Id = string.Empty;
+        string itemTypeCode = string.Empty;
 
-        int random_item_type = UnityEngine.Random.Range(0, 8);
+        int itemIndex = UnityEngine.Random.Range(0, 8);
         
-        int random_item_id_max = 20;
-        if (random_item_type == 1)
+        int maxLevel = 20;
+        if (itemIndex == 1)
         {
-            random_item_id_max = 18;
+            maxLevel = 18;
         }
-        int random_item_id = UnityEngine.Random.Range(1, random_item_id_max + 1);
+        int levelId = UnityEngine.Random.Range(1, maxLevel + 1);
 
-        switch (random_item_type)
+        switch (itemIndex)
         {
-            case 0: _Id = "W_S_01"; break;
-            case 1: _Id = "W_M_01"; break;
-            case 2: _Id = "W_A_01"; break;
-            case 3: _Id = "D_C_01"; break;
-            case 4: _Id = "D_C_02"; break;
-            case 5: _Id = "D_C_03"; break;
-            case 6: _Id = "D_C_04"; break;
-            default: _Id = "D_C_05"; break;
+            case 0: itemTypeCode = "W_S_01"; break;
+            case 1: itemTypeCode = "W_M_01"; break;
+            case 2: itemTypeCode = "W_A_01"; break;
+            case 3: itemTypeCode = "D_C_01"; break;
+            case 4: itemTypeCode = "D_C_02"; break;
+            case 5: itemTypeCode = "D_C_03"; break;
+            case 6: itemTypeCode = "D_C_04"; break;
+            default: itemTypeCode = "D_C_05"; break;
         }
 
-        r_Id = string.Format("{0}_{1:1000}", _Id, random_item_id);
-
-        return r_Id;
+        return string.Format("{0}_{1:1000}", itemTypeCode, levelId);
     }
 
     // ##### Call BackStart ##### //
