@@ -115,7 +115,7 @@ public class SceneMainMN : MonoBehaviour {
         _IsStart = true;
     }
 
-    void TestItemAdd(string itemId, int lareLv, int level = 0)
+    void TestItemAdd(string itemId, int rareLv, int level = 0)
     {
     }
 
@@ -133,14 +133,14 @@ public class SceneMainMN : MonoBehaviour {
         DateTime dtNowTime;
         DateTime.TryParse(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), out dtNowTime);
 
-        TimeSpan check3 = dtNowTime - dtLastPlayTime;
-        int day = check3.Days;
-        int hours = check3.Hours;
-        int min = check3.Minutes;
-        int seconds = check3.Seconds;
-        double allHour = check3.TotalHours;
-        double allMin = check3.TotalMinutes;
-        double allSecond = check3.TotalSeconds;
+        TimeSpan elapsed = dtNowTime - dtLastPlayTime;
+        int day = elapsed.Days;
+        int hours = elapsed.Hours;
+        int min = elapsed.Minutes;
+        int seconds = elapsed.Seconds;
+        double allHour = elapsed.TotalHours;
+        double allMin = elapsed.TotalMinutes;
+        double allSecond = elapsed.TotalSeconds;
 
         ManagerGame.instance.SetLastPlayTime();
 
@@ -177,9 +177,9 @@ public class SceneMainMN : MonoBehaviour {
             int riddleMineLevel = ManagerGame.instance.GetBuildTypeLevel(3);
             DtoBuild rubyMineData = LibBuild.instance.GetBuildInfo(3, riddleMineLevel);
             resRuby = (long)(allSecond / ManagerGame.instance.MAX_WAREHOUSE_COOLTIME) * rubyMineData.GET_VALUE;
-            int param = rubyMineData.ADD_PERCENT;
+            int addPercent = rubyMineData.ADD_PERCENT;
             int rand = UnityEngine.Random.Range(1, 101);
-            if (param >= rand) {
+            if (addPercent >= rand) {
                 resRuby += rubyMineData.ADD_VALUE;
             }
 
@@ -233,9 +233,9 @@ public class SceneMainMN : MonoBehaviour {
                 int riddleMineLevel = ManagerGame.instance.GetBuildTypeLevel(3);
                 DtoBuild rubyMineData = LibBuild.instance.GetBuildInfo(3, riddleMineLevel);
                 resRuby = rubyMineData.GET_VALUE;
-                int param = rubyMineData.ADD_PERCENT;
+                int addPercent = rubyMineData.ADD_PERCENT;
                 int rand = UnityEngine.Random.Range(1, 101);
-                if (param >= rand) {
+                if (addPercent >= rand) {
                     resRuby += rubyMineData.ADD_VALUE;
                 }
                 ManagerGame.instance.AddWarehouseRes(3, warehouseData.SAVE_RUBY, resRuby);
@@ -274,9 +274,9 @@ public class SceneMainMN : MonoBehaviour {
     
     public void InitHeroStartWar()
     {
-        int childCnt2 = this._GroupHeroStartWar.transform.childCount;
-        if (childCnt2 > 0) {
-            for (int i = (childCnt2 - 1); i >= 0; i--) {
+        int childCnt = this._GroupHeroStartWar.transform.childCount;
+        if (childCnt > 0) {
+            for (int i = (childCnt - 1); i >= 0; i--) {
                 GameObject.Destroy(this._GroupHeroStartWar.transform.GetChild(i).gameObject);
             }
         }
@@ -289,9 +289,9 @@ public class SceneMainMN : MonoBehaviour {
             arrHero.Add(heroType);
         }
 
-        childCnt2 = this._GroupHeroWait.transform.childCount;
-        if (childCnt2 > 0) {
-            for (int i = (childCnt2 - 1); i >= 0; i--) {
+        childCnt = this._GroupHeroWait.transform.childCount;
+        if (childCnt > 0) {
+            for (int i = (childCnt - 1); i >= 0; i--) {
                 GameObject.Destroy(this._GroupHeroWait.transform.GetChild(i).gameObject);
             }
         }

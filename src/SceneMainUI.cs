@@ -68,7 +68,7 @@ public class SceneMainUI : MonoBehaviour {
     }
 
     public void UiUpdateRuby() {
-        this._TxtRuby.text = Utils.GetDisplayNumberComma((long)ManagerGame.instance.GetRuby());
+        this._TxtRuby.text = Utils.GetDisplayNumberComma(ManagerGame.instance.GetRuby());
     }
 
     public void UiUpdateMetal() {
