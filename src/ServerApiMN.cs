@@ -42,7 +42,7 @@ public class ServerApiMN : MonoBehaviour
 
     /////////////////////// ID ///////////////////////
 
-    public void GetAnroidID()
+    public void GetAndroidID()
     {
         _AID = SystemInfo.deviceUniqueIdentifier;
         _GID = Social.localUser.authenticated ? Social.localUser.id : string.Empty;
@@ -68,7 +68,7 @@ public class ServerApiMN : MonoBehaviour
 
     WWWForm NewForm()
     {
-        GetAnroidID();
+        GetAndroidID();
         WWWForm form = new WWWForm();
         form.AddField("AID", getMD5(_AID));
         form.AddField("GID", getMD5(_GID));

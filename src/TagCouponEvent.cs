@@ -56,7 +56,7 @@ public class TagCouponEvent : MonoBehaviour
     /// </summary>
     public void OnApiEventCouponGet()
     {
-        ServerApiMN.instance.GetAnroidID();
+        ServerApiMN.instance.GetAndroidID();
         if (ServerApiMN.instance._AID == (ObscuredString)string.Empty || ServerApiMN.instance._GID == (ObscuredString)string.Empty)
         {
             ManageDialog.instance.DialogOk(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_GOOGLE_PLAY_INFO"));
