@@ -96,7 +96,7 @@ public class PopupHeroWeapon : MonoBehaviour
             // 최대 인벤 개수만큼
             for (int i = 1; i <= maxInvenCnt; i++)
             {
-                GameObject obj_tag_slot = (GameObject)Instantiate(_PF_TAG_SLOT);
+                GameObject obj_tag_slot = Instantiate(_PF_TAG_SLOT);
                 obj_tag_slot.transform.SetParent(_GROUP_CONTENT.transform);
                 obj_tag_slot.transform.localScale = new Vector3(1f, 1f, 1f);
                 obj_tag_slot.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -516,7 +516,7 @@ public class PopupHeroWeapon : MonoBehaviour
         // 모든 아이템 슬롯 체크
         TagInvenSlot[] arrSlot = _GROUP_CONTENT.GetComponentsInChildren<TagInvenSlot>();
         _TotInvenUseCnt = 0;
-        long totDismentalMetalCnt = 0;
+        long totDismantleMetalCnt = 0;
         for (int i = 0; i < arrSlot.Length; i++)
         {
             if (arrSlot[i]._InvenSlot.SlotNo > 0 &&
@@ -524,12 +524,12 @@ public class PopupHeroWeapon : MonoBehaviour
                 arrSlot[i]._InvenSlot.EnchantLv == 0 /* 혹시 모르는 안전장치 기초아이템만 분해 가능 */)
             {
                 OnDismantleItem(arrSlot[i]);
-                totDismentalMetalCnt += SceneMainMN.instance._LibItem.GetDismantleMetalCnt(rareLv, rareLv);
+                totDismantleMetalCnt += SceneMainMN.instance._LibItem.GetDismantleMetalCnt(rareLv, rareLv);
             }
         }
-        if (totDismentalMetalCnt > 0)
+        if (totDismantleMetalCnt > 0)
         {
-            string msg = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_ITEM_DISMANTLE_COMPLETE_1"), totDismentalMetalCnt);
+            string msg = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_ITEM_DISMANTLE_COMPLETE_1"), totDismantleMetalCnt);
             ManageDialog.instance.DialogOk(msg);
         }
 
@@ -540,8 +540,8 @@ public class PopupHeroWeapon : MonoBehaviour
     public void OnDismantleItem(TagInvenSlot slot)
     {
         // 분해 재료 메탈 가산
-        int dismentalMetalCnt = SceneMainMN.instance._LibItem.GetDismantleMetalCnt(slot._InvenSlot.RareLv, slot._InvenSlot.RareLv);
-        ManagerGame.instance.AddMetalCnt(dismentalMetalCnt);
+        int dismantleMetalCnt = SceneMainMN.instance._LibItem.GetDismantleMetalCnt(slot._InvenSlot.RareLv, slot._InvenSlot.RareLv);
+        ManagerGame.instance.AddMetalCnt(dismantleMetalCnt);
         EventManager.TriggerEvent(EventManager.KEY_SOUND_USE_GOLD);
 
         // 인벤 삭제 후 갱신
