@@ -62,7 +62,7 @@ public class PopupItemCall : MonoBehaviour {
         _CostUseRuby = 0;
 
         _ArrBtnItelCall[type - 1].enabled = false;
-        StartCoroutine(LoopCheckButtnEnable(type));
+        StartCoroutine(LoopCheckBtnEnable(type));
 
         int invenCnt = ManagerGame.instance.GetMaxInvenCnt();
         int cnt = 0;
@@ -77,10 +77,10 @@ public class PopupItemCall : MonoBehaviour {
 
         if (type == 1) {
             // 무료 소환 기능이 1일 1회로 변경됨
-            string dateMMDD = System.DateTime.Now.ToString("yyyy-MM-dd");
+            string today = System.DateTime.Now.ToString("yyyy-MM-dd");
             
 
-            if(ManagerGame.instance.GetTodayFreeItem(1).Equals(dateMMDD)) {
+            if(ManagerGame.instance.GetTodayFreeItem(1).Equals(today)) {
                 ManageDialog.instance.DialogOk(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_TODAY_FREE_GET"));
                 return;
             }
@@ -90,7 +90,7 @@ public class PopupItemCall : MonoBehaviour {
                 return;
             }
 
-            ManagerGame.instance.SetTodayFreeItem(1, dateMMDD);
+            ManagerGame.instance.SetTodayFreeItem(1, today);
             
             slotNo = SceneMainMN.instance.CallItemGet(_TopHeroLevel);
             
@@ -247,7 +247,7 @@ public class PopupItemCall : MonoBehaviour {
         _SubPopupItemCallView.ClosePopup();
     }
 
-    IEnumerator LoopCheckButtnEnable(int btnType) {
+    IEnumerator LoopCheckBtnEnable(int btnType) {
         yield return new WaitForSeconds(1.0f);
         _ArrBtnItelCall[btnType - 1].enabled = true;
     }
@@ -255,15 +255,15 @@ public class PopupItemCall : MonoBehaviour {
     public void OnBtnBuyMetal(int type) {
         EventManager.TriggerEvent(EventManager.KEY_SOUND_BTN_CLICK);
 
-        int metaCnt = 0;
+        int metalCnt = 0;
         int totalRubyCost = 0;
 
         if (type == 1) {
-            metaCnt = 200;
+            metalCnt = 200;
             totalRubyCost = 10;
         }
         else if (type == 2) {
-            metaCnt = 2000;
+            metalCnt = 2000;
             totalRubyCost = 100;
         }
 
@@ -274,9 +274,9 @@ public class PopupItemCall : MonoBehaviour {
         }
 
         ManagerGame.instance.UseRuby(totalRubyCost);
-        ManagerGame.instance.AddMetalCnt(metaCnt);
+        ManagerGame.instance.AddMetalCnt(metalCnt);
 
-        string strMessage = string.Format("{0} {1} {2}", I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_METAL"), Utils.GetDisplayNumberComma(metaCnt), I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_BTN_GET"));
+        string strMessage = string.Format("{0} {1} {2}", I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_METAL"), Utils.GetDisplayNumberComma(metalCnt), I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_BTN_GET"));
         ManageDialog.instance.DialogOk(strMessage);
     }
 
