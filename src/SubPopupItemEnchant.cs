@@ -137,10 +137,10 @@ public class SubPopupItemEnchant : MonoBehaviour
 
         // The popup object is reused for different items, so every star is cleared before the
         // right ones are lit.
-        for (int NoStar = 0; NoStar < _PrevRareLvStar.Length; NoStar++)
+        for (int noStar = 0; noStar < _PrevRareLvStar.Length; noStar++)
         {
-            _PrevRareLvStar[NoStar].SetActive(false);
-            _NextRareLvStar[NoStar].SetActive(false);
+            _PrevRareLvStar[noStar].SetActive(false);
+            _NextRareLvStar[noStar].SetActive(false);
         }
 
         _ArrGroupStar[0].SetActive(false);
@@ -263,7 +263,7 @@ public class SubPopupItemEnchant : MonoBehaviour
         _BtnEnchant.gameObject.SetActive(true);
     }
 
-    IEnumerator LoopDealyBtnEnable()
+    IEnumerator LoopDelayBtnEnable()
     {
         yield return new WaitForSecondsRealtime(0.3f);
 

@@ -55,10 +55,10 @@ public class SubPopupItemEvolution : MonoBehaviour
             _ArrIconItem[1].sprite = iconItem;
         }
 
-        for(int NoStar = 0; NoStar < _PrevRareLvStar.Length; NoStar++)
+        for(int noStar = 0; noStar < _PrevRareLvStar.Length; noStar++)
         {
-            _PrevRareLvStar[NoStar].SetActive(false);
-            _NextRareLvStar[NoStar].SetActive(false);
+            _PrevRareLvStar[noStar].SetActive(false);
+            _NextRareLvStar[noStar].SetActive(false);
         }
 
         // Only rarity 5 lights single stars. Rarity 6 relies on group 1 and group 3 instead.
@@ -214,7 +214,7 @@ public class SubPopupItemEvolution : MonoBehaviour
         // 무기 또는 방패 여부 체크
         int refRare = 1;
 
-        string[] ATTR_ID_TYPE_ARR = { "ATTR_001", "ATTR_002", "ATTR_003" };
+        string[] arrAttrId = { "ATTR_001", "ATTR_002", "ATTR_003" };
         // The hero type comes from the parent PopupHeroInfo. For "D" ids it picks the attribute
         // id: ATTR_002 for type 1, ATTR_001 for type 2 and ATTR_003 for type 3. Third parts "01"
         // to "03" set AttrId2 and "04" or "05" set AttrId1.
@@ -227,18 +227,18 @@ public class SubPopupItemEvolution : MonoBehaviour
                 strArr[2].Equals("03"))
             {
                 // 무기 아이템
-                if(heroType == 1) { appendItemInfo.AttrId2 = ATTR_ID_TYPE_ARR[1]; }
-                else if (heroType == 2) { appendItemInfo.AttrId2 = ATTR_ID_TYPE_ARR[0]; }
-                else if (heroType == 3) { appendItemInfo.AttrId2 = ATTR_ID_TYPE_ARR[2]; }
+                if(heroType == 1) { appendItemInfo.AttrId2 = arrAttrId[1]; }
+                else if (heroType == 2) { appendItemInfo.AttrId2 = arrAttrId[0]; }
+                else if (heroType == 3) { appendItemInfo.AttrId2 = arrAttrId[2]; }
                 refRare = 2;
             }
             else if (strArr[2].Equals("04") ||
                     strArr[2].Equals("05"))
             {
                 // 방패 아이템
-                if (heroType == 1) { appendItemInfo.AttrId1 = ATTR_ID_TYPE_ARR[1]; }
-                else if (heroType == 2) { appendItemInfo.AttrId1 = ATTR_ID_TYPE_ARR[0]; }
-                else if (heroType == 3) { appendItemInfo.AttrId1 = ATTR_ID_TYPE_ARR[2]; }
+                if (heroType == 1) { appendItemInfo.AttrId1 = arrAttrId[1]; }
+                else if (heroType == 2) { appendItemInfo.AttrId1 = arrAttrId[0]; }
+                else if (heroType == 3) { appendItemInfo.AttrId1 = arrAttrId[2]; }
                 refRare = 3;
             }
         }
