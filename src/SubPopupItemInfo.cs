@@ -104,17 +104,17 @@ public class SubPopupItemInfo : MonoBehaviour
 		} else if(_InvenSlot.RareLv == 6){
 			_ArrGroupStar [1].SetActive (true);
 
-			string[] _ArrIdParts = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
+			string[] idParts = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
 
-			if (_ArrIdParts[0].Equals("D")) {
+			if (idParts[0].Equals("D")) {
 				_BtnAttrChange.gameObject.SetActive (true);
 			}
 		} else if(_InvenSlot.RareLv == 7){
 			_ArrGroupStar [2].SetActive (true);
 
-			string[] _ArrIdParts = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
+			string[] idParts = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
 
-			if (_ArrIdParts[0].Equals("D")) {
+			if (idParts[0].Equals("D")) {
 				_BtnAttrChange.gameObject.SetActive (true);
 			}
 		}
@@ -122,7 +122,6 @@ public class SubPopupItemInfo : MonoBehaviour
 
 		string makeItemAttrTxt = I2.Loc.LocalizationManager.GetTermTranslation ("ITEM_ATTR/" + _InvenSlot.ItemInfo.AttrId1);
 		_TxtTitleAttr1.text = makeItemAttrTxt;
-		string strValue = string.Empty;			
 		if (_InvenSlot.ItemInfo.AttrValue1 > 0) {
 			_TxtTitleAttr1Point.text = GetChangeItemAttrFloat (_InvenSlot.ItemInfo.AttrId1, _InvenSlot.ItemInfo.AttrValue1);
 		}
@@ -183,15 +182,15 @@ public class SubPopupItemInfo : MonoBehaviour
 		_TxtHelpEvolution.gameObject.SetActive (false);
 		_BtnHelp.gameObject.SetActive (false);
 
-		string[] _ArrList = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
+		string[] splits = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
 		int heroType = GetComponentInParent<PopupHeroInfo> ()._PopupHeroWeapon._HeroType;
 		if (_InvenSlot.InvenType == 1) {
-			if (_ArrList[0].Equals("D") || (heroType == 1 && _ArrList[1].Equals("M")) || (heroType == 2 && _ArrList[1].Equals("S")) || (heroType == 3 && _ArrList[1].Equals("A"))) {
+			if (splits[0].Equals("D") || (heroType == 1 && splits[1].Equals("M")) || (heroType == 2 && splits[1].Equals("S")) || (heroType == 3 && splits[1].Equals("A"))) {
 				_BtnEquip.gameObject.SetActive (true);
 				_BtnEnchant.gameObject.SetActive (true);
 				_BtnDismantle.gameObject.SetActive (true);
 			} else
-				if (_ArrList[0].Equals("D") || _ArrList[0].Equals("W")) {
+				if (splits[0].Equals("D") || splits[0].Equals("W")) {
 				_BtnEnchant.gameObject.SetActive (true);
 				_BtnDismantle.gameObject.SetActive (true);
 			}
@@ -202,7 +201,7 @@ public class SubPopupItemInfo : MonoBehaviour
 			}
 
 			//룬만 사용할수 있다(장비에는 없음)
-			if (_ArrList[0].Equals("E") || _ArrList[0].Equals("S")) {
+			if (splits[0].Equals("E") || splits[0].Equals("S")) {
 				_BtnUse.gameObject.SetActive (true);
 			}
 
@@ -373,11 +372,11 @@ public class SubPopupItemInfo : MonoBehaviour
 			return;
 		}
 
-		int makeCnt = ManagerGame.instance.GetMaxInvenCnt ();
+		int maxInvenCnt = ManagerGame.instance.GetMaxInvenCnt ();
 		int evoSlotNo = -1;
 
 		if (_InvenSlot.RareLv == 5) {
-			for (int i = 1; i <= makeCnt; i++) {
+			for (int i = 1; i <= maxInvenCnt; i++) {
 				if (_InvenSlot.SlotNo == i) {
 					continue;
 				}
@@ -389,7 +388,7 @@ public class SubPopupItemInfo : MonoBehaviour
 				}
 			}
 		} else if (_InvenSlot.RareLv == 6) {
-			for (int i = 1; i <= makeCnt; i++) {
+			for (int i = 1; i <= maxInvenCnt; i++) {
 				if (_InvenSlot.SlotNo == i) {
 					continue;
 				}
@@ -422,7 +421,7 @@ public class SubPopupItemInfo : MonoBehaviour
 	{
 		EventManager.TriggerEvent (EventManager.KEY_SOUND_BTN_CLICK);
 
-		string[] _ArrList = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
+		string[] splits = Utils.GetStringSplit (_InvenSlot.ItemInfo.ItemId);
 		int makeSlot = 1;
 
 		string makeChangeAttrId = string.Empty;
@@ -430,7 +429,7 @@ public class SubPopupItemInfo : MonoBehaviour
 
 		// Acc001 -> '1' Att 장식내에서 공격력 오른쪽 두번째 위치
 		// Acc002 -> '2' HP 장신구 내에서 HP 왼쪽 첫번째 위치
-		if (int.Parse (_ArrList [2]) <= 3) {
+		if (int.Parse (splits [2]) <= 3) {
 			makeSlot = 1;
 			makeChangeAttrId = _InvenSlot.ItemInfo.AttrId2;
 			makeChangeAttrValue = _InvenSlot.ItemInfo.AttrValue2.ToString ();
