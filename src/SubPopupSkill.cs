@@ -46,8 +46,8 @@ public class SubPopupSkill : MonoBehaviour
 		int makeCost = 0;
 		for (int i = 0; i < 6; i++) {
 			string skillId = LibHero.instance._ArrHeroList [_HeroType - 1]._ArrSkillId [i];
-			int skilllv = ManagerGame.instance.GetSkillLevel (_HeroType, skillId) - 1;
-			makeCost += skilllv;
+			int skillLv = ManagerGame.instance.GetSkillLevel (_HeroType, skillId) - 1;
+			makeCost += skillLv;
 		}
 
 		if (makeCost == 0) {
@@ -77,8 +77,8 @@ public class SubPopupSkill : MonoBehaviour
 		int makeCost = 0;
 		for (int i = 0; i < 6; i++) {
 			string skillId = LibHero.instance._ArrHeroList [_HeroType - 1]._ArrSkillId [i];
-			int skilllv = ManagerGame.instance.GetSkillLevel (_HeroType, skillId) - 1;
-			makeCost += skilllv;
+			int skillLv = ManagerGame.instance.GetSkillLevel (_HeroType, skillId) - 1;
+			makeCost += skillLv;
 
 			ManagerGame.instance.SetSkillLevel (_HeroType, skillId, 1);
 		}

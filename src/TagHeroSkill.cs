@@ -50,7 +50,6 @@ public class TagHeroSkill : MonoBehaviour
         _Icon.sprite = _IconSprite;
 
         _BtnLevelup.gameObject.SetActive(true);
-        int heroSkillPoint = ManagerGame.instance.GetHeroSkillPoint(_HeroType);
         if (skillLevel < ManagerGame.instance.MAX_SKILL_LEVEL)
         {
             _BtnLevelup.enabled = true;
@@ -102,10 +101,10 @@ public class TagHeroSkill : MonoBehaviour
         GetComponentInParent<SubPopupSkill>().Init(_HeroType);
         Init(_HeroType, _SkillInfo.SkillId, _IconSprite);
 
-        GameObject EF = Instantiate(GetComponentInParent<SubPopupSkill>()._PF_EFFECT) as GameObject;
-        EF.transform.SetParent(_Icon.gameObject.transform);
-        EF.transform.localPosition = Vector3.one;
-        EF.transform.localScale = new Vector3(20.0f, 20.0f, 20.0f);
+        GameObject objEffect = Instantiate(GetComponentInParent<SubPopupSkill>()._PF_EFFECT);
+        objEffect.transform.SetParent(_Icon.gameObject.transform);
+        objEffect.transform.localPosition = Vector3.one;
+        objEffect.transform.localScale = new Vector3(20.0f, 20.0f, 20.0f);
     }
 
     #endregion
