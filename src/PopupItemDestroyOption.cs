@@ -47,22 +47,22 @@ public class PopupItemDestroyOption : MonoBehaviour
 
 	void ChangeSlider()
 	{
-		_SliderOption.value = (float)_DestroyOption;
-		Color slider = Color.white;
+		_SliderOption.value = _DestroyOption;
+		Color sliderColor = Color.white;
 		if (_DestroyOption == 5) {
-			slider = Color.magenta;
+			sliderColor = Color.magenta;
 		} else if (_DestroyOption == 4) {
-			slider = Color.blue;
+			sliderColor = Color.blue;
 		} else if (_DestroyOption == 3) {
-			slider = Color.yellow;
+			sliderColor = Color.yellow;
 		} else if (_DestroyOption == 2) {
-			slider = Color.green;
+			sliderColor = Color.green;
 		} else if (_DestroyOption == 1) {
-			slider = Color.white;
+			sliderColor = Color.white;
 		} else if (_DestroyOption == 0) {
-			slider = Color.green;
+			sliderColor = Color.green;
 		}
-		_SliderColor.color = slider;
+		_SliderColor.color = sliderColor;
 	}
 
 

@@ -46,11 +46,11 @@ public class PopupItemList : MonoBehaviour {
                 // 복수형 아이템은 보여주지 않음
             }
             else {
-                GameObject objBubble = Instantiate(_PF_TAG);
-                objBubble.transform.SetParent(_Contents.transform);
-                objBubble.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-                objBubble.transform.localPosition = new Vector3(0.0f, 0.0f,0.0f);
-                objBubble.SendMessage("Init", kv.Value.ItemId);
+                GameObject objTag = Instantiate(_PF_TAG);
+                objTag.transform.SetParent(_Contents.transform);
+                objTag.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                objTag.transform.localPosition = new Vector3(0.0f, 0.0f,0.0f);
+                objTag.SendMessage("Init", kv.Value.ItemId);
             }
 
             yield return new WaitForSecondsRealtime(0.001f);

@@ -37,8 +37,8 @@ public class TagInvenSlot : MonoBehaviour
         }
         else
         {
-            int _heroType = transform.GetComponentInParent<PopupHeroWeapon>()._HeroType;
-            _InvenSlot = ManagerGame.instance.GetHeroItemSlot(_heroType, slotNo);
+            int heroType = transform.GetComponentInParent<PopupHeroWeapon>()._HeroType;
+            _InvenSlot = ManagerGame.instance.GetHeroItemSlot(heroType, slotNo);
         }
 
         _InvenSlot.InvenType = invenType;
