@@ -118,9 +118,6 @@ public class PopupStageSelect : MonoBehaviour
         RectTransform txt2 = _ArrTabAct[actNo - 1].GetComponentInChildren<Text>().rectTransform;
         txt2.offsetMin = new Vector2(txt2.offsetMin.x, 20);
 
-        string maxClearStage = ManagerGame.instance.GetMaxClearStage();
-        DtoStage maxDtoStage = new DtoStage(maxClearStage);
-
         _ActNo = actNo;
 
         InitChapterStage();

@@ -55,12 +55,11 @@ public class SubPopupItemCall : MonoBehaviour
             // is set to null and the amount adds to the total in the dialog.
             if (_ArrInvenSlot[i]._InvenSlot.RareLv <= itemDestroyOption)
             {
-                int slotNo = _ArrInvenSlot[i]._SlotNo;
                 int metalCnt = SceneMainMN.instance._LibItem.GetDismantleMetalCnt(_ArrInvenSlot[i]._InvenSlot.RareLv, _ArrInvenSlot[i]._InvenSlot.RareLv);
 
                 cnt += metalCnt;
                 ManagerGame.instance.AddMetalCnt(metalCnt);
-                ManagerGame.instance.SetInvenItemSlot(_ArrInvenSlot[i]._SlotNo, (DtoInvenSlot)null);
+                ManagerGame.instance.SetInvenItemSlot(_ArrInvenSlot[i]._SlotNo, null);
             }
         }
         string msg = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("DIALOG/DLG_MSG_ITEM_DISMANTLE_COMPLETE_1"), cnt);
