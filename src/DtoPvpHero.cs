@@ -18,7 +18,7 @@ public class DtoPvpHero
         this.HeroInfo = new DtoHero();
     }
 
-    public void SetSKillLevel(int[] lv)
+    public void SetSkillLevel(int[] lv)
     {
         this.SkillLevel[0] = lv[0];
         this.SkillLevel[1] = lv[1];
@@ -28,7 +28,7 @@ public class DtoPvpHero
         this.SkillLevel[5] = lv[5];
     }
 
-    public void SetSKillLevel(string[] lv)
+    public void SetSkillLevel(string[] lv)
     {
         this.SkillLevel[0] = int.Parse(lv[0]);
         this.SkillLevel[1] = int.Parse(lv[1]);

@@ -200,7 +200,7 @@ public class ScenePvpBattleMN : MonoBehaviour
 
         var pvpHero = new DtoPvpHero();
         pvpHero.HeroInfo.SetDtoHero(heroInfo);
-        pvpHero.SetSKillLevel(skillOption);
+        pvpHero.SetSkillLevel(skillOption);
 
         return pvpHero;
     }
@@ -229,7 +229,7 @@ public class ScenePvpBattleMN : MonoBehaviour
             var pvpHero = new DtoPvpHero();
 
             pvpHero.HeroInfo.SetDtoHero(heroInfo);
-            pvpHero.SetSKillLevel(skillOption);
+            pvpHero.SetSkillLevel(skillOption);
 
             _LstPvpHero.Add(pvpHero);
         }
