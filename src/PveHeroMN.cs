@@ -750,8 +750,8 @@ public class PveHeroMN : MonoBehaviour
         return result;
     }
     //===============================================================================================
-    private Int64 GetCriticalDamage(Int64 damange)
+    private Int64 GetCriticalDamage(Int64 damage)
     {
-        return damange + (damange * this._HeroInfo._CriticalDamage / 100);
+        return damage + (damage * this._HeroInfo._CriticalDamage / 100);
     }
 }

@@ -476,9 +476,9 @@ using System.Collections;
         return result;
     }
 
-    long GetCriticalDamage(long damange)
+    long GetCriticalDamage(long damage)
     {
-        return damange + ((damange * _PvpHeroInfo.HeroInfo._CriticalDamage) / 100);
+        return damage + ((damage * _PvpHeroInfo.HeroInfo._CriticalDamage) / 100);
     }
 
     public void SetTarget(PvpBossMN boss)
