@@ -188,7 +188,7 @@ public class PveDragonMN : MonoBehaviour
     }
 
 
-    private void FindAllienceCheck()
+    private void FindAllianceCheck()
     {
         _Target = GameObject.FindWithTag("Player");
     }

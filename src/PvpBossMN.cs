@@ -288,7 +288,7 @@ public class PvpBossMN : MonoBehaviour, IEnemyAcNormal
     }
     #endregion
 
-    private void FindAllienceCheck()
+    private void FindAllianceCheck()
     {
         _Target = GameObject.FindWithTag("Player");
     }
