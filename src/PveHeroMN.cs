@@ -413,7 +413,7 @@ public class PveHeroMN : MonoBehaviour
             if (this._PlayerType == 3) // 궁수
             {
                 ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[4]);
-                GameObject objGo = (GameObject)Instantiate(ObjectPoolMN.instance._PF_BULLET_ARROW, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(ObjectPoolMN.instance._PF_BULLET_ARROW, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
                 objGo.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -423,7 +423,7 @@ public class PveHeroMN : MonoBehaviour
             else if (this._PlayerType == 1)
             {
                 ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[4]);
-                GameObject objGo = (GameObject)Instantiate(ObjectPoolMN.instance._PF_BUULET_STORM_HAMMER, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(ObjectPoolMN.instance._PF_BUULET_STORM_HAMMER, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
                 objGo.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -469,17 +469,17 @@ public class PveHeroMN : MonoBehaviour
                 }
                 else
                 {
-                    GameObject objGo = (GameObject)Instantiate(this._PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                    GameObject objGo = Instantiate(this._PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                     objGo.transform.SetParent(_POS_SKILL_FRONT);
                     objGo.transform.localPosition = new Vector3(0, 5f, -5f);
                     objGo.SendMessage("SetBullet", bullet);
-                    objGo.SendMessage("FireProjectile", (object)_POS_SKILL_BOTTOM);
+                    objGo.SendMessage("FireProjectile", _POS_SKILL_BOTTOM);
                     objGo.transform.SetParent(null);
                 }
             }
             else if (_PlayerType == 2)
             {
-                GameObject objGo = (GameObject)Instantiate(this._PF_SKILL_03, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(this._PF_SKILL_03, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localPosition = new Vector3(0f, -0.89f, 0.5f);
                 objGo.SendMessage("SetBullet", bullet);
@@ -503,7 +503,7 @@ public class PveHeroMN : MonoBehaviour
                 }
                 else
                 {
-                    GameObject objGo = (GameObject)Instantiate(this._PF_SKILL_03, this._POS_SKILL_FRONT.position, this._POS_SKILL_FRONT.rotation);
+                    GameObject objGo = Instantiate(this._PF_SKILL_03, this._POS_SKILL_FRONT.position, this._POS_SKILL_FRONT.rotation);
                     objGo.transform.SetParent(this._POS_SKILL_FRONT);
                     objGo.transform.localPosition = new Vector3(0f, 5f, 0f);
                     objGo.SendMessage("SetBullet", bullet);
@@ -534,7 +534,7 @@ public class PveHeroMN : MonoBehaviour
                 }
                 else
                 {
-                    GameObject objGo = (GameObject)Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                    GameObject objGo = Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                     objGo.transform.SetParent(_POS_SKILL_FRONT);
                     objGo.transform.localPosition = new Vector3(0f, 0f, 0f);
                     objGo.SendMessage("SetBullet", bullet);
@@ -544,7 +544,7 @@ public class PveHeroMN : MonoBehaviour
             }
             else if (_PlayerType == 2)
             {
-                GameObject objGo = (GameObject)Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localPosition = new Vector3(0f, -0.89f, 1.5f);
                 objGo.SendMessage("SetBullet", bullet);
@@ -555,7 +555,7 @@ public class PveHeroMN : MonoBehaviour
                 Vector3[] arrPos = new Vector3[3] { new Vector3(0f, 0.1f, 0f), new Vector3(0f, -0.1f, 0.5f), new Vector3(0f, -0.3f, 0f) };
                 for (int i = 0; i < 3; i++)
                 {
-                    GameObject objGo = (GameObject)Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                    GameObject objGo = Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                     objGo.transform.SetParent(_POS_SKILL_FRONT);
                     objGo.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
                     objGo.transform.localPosition = arrPos[i];
@@ -576,7 +576,7 @@ public class PveHeroMN : MonoBehaviour
             }
             else if (_PlayerType == 2)
             {
-                GameObject objGo = (GameObject)Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localPosition = new Vector3(0f, 0.5f, 2f);
                 objGo.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
@@ -585,7 +585,7 @@ public class PveHeroMN : MonoBehaviour
             }
             else if (_PlayerType == 3)
             {
-                GameObject objGo = (GameObject)Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
                 objGo.transform.localPosition = new Vector3(0f, 0.3f, 0f);
@@ -604,7 +604,7 @@ public class PveHeroMN : MonoBehaviour
         {
             try
             {
-                GameObject objGo = (GameObject)Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject objGo = Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 objGo.transform.SetParent(_POS_SKILL_FRONT);
                 objGo.transform.localPosition = new Vector3(0f, 5f, 0f);
                 objGo.SendMessage("SetBullet", bullet);
@@ -626,7 +626,7 @@ public class PveHeroMN : MonoBehaviour
         bullet._Damage = LibSkill.instance.GetSkillDamage(this._PlayerType, _ArrSkillId[2], bullet._Damage);
         for (int i = 0; i < lst.Count; i++)
         {
-            GameObject objGo = (GameObject)Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+            GameObject objGo = Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
             objGo.transform.SetParent(_POS_SKILL_FRONT);
             objGo.transform.localPosition = new Vector3(0, 5f, -5f);
             objGo.SendMessage("SetBullet", bullet);
@@ -642,7 +642,7 @@ public class PveHeroMN : MonoBehaviour
         bullet._Damage = LibSkill.instance.GetSkillDamage(this._PlayerType, _ArrSkillId[2], bullet._Damage);
         for (int i = 0; i < lst.Count; i++)
         {
-            GameObject objGo = (GameObject)Instantiate(_PF_SKILL_03, new Vector3(0f, 7f, lst[i].position.z), _POS_SKILL_FRONT.rotation);
+            GameObject objGo = Instantiate(_PF_SKILL_03, new Vector3(0f, 7f, lst[i].position.z), _POS_SKILL_FRONT.rotation);
             objGo.transform.SetParent(_POS_SKILL_FRONT);
             objGo.transform.localPosition = new Vector3(0f, 7f, lst[i].position.z);
             objGo.SendMessage("SetBullet", bullet);

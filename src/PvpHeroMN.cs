@@ -323,7 +323,7 @@ using System.Collections;
             {
                 ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[4]);
 
-                 GameObject obj = (GameObject)Object.Instantiate(ObjectPoolMN.instance._PF_BULLET_ARROW, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                 GameObject obj = Object.Instantiate(ObjectPoolMN.instance._PF_BULLET_ARROW, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
 
                 obj.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
@@ -339,7 +339,7 @@ using System.Collections;
             {
                 ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[4]);
 
-                GameObject obj = (GameObject)Object.Instantiate(ObjectPoolMN.instance._PF_BUULET_STORM_HAMMER, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject obj = Object.Instantiate(ObjectPoolMN.instance._PF_BUULET_STORM_HAMMER, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
 
                 obj.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
@@ -367,7 +367,7 @@ using System.Collections;
             if (_PlayerType == 2)
             {
                 // 2 : Pvp 마법사 스킬3 뇌우 공격
-                GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_03, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject obj = Object.Instantiate(_PF_SKILL_03, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
 
                 obj.transform.localPosition = new Vector3(0f, -0.89f, 0.5f);
@@ -392,7 +392,7 @@ using System.Collections;
         {
             try
             {
-                GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject obj = Object.Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
                 obj.transform.localPosition = new Vector3(0f, 5f, 0f);
 
@@ -417,7 +417,7 @@ using System.Collections;
 
         for (int i = 0; i < lst.Count; i++)
         {
-            GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+            GameObject obj = Object.Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
             obj.transform.SetParent(_POS_SKILL_FRONT);
             obj.transform.localPosition = new Vector3(0f, 5f, -5f);
 
@@ -440,7 +440,7 @@ using System.Collections;
         for (int i = 0; i < lst.Count; i++)
         {
             
-            GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_03, new Vector3(0f, 7f, lst[i].position.z), _POS_SKILL_FRONT.rotation);
+            GameObject obj = Object.Instantiate(_PF_SKILL_03, new Vector3(0f, 7f, lst[i].position.z), _POS_SKILL_FRONT.rotation);
             obj.transform.SetParent(_POS_SKILL_FRONT);
             obj.transform.localPosition = new Vector3(0f, 7f, lst[i].position.z);
 

@@ -248,7 +248,7 @@ public class ScenePvpBattleMN : MonoBehaviour
         _ArrTotHeroDamage[1] = 0;
 
         // 보스 로드
-        GameObject objBoss = (GameObject)Object.Instantiate(_Arr_PF_BOSS[0], _POS_BOSS.transform.position, Quaternion.identity);
+        GameObject objBoss = Object.Instantiate(_Arr_PF_BOSS[0], _POS_BOSS.transform.position, Quaternion.identity);
         objBoss.transform.localRotation = Quaternion.Euler(0, 180, 0);
         _Boss = objBoss.GetComponent<PvpBossMN>();
 
@@ -259,7 +259,7 @@ public class ScenePvpBattleMN : MonoBehaviour
             Sprite spIcon = LibHero.instance._ArrHeroList[dtoPvpHero.HeroInfo._PlayerType - 1]._IconHero;
             _UI.UiUpdateHeroProfile(ii, spIcon, dtoPvpHero.HeroInfo._Level, dtoPvpHero.HeroInfo._ATK);
 
-            GameObject hero = (GameObject)Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
+            GameObject hero = Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
             hero.transform.position = _Arr_POS_HERO[ii].transform.position;
             hero.transform.localRotation = Quaternion.Euler(0, 90, 0);
             hero.SendMessage("SetTarget", _Boss);
@@ -273,7 +273,7 @@ public class ScenePvpBattleMN : MonoBehaviour
             Sprite spIcon = LibHero.instance._ArrHeroList[dtoPvpHero.HeroInfo._PlayerType - 1]._IconHero;
             _UI.UiUpdateHeroProfile((i), spIcon, dtoPvpHero.HeroInfo._Level, dtoPvpHero.HeroInfo._ATK);
 
-            GameObject hero = (GameObject)Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
+            GameObject hero = Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
             hero.transform.position = _Arr_POS_HERO[i].transform.position;
             hero.transform.localRotation = Quaternion.Euler(0, -90, 0);
             hero.SendMessage("SetTarget", _Boss);
