@@ -26,23 +26,23 @@ public class PopupPvpRank : MonoBehaviour
 
     public void Init()
     {
-        JsonData gg = JsonMapper.ToObject(_JsonData);
+        JsonData jsonData = JsonMapper.ToObject(_JsonData);
 
-        bool isNull = false;
+        bool hasList = false;
 
         // The cover shows when the first entry's RankList reads without throwing, or the list is
         // empty. Any other exception, such as a missing key, leads to the row-building branch.
         try
         {
-            string a = gg["PvpRank50"][0]["RankList"].ToString();
+            string dummy = jsonData["PvpRank50"][0]["RankList"].ToString();
         }
         catch (Exception e)
         {
-            isNull = gg["PvpRank50"].Count > 0;
+            hasList = jsonData["PvpRank50"].Count > 0;
             
         }
 
-        if (!isNull)
+        if (!hasList)
         {
             _CoverNoList.SetActive(true);
         }
@@ -60,17 +60,17 @@ public class PopupPvpRank : MonoBehaviour
             }
 
 
-            int RankListCnt = gg["PvpRank50"].Count;
+            int RankListCnt = jsonData["PvpRank50"].Count;
 
 
             // 컨텐츠 사이즈 키운다
-            int _RectSize = RankListCnt * 50;
+            int rectSize = RankListCnt * 50;
 
             // The height is 50 per entry, so 20 players give 1000; a width delta of 0 keeps the
             // anchored width.
             RectTransform rt = _Contents.GetComponent<RectTransform>();
 
-            rt.sizeDelta = new Vector2(0, _RectSize);
+            rt.sizeDelta = new Vector2(0, rectSize);
 
             // 리스트 추가
             int Rank = 0;
@@ -81,37 +81,37 @@ public class PopupPvpRank : MonoBehaviour
 
             for (int i = 0; i < RankListCnt; i++)
             {
-                var newGrid = new DtoPvpRank();
+                var rankInfo = new DtoPvpRank();
 
-                int _NowBP = int.Parse(gg["PvpRank50"][i]["NowBP"].ToString());
+                int nowBp = int.Parse(jsonData["PvpRank50"][i]["NowBP"].ToString());
 
-                if (_NowBP > OldBP)
+                if (nowBp > OldBP)
                 {
-                    OldBP = _NowBP;
+                    OldBP = nowBp;
 
                     Rank = Rank + 1;
                 }
                 else
                 {
-                    if (_NowBP != OldBP)
+                    if (nowBp != OldBP)
                     {
-                        OldBP = _NowBP;
+                        OldBP = nowBp;
 
                         Rank = Rank + 1;
                     }
                 }
 
-                newGrid.RankNum = Rank.ToString();
-                newGrid.Nickname = gg["PvpRank50"][i]["Nickname"].ToString();
-                newGrid.BattlePoint = gg["PvpRank50"][i]["NowBP"].ToString();
+                rankInfo.RankNum = Rank.ToString();
+                rankInfo.Nickname = jsonData["PvpRank50"][i]["Nickname"].ToString();
+                rankInfo.BattlePoint = jsonData["PvpRank50"][i]["NowBP"].ToString();
 
-                GameObject ddw = Instantiate(_PF_TAG) as GameObject;
+                GameObject rankTag = Instantiate(_PF_TAG);
                 // SetParent keeps the world transform by default, so the scale and local position
                 // are reset afterwards.
-                ddw.transform.SetParent(_Contents.transform);
-                ddw.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-                ddw.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-                ddw.GetComponent<TagPvpRank>().Init(newGrid);
+                rankTag.transform.SetParent(_Contents.transform);
+                rankTag.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                rankTag.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+                rankTag.GetComponent<TagPvpRank>().Init(rankInfo);
             }
         }
         
