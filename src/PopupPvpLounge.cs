@@ -93,22 +93,22 @@ public class PopupPvpLounge : MonoBehaviour
     {
         _GroupPvp.SetActive(true);
 
-        JsonData _dataArr = JsonMapper.ToObject(_JsonData);
+        JsonData jsonData = JsonMapper.ToObject(_JsonData);
 
-        bool _isRanker = false;
+        bool hasList = false;
         // The list is drawn only when reading RankList from the first PvpRank50 entry throws and
         // the list has entries. When that read succeeds, or the list is empty, the no-list cover is
         // shown and the existing tags are left as they were.
         try
         {
-            string test = _dataArr["PvpRank50"][0]["RankList"].ToString();
+            string test = jsonData["PvpRank50"][0]["RankList"].ToString();
         }
         catch (Exception)
         {
-            _isRanker = _dataArr["PvpRank50"].Count > 0;
+            hasList = jsonData["PvpRank50"].Count > 0;
         }
 
-        if (_isRanker == false)
+        if (hasList == false)
         {
             _GroupTopRankTag.SetActive(false);
             _CoverNoList.SetActive(true);
@@ -128,13 +128,13 @@ public class PopupPvpLounge : MonoBehaviour
                 }
             }
 
-            int rankCount = _dataArr["PvpRank50"].Count;
+            int rankCount = jsonData["PvpRank50"].Count;
             // Each row gets 50 units of height, so 50 entries make the container 2500 tall; the
             // zero x keeps the width given by the anchors.
             int height = rankCount * 50;
 
-            RectTransform _RT1 = _GroupTopRankTag.GetComponent<RectTransform>();
-            _RT1.sizeDelta = new Vector2(0, height);
+            RectTransform rt = _GroupTopRankTag.GetComponent<RectTransform>();
+            rt.sizeDelta = new Vector2(0, height);
 
             // rankUpDown is the rank shown. befBp is the previous row's BP, starting at -1000 so a
             // first row above that opens a new rank. exBbUpDown counts how many rows tied with the
@@ -145,9 +145,9 @@ public class PopupPvpLounge : MonoBehaviour
 
             for (int i = 0; i < rankCount; i++)
             {
-                DtoPvpRank _DtoPvpRank = new DtoPvpRank();
+                DtoPvpRank rankInfo = new DtoPvpRank();
 
-                int nowBp = int.Parse(_dataArr["PvpRank50"][i]["NowBP"].ToString());
+                int nowBp = int.Parse(jsonData["PvpRank50"][i]["NowBP"].ToString());
 
                 // Equal BP share a rank, and the skipped places are added at the next change. For
                 // BP 300, 300, 250 the ranks are 1, 1, 3: the first 300 opens rank 1, the tie adds
@@ -171,53 +171,53 @@ public class PopupPvpLounge : MonoBehaviour
                     exBbUpDown = 0;
                 }
 
-                _DtoPvpRank.RankNum = (rankUpDown).ToString();
-                _DtoPvpRank.Nickname = _dataArr["PvpRank50"][i]["Nickname"].ToString();
-                _DtoPvpRank.BattlePoint = _dataArr["PvpRank50"][i]["NowBP"].ToString();
+                rankInfo.RankNum = rankUpDown.ToString();
+                rankInfo.Nickname = jsonData["PvpRank50"][i]["Nickname"].ToString();
+                rankInfo.BattlePoint = jsonData["PvpRank50"][i]["NowBP"].ToString();
 
-                GameObject _TagPvpRank = Instantiate(_PF_TagPvpRank);
-                _TagPvpRank.transform.SetParent(_GroupTopRankTag.transform);
-                _TagPvpRank.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                GameObject rankTag = Instantiate(_PF_TagPvpRank);
+                rankTag.transform.SetParent(_GroupTopRankTag.transform);
+                rankTag.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 // SetParent keeps the world position and scale, so both are reset to place the tag
                 // at the parent's origin at unit scale.
-                _TagPvpRank.transform.localPosition = new Vector3(0, 0, 0);
+                rankTag.transform.localPosition = new Vector3(0, 0, 0);
 
-                _TagPvpRank.GetComponent<TagPvpRank>().Init(_DtoPvpRank);
+                rankTag.GetComponent<TagPvpRank>().Init(rankInfo);
             }
         }
 
         // Every PvPUserInfo field is required; a missing key or non-numeric text in an int.Parse
         // throws and stops the rest of Init.
-        string nickname = _dataArr["PvPUserInfo"][0]["Nickname"].ToString();
+        string nickname = jsonData["PvPUserInfo"][0]["Nickname"].ToString();
         _DtoPvpMyInfo.Nickname = nickname;
         _TxtNickname.text = nickname;
 
-        string _nowBp = _dataArr["PvPUserInfo"][0]["NowBP"].ToString();
-        _DtoPvpMyInfo.NowBP = int.Parse(_nowBp);
-        _TxtMyBp.text = _nowBp;
+        string myBp = jsonData["PvPUserInfo"][0]["NowBP"].ToString();
+        _DtoPvpMyInfo.NowBP = int.Parse(myBp);
+        _TxtMyBp.text = myBp;
 
-        string _nowRank = _dataArr["PvPUserInfo"][0]["NowRank"].ToString();
-        _DtoPvpMyInfo.NowRank = int.Parse(_nowRank);
-        _TxtMyRank.text = _nowRank;
+        string myRank = jsonData["PvPUserInfo"][0]["NowRank"].ToString();
+        _DtoPvpMyInfo.NowRank = int.Parse(myRank);
+        _TxtMyRank.text = myRank;
 
-        string _ticket = _dataArr["PvPUserInfo"][0]["TicketCnt"].ToString();
-        _DtoPvpMyInfo.TicketCnt = int.Parse(_ticket);
-        _TxtTicketCnt.text = "(" + _ticket + ")";
+        string ticketCnt = jsonData["PvPUserInfo"][0]["TicketCnt"].ToString();
+        _DtoPvpMyInfo.TicketCnt = int.Parse(ticketCnt);
+        _TxtTicketCnt.text = "(" + ticketCnt + ")";
 
-        _DtoPvpMyInfo.NowTotWinCnt = int.Parse(_dataArr["PvPUserInfo"][0]["NowTotWinCnt"].ToString());
-        _DtoPvpMyInfo.NowWinningCnt = int.Parse(_dataArr["PvPUserInfo"][0]["NowWinningCnt"].ToString());
-        _DtoPvpMyInfo.NowTotDefeatCnt = int.Parse(_dataArr["PvPUserInfo"][0]["NowTotDefeatCnt"].ToString());
+        _DtoPvpMyInfo.NowTotWinCnt = int.Parse(jsonData["PvPUserInfo"][0]["NowTotWinCnt"].ToString());
+        _DtoPvpMyInfo.NowWinningCnt = int.Parse(jsonData["PvPUserInfo"][0]["NowWinningCnt"].ToString());
+        _DtoPvpMyInfo.NowTotDefeatCnt = int.Parse(jsonData["PvPUserInfo"][0]["NowTotDefeatCnt"].ToString());
 
-        _DtoPvpMyInfo.PrevDT = _dataArr["PvPUserInfo"][0]["PrevDT"].ToString();
+        _DtoPvpMyInfo.PrevDT = jsonData["PvPUserInfo"][0]["PrevDT"].ToString();
 
-        _DtoPvpMyInfo.PrevBP = int.Parse(_dataArr["PvPUserInfo"][0]["PrevBP"].ToString());
-        _DtoPvpMyInfo.PrevRank = int.Parse(_dataArr["PvPUserInfo"][0]["PrevRank"].ToString());
-        _DtoPvpMyInfo.PrevBonusType = _dataArr["PvPUserInfo"][0]["PrevBonusType"].ToString();
-        _DtoPvpMyInfo.PrevBonusDT = _dataArr["PvPUserInfo"][0]["PrevBonusDT"].ToString();
+        _DtoPvpMyInfo.PrevBP = int.Parse(jsonData["PvPUserInfo"][0]["PrevBP"].ToString());
+        _DtoPvpMyInfo.PrevRank = int.Parse(jsonData["PvPUserInfo"][0]["PrevRank"].ToString());
+        _DtoPvpMyInfo.PrevBonusType = jsonData["PvPUserInfo"][0]["PrevBonusType"].ToString();
+        _DtoPvpMyInfo.PrevBonusDT = jsonData["PvPUserInfo"][0]["PrevBonusDT"].ToString();
 
-        _DtoPvpMyInfo.PrevTotWinCnt = int.Parse(_dataArr["PvPUserInfo"][0]["PrevTotWinCnt"].ToString());
-        _DtoPvpMyInfo.PrevWinningCnt = int.Parse(_dataArr["PvPUserInfo"][0]["PrevWinningCnt"].ToString());
-        _DtoPvpMyInfo.PrevTotDefeatCnt = int.Parse(_dataArr["PvPUserInfo"][0]["PrevTotDefeatCnt"].ToString());
+        _DtoPvpMyInfo.PrevTotWinCnt = int.Parse(jsonData["PvPUserInfo"][0]["PrevTotWinCnt"].ToString());
+        _DtoPvpMyInfo.PrevWinningCnt = int.Parse(jsonData["PvPUserInfo"][0]["PrevWinningCnt"].ToString());
+        _DtoPvpMyInfo.PrevTotDefeatCnt = int.Parse(jsonData["PvPUserInfo"][0]["PrevTotDefeatCnt"].ToString());
 
         // The alarm shows only for a reward that exists and is not yet claimed, the same test
         // PopupPvpBonus uses for its claim button.
@@ -284,7 +284,7 @@ public class PopupPvpLounge : MonoBehaviour
         string strPm = (string)param;
 
         Debug.Log("jsonData:" + strPm);
-        JsonData _dataArr = JsonMapper.ToObject(strPm);
+        JsonData jsonData = JsonMapper.ToObject(strPm);
 
         // A reply containing the literal text [null] is treated as no match: a notice is shown and
         // the scene does not change.
