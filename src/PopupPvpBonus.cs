@@ -46,17 +46,17 @@ public class PopupPvpBonus : MonoBehaviour
         // open.
         _PopupPvpLounge = GetComponentInParent<PopupPvpLounge>();
 
-        StringBuilder _stbMsg = new StringBuilder();
-        _stbMsg.Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_BONUS_TITLE")).Append("\n").Append("\n");
+        StringBuilder sb = new StringBuilder();
+        sb.Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_BONUS_TITLE")).Append("\n").Append("\n");
 
         // An empty bonus type means no reward, and only the no-reward message is shown.
         if (_PopupPvpLounge._DtoPvpMyInfo.PrevBonusType.Length == 0)
         {
-            _stbMsg.Append("\n").Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_MSG_TYPE_3"));
+            sb.Append("\n").Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_MSG_TYPE_3"));
         }
         else
         {
-            _stbMsg.Append(_PopupPvpLounge._DtoPvpMyInfo.PrevDT + " " + _PopupPvpLounge._DtoPvpMyInfo.PrevRank).Append(I2.Loc.LocalizationManager.GetTermTranslation("TERM/TERM_RANK_NO")).Append("\n");
+            sb.Append(_PopupPvpLounge._DtoPvpMyInfo.PrevDT + " " + _PopupPvpLounge._DtoPvpMyInfo.PrevRank).Append(I2.Loc.LocalizationManager.GetTermTranslation("TERM/TERM_RANK_NO")).Append("\n");
 
             string word = _PopupPvpLounge._DtoPvpMyInfo.PrevBonusType;
             // The split must give at least four parts: a marker, a ruby count, a marker and gold
@@ -67,24 +67,24 @@ public class PopupPvpBonus : MonoBehaviour
 
             if (words[0].Equals("R"))
             {
-                _stbMsg.Append(I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_RUBY")).Append(" ");
-                _stbMsg.Append((int.Parse(words[1]))).Append(I2.Loc.LocalizationManager.GetTermTranslation("TERM/TERM_RUBY_CNT")).Append(" ").Append("\n");
+                sb.Append(I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_RUBY")).Append(" ");
+                sb.Append(int.Parse(words[1])).Append(I2.Loc.LocalizationManager.GetTermTranslation("TERM/TERM_RUBY_CNT")).Append(" ").Append("\n");
             }
 
             if (words[2].Equals("G"))
             {
-                long _gold = (long.Parse(words[3]) * 100000);
-                _stbMsg.Append(I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_GOLD")).Append(" ");
-                _stbMsg.Append(_gold).Append(" ").Append("\n");
+                long goldCnt = long.Parse(words[3]) * 100000;
+                sb.Append(I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_GOLD")).Append(" ");
+                sb.Append(goldCnt).Append(" ").Append("\n");
 
-                _stbMsg.Append("\n");
+                sb.Append("\n");
             }
 
             // An empty PrevBonusDT means the reward is not yet claimed, and the button becomes the
             // claim button; any other value means claimed.
             if (_PopupPvpLounge._DtoPvpMyInfo.PrevBonusDT.Length == 0)
             {
-                _stbMsg.Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_MSG_TYPE_1"));
+                sb.Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_MSG_TYPE_1"));
                 // Clearing the Localize term keeps I2 from replacing the text set on the next line
                 // with the term's own translation.
                 _TxtBtnOk.GetComponent<I2.Loc.Localize>().Term = string.Empty;
@@ -92,13 +92,13 @@ public class PopupPvpBonus : MonoBehaviour
             }
             else
             {
-                _stbMsg.Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_MSG_TYPE_2"));
+                sb.Append(I2.Loc.LocalizationManager.GetTermTranslation("POPUP/POPUP_PVP_MSG_TYPE_2"));
                 _TxtBtnOk.text = I2.Loc.LocalizationManager.GetTermTranslation("TITLE/TITLE_BTN_OK");
             }
         }
 
         _TxtMessage.GetComponent<I2.Loc.Localize>().Term = string.Empty;
-        _TxtMessage.text = (_stbMsg).ToString();
+        _TxtMessage.text = sb.ToString();
     }
 
     public void OnApiPvpBonusGetResult(object param)
@@ -124,8 +124,8 @@ public class PopupPvpBonus : MonoBehaviour
 
             if (words[2].Equals("G"))
             {
-                long Gold = (long.Parse(words[3]) * 100000);
-                ManagerGame.instance.AddGold(Gold);
+                long goldCnt = long.Parse(words[3]) * 100000;
+                ManagerGame.instance.AddGold(goldCnt);
             }
 
             _PopupPvpLounge._IconAlarm.SetActive(false);
