@@ -77,7 +77,7 @@ using System.Collections;
         {
             StartCoroutine(LoopCheckAnimStatus());
 
-            ChangePlayerStatus((int)STATUS.MOVE);
+            ChangePlayerStatus(1);
 
             Init_Player();
         }
@@ -86,7 +86,7 @@ using System.Collections;
             // 전투가 아닐때 정지
             if (ScenePvpBattleMN.instance._BATTLE_STATUS != ScenePvpBattleMN.BATTLE_STATUS.PLAY)
             {
-                ChangePlayerStatus((int)STATUS.MOVE);
+                ChangePlayerStatus(1);
                 StopLoopAutoAttack();
                 return;
             }
