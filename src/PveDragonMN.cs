@@ -197,19 +197,19 @@ public class PveDragonMN : MonoBehaviour
     {
         if (other.CompareTag("T_ALLY_BULLET"))
         {
-            SkillDamage _bullet = other.gameObject.GetComponent<SkillDamage>();
-            TakeDamageOk(_bullet._BulletInfo);
-            if (_bullet._BulletInfo._WeaponType != 3)
+            SkillDamage bullet = other.gameObject.GetComponent<SkillDamage>();
+            TakeDamageOk(bullet._BulletInfo);
+            if (bullet._BulletInfo._WeaponType != 3)
             {
                 Destroy(other.gameObject);
             }
         }
         else if (other.CompareTag("T_ALLI_SKILL"))
         {
-            SkillDamage _bullet = other.gameObject.GetComponent<SkillDamage>();
-            TakeDamageOk(_bullet._BulletInfo);
+            SkillDamage bullet = other.gameObject.GetComponent<SkillDamage>();
+            TakeDamageOk(bullet._BulletInfo);
 
-            if (_bullet._BulletInfo._WeaponType != 3)
+            if (bullet._BulletInfo._WeaponType != 3)
             {
                 Destroy(other.gameObject);
             }
