@@ -214,15 +214,15 @@ public class ScenePvpBattleMN : MonoBehaviour
         _EnemyUserNo = jsnResult["TargetHero"][0]["EnemyUserNo"].ToString();
         _EnemyNickname = jsnResult["TargetHero"][0]["Nickname"].ToString();
 
-        JsonData jh = JsonMapper.ToObject(jsnResult["TargetHero"][0]["Hero"].ToString());
+        JsonData jsnHero = JsonMapper.ToObject(jsnResult["TargetHero"][0]["Hero"].ToString());
 
         for(int i=1; i<=3; i++)
         {
             #region 20170509
-            DtoHero heroInfo = JsonMapper.ToObject<DtoHero>(jh["Hero" + i][0]["DtoHero"].ToJson());
+            DtoHero heroInfo = JsonMapper.ToObject<DtoHero>(jsnHero["Hero" + i][0]["DtoHero"].ToJson());
 
             // 추가정보 : Server에서 자신이 가지고 있는 스킬 옵션 정보를 넘겨준다.
-            string heroOptionInfo = jh["Hero" + i][1]["HeroSkill"].ToString();
+            string heroOptionInfo = jsnHero["Hero" + i][1]["HeroSkill"].ToString();
             string[] skillOption = Utils.GetStringSplit(heroOptionInfo);
             #endregion
 
