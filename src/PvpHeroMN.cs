@@ -77,7 +77,7 @@ using System.Collections;
         {
             StartCoroutine(LoopCheckAnimStatus());
 
-            ChangePlayerStatus((int)STATUS.MOVE);
+            ChangePlayerStatus(1);
 
             Init_Player();
         }
@@ -86,7 +86,7 @@ using System.Collections;
             // 전투가 아닐때 정지
             if (ScenePvpBattleMN.instance._BATTLE_STATUS != ScenePvpBattleMN.BATTLE_STATUS.PLAY)
             {
-                ChangePlayerStatus((int)STATUS.MOVE);
+                ChangePlayerStatus(1);
                 StopLoopAutoAttack();
                 return;
             }
@@ -323,7 +323,7 @@ using System.Collections;
             {
                 ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[4]);
 
-                 GameObject obj = (GameObject)Object.Instantiate(ObjectPoolMN.instance._PF_BULLET_ARROW, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                 GameObject obj = Object.Instantiate(ObjectPoolMN.instance._PF_BULLET_ARROW, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
 
                 obj.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
@@ -339,7 +339,7 @@ using System.Collections;
             {
                 ManagerGame.instance.AudioPlayOneShot(ManagerGame.instance._SoundEffects[4]);
 
-                GameObject obj = (GameObject)Object.Instantiate(ObjectPoolMN.instance._PF_BUULET_STORM_HAMMER, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject obj = Object.Instantiate(ObjectPoolMN.instance._PF_BUULET_STORM_HAMMER, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
 
                 obj.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
@@ -367,7 +367,7 @@ using System.Collections;
             if (_PlayerType == 2)
             {
                 // 2 : Pvp 마법사 스킬3 뇌우 공격
-                GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_03, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject obj = Object.Instantiate(_PF_SKILL_03, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
 
                 obj.transform.localPosition = new Vector3(0f, -0.89f, 0.5f);
@@ -392,7 +392,7 @@ using System.Collections;
         {
             try
             {
-                GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+                GameObject obj = Object.Instantiate(_PF_SKILL_02, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
                 obj.transform.SetParent(_POS_SKILL_FRONT);
                 obj.transform.localPosition = new Vector3(0f, 5f, 0f);
 
@@ -417,7 +417,7 @@ using System.Collections;
 
         for (int i = 0; i < lst.Count; i++)
         {
-            GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
+            GameObject obj = Object.Instantiate(_PF_SKILL_01, _POS_SKILL_FRONT.position, _POS_SKILL_FRONT.rotation);
             obj.transform.SetParent(_POS_SKILL_FRONT);
             obj.transform.localPosition = new Vector3(0f, 5f, -5f);
 
@@ -440,7 +440,7 @@ using System.Collections;
         for (int i = 0; i < lst.Count; i++)
         {
             
-            GameObject obj = (GameObject)Object.Instantiate(_PF_SKILL_03, new Vector3(0f, 7f, lst[i].position.z), _POS_SKILL_FRONT.rotation);
+            GameObject obj = Object.Instantiate(_PF_SKILL_03, new Vector3(0f, 7f, lst[i].position.z), _POS_SKILL_FRONT.rotation);
             obj.transform.SetParent(_POS_SKILL_FRONT);
             obj.transform.localPosition = new Vector3(0f, 7f, lst[i].position.z);
 
@@ -476,9 +476,9 @@ using System.Collections;
         return result;
     }
 
-    long GetCriticalDamage(long damange)
+    long GetCriticalDamage(long damage)
     {
-        return damange + ((damange * _PvpHeroInfo.HeroInfo._CriticalDamage) / 100);
+        return damage + ((damage * _PvpHeroInfo.HeroInfo._CriticalDamage) / 100);
     }
 
     public void SetTarget(PvpBossMN boss)

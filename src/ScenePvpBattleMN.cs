@@ -200,7 +200,7 @@ public class ScenePvpBattleMN : MonoBehaviour
 
         var pvpHero = new DtoPvpHero();
         pvpHero.HeroInfo.SetDtoHero(heroInfo);
-        pvpHero.SetSKillLevel(skillOption);
+        pvpHero.SetSkillLevel(skillOption);
 
         return pvpHero;
     }
@@ -214,22 +214,22 @@ public class ScenePvpBattleMN : MonoBehaviour
         _EnemyUserNo = jsnResult["TargetHero"][0]["EnemyUserNo"].ToString();
         _EnemyNickname = jsnResult["TargetHero"][0]["Nickname"].ToString();
 
-        JsonData jh = JsonMapper.ToObject(jsnResult["TargetHero"][0]["Hero"].ToString());
+        JsonData jsnHero = JsonMapper.ToObject(jsnResult["TargetHero"][0]["Hero"].ToString());
 
         for(int i=1; i<=3; i++)
         {
             #region 20170509
-            DtoHero heroInfo = JsonMapper.ToObject<DtoHero>(jh["Hero" + i][0]["DtoHero"].ToJson());
+            DtoHero heroInfo = JsonMapper.ToObject<DtoHero>(jsnHero["Hero" + i][0]["DtoHero"].ToJson());
 
             // 추가정보 : Server에서 자신이 가지고 있는 스킬 옵션 정보를 넘겨준다.
-            string heroOptionInfo = jh["Hero" + i][1]["HeroSkill"].ToString();
+            string heroOptionInfo = jsnHero["Hero" + i][1]["HeroSkill"].ToString();
             string[] skillOption = Utils.GetStringSplit(heroOptionInfo);
             #endregion
 
             var pvpHero = new DtoPvpHero();
 
             pvpHero.HeroInfo.SetDtoHero(heroInfo);
-            pvpHero.SetSKillLevel(skillOption);
+            pvpHero.SetSkillLevel(skillOption);
 
             _LstPvpHero.Add(pvpHero);
         }
@@ -248,7 +248,7 @@ public class ScenePvpBattleMN : MonoBehaviour
         _ArrTotHeroDamage[1] = 0;
 
         // 보스 로드
-        GameObject objBoss = (GameObject)Object.Instantiate(_Arr_PF_BOSS[0], _POS_BOSS.transform.position, Quaternion.identity);
+        GameObject objBoss = Object.Instantiate(_Arr_PF_BOSS[0], _POS_BOSS.transform.position, Quaternion.identity);
         objBoss.transform.localRotation = Quaternion.Euler(0, 180, 0);
         _Boss = objBoss.GetComponent<PvpBossMN>();
 
@@ -259,7 +259,7 @@ public class ScenePvpBattleMN : MonoBehaviour
             Sprite spIcon = LibHero.instance._ArrHeroList[dtoPvpHero.HeroInfo._PlayerType - 1]._IconHero;
             _UI.UiUpdateHeroProfile(ii, spIcon, dtoPvpHero.HeroInfo._Level, dtoPvpHero.HeroInfo._ATK);
 
-            GameObject hero = (GameObject)Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
+            GameObject hero = Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
             hero.transform.position = _Arr_POS_HERO[ii].transform.position;
             hero.transform.localRotation = Quaternion.Euler(0, 90, 0);
             hero.SendMessage("SetTarget", _Boss);
@@ -273,7 +273,7 @@ public class ScenePvpBattleMN : MonoBehaviour
             Sprite spIcon = LibHero.instance._ArrHeroList[dtoPvpHero.HeroInfo._PlayerType - 1]._IconHero;
             _UI.UiUpdateHeroProfile((i), spIcon, dtoPvpHero.HeroInfo._Level, dtoPvpHero.HeroInfo._ATK);
 
-            GameObject hero = (GameObject)Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
+            GameObject hero = Object.Instantiate(_Arr_PF_HERO[dtoPvpHero.HeroInfo._PlayerType - 1], Vector3.zero, Quaternion.identity);
             hero.transform.position = _Arr_POS_HERO[i].transform.position;
             hero.transform.localRotation = Quaternion.Euler(0, -90, 0);
             hero.SendMessage("SetTarget", _Boss);
