@@ -39,7 +39,7 @@ public class DtoSkill
     }
 
     // 스킬 레벨에 따른 버프 값 (LibSkill.GetSkillDamage 와 같은 계산), 레벨 0 이면 0
-    public long GetSKillBuff(int playerType)
+    public long GetSkillBuff(int playerType)
     {
         if (Level <= 0) return 0;
         return CodeValue + ((long)AddValue * (Level - 1));

@@ -287,21 +287,21 @@ public class HeroBattleMN : MonoBehaviour
 		DtoSkill dtoSkill = LibSkill.instance.GetSkillInfo (skillId);
 		int skillLevel = ManagerGame.instance.GetSkillLevel (_HeroInfo._PlayerType, skillId);
 		dtoSkill.Level = skillLevel;
-		long buffValue = dtoSkill.GetSKillBuff (_HeroInfo._PlayerType);
+		long buffValue = dtoSkill.GetSkillBuff (_HeroInfo._PlayerType);
 		_HeroInfo._STR += (int)buffValue;
 
 		skillId = "ID_SKILL_ADD_INT";
 		dtoSkill = LibSkill.instance.GetSkillInfo (skillId);
 		skillLevel = ManagerGame.instance.GetSkillLevel (_HeroInfo._PlayerType, skillId);
 		dtoSkill.Level = skillLevel;
-		buffValue = dtoSkill.GetSKillBuff (_HeroInfo._PlayerType);
+		buffValue = dtoSkill.GetSkillBuff (_HeroInfo._PlayerType);
 		_HeroInfo._INT += (int)buffValue;
 
 		skillId = "ID_SKILL_ADD_AGT";
 		dtoSkill = LibSkill.instance.GetSkillInfo (skillId);
 		skillLevel = ManagerGame.instance.GetSkillLevel (_HeroInfo._PlayerType, skillId);
 		dtoSkill.Level = skillLevel;
-		buffValue = dtoSkill.GetSKillBuff (_HeroInfo._PlayerType);
+		buffValue = dtoSkill.GetSkillBuff (_HeroInfo._PlayerType);
 		_HeroInfo._AGT += (int)buffValue;
 
 		LibArtifact.instance.GetHeroBuff (1, ref _HeroInfo);

@@ -83,21 +83,21 @@ public class HeroVilligeMN : MonoBehaviour
         DtoSkill dtoSkill = LibSkill.instance.GetSkillInfo(skill_id);
         int skill_lv = ManagerGame.instance.GetSkillLevel(_HeroInfo._PlayerType, skill_id);
         dtoSkill.Level = skill_lv;
-        long skill_buff = dtoSkill.GetSKillBuff(_HeroInfo._PlayerType);
+        long skill_buff = dtoSkill.GetSkillBuff(_HeroInfo._PlayerType);
         _HeroInfo._STR += (int)skill_buff;
 
         skill_id = "ID_SKILL_ADD_INT";
         dtoSkill = LibSkill.instance.GetSkillInfo(skill_id);
         skill_lv = ManagerGame.instance.GetSkillLevel(_HeroInfo._PlayerType, skill_id);
         dtoSkill.Level = skill_lv;
-        skill_buff = dtoSkill.GetSKillBuff(_HeroInfo._PlayerType);
+        skill_buff = dtoSkill.GetSkillBuff(_HeroInfo._PlayerType);
         _HeroInfo._INT += (int)skill_buff;
 
         skill_id = "ID_SKILL_ADD_AGT";
         dtoSkill = LibSkill.instance.GetSkillInfo(skill_id);
         skill_lv = ManagerGame.instance.GetSkillLevel(_HeroInfo._PlayerType, skill_id);
         dtoSkill.Level = skill_lv;
-        skill_buff = dtoSkill.GetSKillBuff(_HeroInfo._PlayerType);
+        skill_buff = dtoSkill.GetSkillBuff(_HeroInfo._PlayerType);
         _HeroInfo._AGT += (int)skill_buff;
 
         // 스킬로 인한 추가임. 그런데 다른 유물도 영향을 미치도록 하면 재 계산.

@@ -161,21 +161,21 @@ public class PopupHeroWeapon : MonoBehaviour
         DtoSkill skill = SceneMainMN.instance._LibSkill.GetSkillInfo(skillId);
         int skillLevel = ManagerGame.instance.GetSkillLevel(_HeroType, skillId);
         skill.Level = skillLevel;
-        long buff = skill.GetSKillBuff(_HeroType);
+        long buff = skill.GetSkillBuff(_HeroType);
         dtoHero._STR += (int)buff;
 
         skillId = "ID_SKILL_ADD_INT"; // INT 증가
         skill = SceneMainMN.instance._LibSkill.GetSkillInfo(skillId);
         skillLevel = ManagerGame.instance.GetSkillLevel(_HeroType, skillId);
         skill.Level = skillLevel;
-        buff = skill.GetSKillBuff(_HeroType);
+        buff = skill.GetSkillBuff(_HeroType);
         dtoHero._INT += (int)buff;
 
         skillId = "ID_SKILL_ADD_AGT"; // AGT 증가
         skill = SceneMainMN.instance._LibSkill.GetSkillInfo(skillId);
         skillLevel = ManagerGame.instance.GetSkillLevel(_HeroType, skillId);
         skill.Level = skillLevel;
-        buff = skill.GetSKillBuff(_HeroType);
+        buff = skill.GetSkillBuff(_HeroType);
         dtoHero._AGT += (int)buff;
 
         // 장신구 버프

@@ -232,7 +232,7 @@ public class PveHeroMN : MonoBehaviour
         DtoSkill sInfo = LibSkill.instance.GetSkillInfo(skillId);
         Int32 sLv = ManagerGame.instance.GetSkillLevel(_HeroInfo._PlayerType, skillId);
         sInfo.Level = sLv;
-        Int64 sBuff = sInfo.GetSKillBuff(_HeroInfo._PlayerType);
+        Int64 sBuff = sInfo.GetSkillBuff(_HeroInfo._PlayerType);
         _HeroInfo._STR += (Int32)sBuff;
 
         // 스킬 장착 - 마력 추가
@@ -240,7 +240,7 @@ public class PveHeroMN : MonoBehaviour
         sInfo = LibSkill.instance.GetSkillInfo(skillId);
         sLv = ManagerGame.instance.GetSkillLevel(_HeroInfo._PlayerType, skillId);
         sInfo.Level = sLv;
-        sBuff = sInfo.GetSKillBuff(_HeroInfo._PlayerType);
+        sBuff = sInfo.GetSkillBuff(_HeroInfo._PlayerType);
         _HeroInfo._INT += (Int32)sBuff;
 
         // 스킬 장착 - 민첩 추가
@@ -248,7 +248,7 @@ public class PveHeroMN : MonoBehaviour
         sInfo = LibSkill.instance.GetSkillInfo(skillId);
         sLv = ManagerGame.instance.GetSkillLevel(_HeroInfo._PlayerType, skillId);
         sInfo.Level = sLv;
-        sBuff = sInfo.GetSKillBuff(_HeroInfo._PlayerType);
+        sBuff = sInfo.GetSkillBuff(_HeroInfo._PlayerType);
         _HeroInfo._AGT += (Int32)sBuff;
 
         LibArtifact.instance.GetHeroBuff(1, ref _HeroInfo);  // 중독효과  

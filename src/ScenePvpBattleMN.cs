@@ -155,21 +155,21 @@ public class ScenePvpBattleMN : MonoBehaviour
         DtoSkill skillInfo = LibSkill.instance.GetSkillInfo(key);
         int skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
         skillInfo.Level = skillLevel;
-        long value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
+        long value = skillInfo.GetSkillBuff(heroInfo._PlayerType);
         heroInfo._STR += (int)value;
 
         key = "ID_SKILL_ADD_INT";
         skillInfo = LibSkill.instance.GetSkillInfo(key);
         skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
         skillInfo.Level = skillLevel;
-        value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
+        value = skillInfo.GetSkillBuff(heroInfo._PlayerType);
         heroInfo._INT += (int)value;
 
         key = "ID_SKILL_ADD_AGT";
         skillInfo = LibSkill.instance.GetSkillInfo(key);
         skillLevel = ManagerGame.instance.GetSkillLevel(heroInfo._PlayerType, key);
         skillInfo.Level = skillLevel;
-        value = skillInfo.GetSKillBuff(heroInfo._PlayerType);
+        value = skillInfo.GetSkillBuff(heroInfo._PlayerType);
         heroInfo._AGT += (int)value;
         #endregion
 

@@ -37,7 +37,7 @@ public class TagHeroSkill : MonoBehaviour
         {
             DtoSkill dto = SceneMainMN.instance._LibSkill.GetSkillInfo(_SkillInfo.SkillId);
             dto.Level = skillLevel;
-            long addValue = dto.GetSKillBuff(_HeroType);
+            long addValue = dto.GetSkillBuff(_HeroType);
             string skillInfo = string.Empty;
             skillInfo = LocalizationManager.GetTermTranslation("SKILL/" + _SkillInfo.SkillId + "_INFO");
             _TxtInfo.text = string.Format(skillInfo, addValue);
